@@ -2,7 +2,7 @@ namespace Aura.Core.Common
 {
     using System;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Runs OnExecute on a thread-pool thread via delegate BeginInvoke. OnFinished then runs on

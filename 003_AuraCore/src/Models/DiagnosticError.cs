@@ -21,6 +21,6 @@ namespace Aura.Core.Models
 		servicetimesoon    	     = 0x0C, //It's time for the service!
 		lowgastemperature        = 0x0D, //Low Gastemperature
 		servicetime        	     = 0x0E,
-		unknownerror             = 0xFE,
+		UnknownError             = 0xFE,
 	};
 }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using Aura.Core.Properties;
 using SQLite;
+using NotNullAttribute = Aura.Core.Properties.NotNullAttribute;
 
 namespace Aura.Core.Models
 {

@@ -8,6 +8,12 @@ namespace Aura.Core.Services
         Line = 0,
         CLine = 1,
         LineMap = 2,
-        CLineMap = 3
+        CLineMap = 3,
+
+        Multiplier = CLine,
+        Multipliers = CLine,
+        LineFactory = LineMap,
+        MultiplierMap = CLineMap,
+        MultipliersFactory = CLineMap
     }
 }

@@ -3,7 +3,7 @@ namespace Aura.Core.Common.Interfaces
     #region Service mode parameters
 
     /// <summary>
-    /// No member is 0, so default(RequestError) has no name.
+    /// 0 is Undefined, the code of a fault reply that carries no error byte.
     /// </summary>
     public enum RequestError
     {
@@ -22,7 +22,18 @@ namespace Aura.Core.Common.Interfaces
         GoToPetrol = 0x0D,
         NotAvailableInThisFW = 0x0E,
         Unable2GasDueError = 0x0F,
-        AdaptationInProgress = 0x10
+        AdaptationInProgress = 0x10,
+
+        // Names of the newer protocol.
+        Undefined = 0x00,
+        BlockCrcError = BadFlashCRC,
+        FailureConditionsNotMet = GoToPetrol,
+        DeviceNotSupportProtocol = NotAvailableInThisFW,
+        NotAvailableInFWVersion = NotAvailableInThisFW,
+        NotEnoughGasLevel = Unable2GasDueError,
+        LessBattaryVoltage = 0x11,
+        StopFunctionIsNotWorking = 0x12,
+        VersionNotSupported = 0x13
     }
 
     #endregion

@@ -7,11 +7,11 @@ namespace Aura.Core.Extensions
     /// <summary>
     /// Adds no behaviour; items and change notifications follow ObservableCollection&lt;T&gt;.
     /// </summary>
-    public class MTObservableCollection<T> : ObservableCollection<T>
+    public class MtObservableCollection<T> : ObservableCollection<T>
     {
         /// <summary>
         /// Starts empty.
         /// </summary>
-        public MTObservableCollection() : base() { }
+        public MtObservableCollection() : base() { }
     }
 }
