@@ -12,7 +12,7 @@ using Aura.Core.Utilities;
 using System.Threading;
 using System.Diagnostics;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace AURA
 {
@@ -107,7 +107,7 @@ namespace AURA
             {
                 try
                 {
-                    _logService = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<ILogService>();
+                    _logService = CommonServiceLocator.ServiceLocator.Current.GetInstance<ILogService>();
                     _logService.WriteErrorLog(ex);
                 }
                 catch
@@ -165,12 +165,12 @@ namespace AURA
 
         protected override void ConfigureContainer()
         {
-            Container.RegisterType<ILogService, Services.LogService>(new Microsoft.Practices.Unity.ContainerControlledLifetimeManager());
+            Container.RegisterType<ILogService, Services.LogService>(new Unity.Lifetime.ContainerControlledLifetimeManager());
             // Both interfaces map to ShellView with container-controlled lifetime, but each
             // registration keeps its own lifetime manager, so one instance per interface mapping
             // is not guaranteed to be shared.
-            Container.RegisterType<Aura.Core.Services.IMenuService, Views.ShellView>(new Microsoft.Practices.Unity.ContainerControlledLifetimeManager());
-            Container.RegisterType<Aura.Core.Services.INotificationService, Views.ShellView>(new Microsoft.Practices.Unity.ContainerControlledLifetimeManager());
+            Container.RegisterType<Aura.Core.Services.IMenuService, Views.ShellView>(new Unity.Lifetime.ContainerControlledLifetimeManager());
+            Container.RegisterType<Aura.Core.Services.INotificationService, Views.ShellView>(new Unity.Lifetime.ContainerControlledLifetimeManager());
 
             // Custom registrations come before the base call, which adds the Prism defaults.
             base.ConfigureContainer();
@@ -178,7 +178,7 @@ namespace AURA
 
         protected override DependencyObject CreateShell()
         {
-            var regionManager = Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<Microsoft.Practices.Prism.Regions.IRegionManager>();
+            var regionManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<Microsoft.Practices.Prism.Regions.IRegionManager>();
             // The navigation view is attached lazily, when the main region is created with the
             // shell.
             regionManager.RegisterViewWithRegion(RegionNames.MainRegion, typeof(Views.NavigationView));
@@ -217,7 +217,7 @@ namespace AURA
                 db.CreateTable<Aura.Core.Models.FreezeFrames>();
             }
 
-            return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<Views.ShellView>();
+            return CommonServiceLocator.ServiceLocator.Current.GetInstance<Views.ShellView>();
         }
     }
 }

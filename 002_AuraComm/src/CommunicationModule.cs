@@ -21,8 +21,9 @@ using MahApps.Metro;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
-using Microsoft.Practices.Unity;
+using CommonServiceLocator;
+using Unity;
+using Unity.Lifetime;
 
 namespace Aura.Comm
 {

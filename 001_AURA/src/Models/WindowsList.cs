@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using Aura.Core.Extensions;
 using Aura.Core.Services;
 using AURA.Resources;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 namespace AURA.Models

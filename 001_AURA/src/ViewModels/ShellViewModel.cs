@@ -10,7 +10,7 @@ using Aura.Core.MVVM;
 using Aura.Core.Plugins;
 using Aura.Documentation;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using AURA.Models;
 
 namespace AURA.ViewModels

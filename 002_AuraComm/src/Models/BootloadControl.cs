@@ -4,7 +4,7 @@ using Aura.Comm.Models.ECU;
 using Aura.Comm.Resources;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Comm.Models
 {

@@ -9,8 +9,7 @@ using Aura.Core.Events;
 using Aura.Core.Models;
 using Aura.Core.Services;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Prism.Logging;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Strings = Aura.Comm.Resources.Strings;
 using EcuWorkingMode = Aura.Core.Services.WorkingMode;
 

@@ -27,7 +27,7 @@ using Aura.Core.Models;
 using Aura.Core.Services;
 using MahApps.Metro.Controls;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 
 namespace Aura.Comm.Models
@@ -1270,11 +1270,14 @@ namespace Aura.Comm.Models
 							else
 							{
 								var parameter = parameters.FirstOrDefault(x => x.Key == DiagnosticError.UnknownError.ToString());
-								errors.Add(new DiagnosticErrorParamter(
+								Application.Current.Dispatcher.Invoke(new Action(() =>
+								{
+									errors.Add(new DiagnosticErrorParamter(
 									command,
 									DiagnosticError.UnknownError.ToString(),
 									Convert.ToInt32(data),
 									DiagnosticError.UnknownError, parameter)); ;
+								}));
 
 
 							}

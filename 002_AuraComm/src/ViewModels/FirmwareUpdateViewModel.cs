@@ -9,9 +9,7 @@ using Aura.Comm.Models.Firmware;
 using Aura.Comm.Resources;
 using Aura.Comm.Views;
 using Aura.Core.Common;
-using Aura.Core.Common.Extensions;
 using Aura.Core.Common.Interfaces;
-using Aura.Core.Communication;
 using Aura.Core.Events;
 using Aura.Core.Models;
 using Aura.Core.MVVM;
@@ -19,7 +17,7 @@ using Aura.Core.Properties;
 using Aura.Core.Services;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Win32;
 
 namespace Aura.Comm.ViewModels

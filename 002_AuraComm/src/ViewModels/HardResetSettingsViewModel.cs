@@ -15,7 +15,7 @@ namespace Aura.Comm.ViewModels
         {
             // GetPortNames can return an empty array, and then both lookups below leave SerialPort
             // null.
-            SerialPorts = SerialPort.GetPortNames();
+            SerialPorts = System.IO.Ports.SerialPort.GetPortNames();
 
             SerialPort = SerialPorts.FirstOrDefault();
             // When a connection exists, its port replaces the first-port default. If that port is

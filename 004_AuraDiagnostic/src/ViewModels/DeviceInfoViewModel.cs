@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Aura.Core.MVVM;
 using Aura.Core.Services;
 using System.Linq;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Aura.Core.Extensions;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Common.ViewModels;

@@ -27,7 +27,7 @@ using Aura.Core.Models;
 using Aura.Diagnostic.Resources;
 
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Diagnostic.ViewModels
 {

@@ -5,7 +5,7 @@ using Aura.Diagnostic.Models;
 using Aura.Diagnostic.Views;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -7,8 +7,8 @@ namespace Aura.Diagnostic.ViewModels
 
     using Microsoft.Win32;
     using Microsoft.Practices.Prism.Events;
-    using Microsoft.Practices.ServiceLocation;
-    using Microsoft.Practices.Unity;
+    using CommonServiceLocator;
+    using Unity;
 
     using Syncfusion.UI.Xaml.Charts;
 

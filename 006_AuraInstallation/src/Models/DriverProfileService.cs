@@ -13,7 +13,7 @@ using Aura.Core.Extensions;
 using Aura.Core.Models;
 using Aura.Core.Services;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using SQLite;
 
 namespace Aura.Installation.Models

@@ -8,7 +8,7 @@ using Aura.Core.Common.Interfaces;
 using Aura.Core.Services;
 using Aura.Installation.Views;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Installation.Models
 {

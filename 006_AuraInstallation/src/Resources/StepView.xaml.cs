@@ -14,7 +14,7 @@ using Aura.Diagnostic.ViewModels;
 using Aura.Installation.Base;
 using Aura.Installation.ViewModels;
 using MahApps.Metro.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Installation.Resources
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Commands;
 
 using Aura.Core.IO;

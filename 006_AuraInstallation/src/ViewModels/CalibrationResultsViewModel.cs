@@ -10,7 +10,7 @@ using Aura.Core.Models;
 using Aura.Core.MVVM;
 using Aura.Core.Services;
 using Aura.Installation.Models;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Practices.Prism;
 using Aura.Core.Common;
 using Aura.Comm.Models.ECU;

@@ -29,7 +29,7 @@ namespace Aura.Installation.ViewModels
     using Aura.Installation.Views;
 
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     #endregion
 

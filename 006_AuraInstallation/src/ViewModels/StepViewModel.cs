@@ -11,7 +11,7 @@ using Aura.Diagnostic.ViewModels;
 using Aura.Installation.Models;
 using FluentValidation;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ using System.Reflection;
 using Aura.Installation.ViewModels.Config;
 using Aura.Installation.Views.Service;
 using Aura.Installation.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Aura.Installation.Views.Settings;
 using Aura.Comm.Views;
 

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Aura.Installation.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 
 namespace Aura.Installation.Views
@@ -27,7 +27,7 @@ namespace Aura.Installation.Views
             // container decides whether each window gets a fresh or a shared instance.
             DataContext = 
                 _viewModel =
-                    Microsoft.Practices.ServiceLocation.ServiceLocator.Current
+                    CommonServiceLocator.ServiceLocator.Current
                         .GetInstance<CalibrationResultsViewModel>();
         }
 

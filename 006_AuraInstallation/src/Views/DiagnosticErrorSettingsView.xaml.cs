@@ -7,7 +7,7 @@ using Aura.Core.MVVM;
 using Aura.Installation.Resources;
 using Aura.Installation.ViewModels.Steps;
 using MahApps.Metro.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Installation.Views
 {

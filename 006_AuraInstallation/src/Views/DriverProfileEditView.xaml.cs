@@ -8,7 +8,7 @@ using System.Windows.Media;
 using Aura.Core.Helpers;
 using Aura.Installation.Resources;
 using Aura.Installation.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows.Threading;
 
 namespace Aura.Installation.Views

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Aura.Installation.ViewModels;
 using MahApps.Metro.Controls;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Installation.Views
 {

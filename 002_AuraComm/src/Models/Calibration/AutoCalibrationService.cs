@@ -12,14 +12,14 @@ namespace Aura.Comm.Models.Calibration
     using Aura.Core.Models;
     using Aura.Core.Services;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Drives auto-calibration over the ECU connection: 0xC0 starts it, 0xC2 polls it and 0xC1
     /// stops it. Progress is pushed through the Progress base class and the end of a run through
     /// CalibrationCompleted.
     /// </summary>
-    public class AutoCalibrationService : Microsoft.Progress<AutoCalibrationProgressEventArgs>
+    public class AutoCalibrationService : Progress<AutoCalibrationProgressEventArgs>
     {
         public event EventHandler<AutoCalibrationProgressEventArgs> CalibrationCompleted;
         public AutoCalibrationService()

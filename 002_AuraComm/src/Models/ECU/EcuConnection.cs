@@ -9,11 +9,11 @@ using Aura.Comm.Models.SerialPort.ECU;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Properties;
 using Aura.Core.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Comm.Models.ECU
 {
-	public class EcuConnection : IEcuConnection
+	public class EcuConnection : IEcuConnection, IDevice
 	{
 		#region Fields
 

@@ -11,7 +11,7 @@ namespace Aura.Comm.Models.ECU
     using Aura.Core.Properties;
     using Aura.Core.Services;
 
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Wraps one incoming stream packet and exposes its payload, error code and command byte to the

@@ -8,7 +8,7 @@ using Aura.Core.Common;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Services;
 using Microsoft;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Comm.Models.Firmware
 {

@@ -11,7 +11,7 @@ using Aura.Core.Models;
 using Aura.Core.Models.Base;
 using Aura.Installation.ViewModels.Steps;
 using Microsoft.Practices.Prism.Events;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Syncfusion.UI.Xaml.Charts;
 
 

@@ -18,7 +18,7 @@ using Microsoft;
 using Aura.Comm.ViewModels;
 using Aura.Core.Models;
 using Aura.Diagnostic;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Aura.Installation.ViewModels.Steps
 {

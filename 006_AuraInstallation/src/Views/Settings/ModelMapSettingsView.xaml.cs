@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using  Microsoft.Practices.ServiceLocation;
+using  CommonServiceLocator;
 using Aura.Installation.ViewModels.Settings;
 using MahApps.Metro.Controls;
 

@@ -11,7 +11,7 @@ using Aura.Installation.Resources;
 using Aura.Installation.ViewModels;
 using Aura.Installation.ViewModels.Steps;
 using MahApps.Metro.Controls.Dialogs;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 #endregion
 

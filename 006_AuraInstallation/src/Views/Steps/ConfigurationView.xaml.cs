@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Aura.Installation.ViewModels.Steps;
 using Aura.Diagnostic;
 using Aura.Installation.Resources;

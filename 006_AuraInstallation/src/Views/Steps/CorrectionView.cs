@@ -10,7 +10,7 @@ using OxyPlot.Wpf;
 using Aura.Installation.Resources;
 using Aura.Installation.ViewModels;
 using Aura.Installation.ViewModels.Steps;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 
 namespace Aura.Installation.Views.Steps

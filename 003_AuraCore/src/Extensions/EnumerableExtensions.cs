@@ -1,0 +1,16 @@
+namespace Aura.Core.Extensions
+{
+    using System;
+    using System.Collections.Generic;
+
+    public static class EnumerableExtensions
+    {
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+    }
+}

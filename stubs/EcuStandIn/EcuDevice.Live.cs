@@ -1,0 +1,167 @@
+// Stand-in for the ECU: live values (0x03 status, 0x05 sensors, 0x18 corrections) that change over
+// time, and the auto-calibration run (0xC0 start, 0xC1 stop, 0xC2 status, 0xC3 result block).
+using System;
+using System.Linq;
+
+namespace EcuStandIn
+{
+    internal sealed partial class EcuDevice
+    {
+        private const byte CalibrationStopped = 0xC1;
+        private const byte StoppedByUser = 0x01;
+
+        private bool _calibrationRunning;
+        private DateTime _calibrationStart;
+        private int[] _calibrationSteps = new int[0];
+        private byte _calibrationReason = StoppedByUser;
+
+        /// <summary>
+        /// Puts the live value of each row into the block.
+        /// </summary>
+        private void RefreshLive(ParameterBlock block)
+        {
+            var seconds = (DateTime.Now - _start).TotalSeconds;
+            foreach (var row in block.Rows)
+            {
+                block.Set(row, LiveValue(block.Command, row, seconds));
+            }
+        }
+
+        /// <summary>
+        /// A slow sine between the row's Minimum and Maximum, in raw units (times Divider). Rows of
+        /// 0x03 with Id 9..16 are the fuel injectors 1..8 and Id 17..24 the gas injectors 1..8:
+        /// fuel ones run in petrol mode, a gas one in a gas mode while it is switched on.
+        /// </summary>
+        private long LiveValue(byte command, ParameterRow row, double seconds)
+        {
+            var wave = 0.5 + 0.5 * Math.Sin(2 * Math.PI * seconds / (10 + row.Id % 7 * 4) + row.Id);
+            if (command == 0x03 && row.Id >= 9 && row.Id <= 24)
+            {
+                var isGas = row.Id >= 17;
+                var injector = isGas ? row.Id - 16 : row.Id - 8;
+                var isOn = isGas
+                    ? IsGasMode(_currentMode) && ((_valves >> (injector - 1)) & 1) == 1
+                    : _currentMode == Petrol;
+                if (!isOn)
+                {
+                    return 0;
+                }
+
+                var timing = row.Maximum > row.Minimum
+                    ? Raw(row, row.Minimum + (row.Maximum - row.Minimum) * (0.3 + 0.4 * wave))
+                    : Raw(row, 2.5 + 2 * wave);
+                // An odd raw value marks enrichment / extra injection in the program: keep it even.
+                return Math.Max(2, timing & ~1L);
+            }
+
+            if (string.Equals(row.Key, "rpm", StringComparison.OrdinalIgnoreCase))
+            {
+                var rpm = _calibrationRunning ? 2500 : 800;
+                return Raw(row, rpm + 60 * (wave - 0.5));
+            }
+
+            if (row.Maximum > row.Minimum)
+            {
+                return Raw(row, row.Minimum + (row.Maximum - row.Minimum) * wave);
+            }
+
+            return row.Value;
+        }
+
+        private static long Raw(ParameterRow row, double value)
+        {
+            return (long)Math.Round(row.Divider != 0 ? value * row.Divider : value);
+        }
+
+        /// <summary>
+        /// [method, curve(, load step)] starts a run; the reply is the step count. The steps are the
+        /// method's rows of table CalibrationStep (ten numbered steps without that table).
+        /// </summary>
+        private Frame StartCalibration(byte[] payload)
+        {
+            if (payload.Length != 2 && payload.Length != 3)
+            {
+                return Fault(UnknownDataLength);
+            }
+
+            var method = payload[0];
+            var steps = _table.CalibrationSteps.Where(x => x.calibrationmethodid == method).Select(x => x.id).ToArray();
+            _calibrationSteps = steps.Length > 0 ? steps : Enumerable.Range(1, 10).ToArray();
+            _calibrationRunning = true;
+            _calibrationStart = DateTime.Now;
+            _log($"calibration started: method {method}, curve {payload[1]}, {_calibrationSteps.Length} steps");
+            return Reply(0xC0, (byte)_calibrationSteps.Length);
+        }
+
+        /// <summary>
+        /// While running: [step, process id u16, temporary text id u16], about one step per second.
+        /// At the end, or when not running: a reply of type 0xC1 with the stop reason (FE = done).
+        /// </summary>
+        private Frame CalibrationStatus(byte[] payload)
+        {
+            if (payload.Length != 0)
+            {
+                return Fault(UnknownDataLength);
+            }
+
+            if (_calibrationRunning)
+            {
+                var step = (int)(DateTime.Now - _calibrationStart).TotalSeconds;
+                if (step < _calibrationSteps.Length)
+                {
+                    var process = _calibrationSteps[step];
+                    return Reply(0xC2, (byte)step, (byte)(process >> 8), (byte)process, 0, 0);
+                }
+
+                FinishCalibration();
+            }
+
+            return Reply(CalibrationStopped, _calibrationReason);
+        }
+
+        /// <summary>
+        /// [] stops a run; the reply carries the stop reason.
+        /// </summary>
+        private Frame StopCalibration(byte[] payload)
+        {
+            if (payload.Length != 0)
+            {
+                return Fault(UnknownDataLength);
+            }
+
+            if (_calibrationRunning)
+            {
+                _calibrationRunning = false;
+                _calibrationReason = StoppedByUser;
+                _log("calibration stopped");
+            }
+
+            return Reply(CalibrationStopped, _calibrationReason);
+        }
+
+        /// <summary>
+        /// The result block (rows of 0xC3) takes the live values of the 0x03 rows with the same keys.
+        /// </summary>
+        private void FinishCalibration()
+        {
+            _calibrationRunning = false;
+            _calibrationReason = Done;
+            var live = _table.Block(0x03);
+            var result = _table.Block(0xC3);
+            if (live != null && result != null)
+            {
+                RefreshLive(live);
+                foreach (var row in result.Rows)
+                {
+                    var source = live.Find(row.Key);
+                    if (source != null)
+                    {
+                        result.Set(row, live.Get(source));
+                    }
+                }
+            }
+
+            _log("calibration finished");
+        }
+    }
+}
