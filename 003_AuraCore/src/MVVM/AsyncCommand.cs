@@ -2,38 +2,23 @@ namespace Aura.Core.MVVM
 {
     using System;
     using System.Threading.Tasks;
-    using System.Windows.Input;
 
     /// <summary>
     /// Runs its handler on a pool thread, so a long device exchange does not block the window;
     /// the handler marshals to the dispatcher itself where it touches the view. An exception of
     /// the handler goes to the error handler when one is given.
     /// </summary>
-    public class AsyncCommand : ICommand
+    public class AsyncCommand : DelegateCommand
     {
-        private readonly Action<object> _execute;
-        private readonly Func<object, bool> _canExecute;
         private readonly Action<Exception> _onError;
 
         public AsyncCommand(Action<object> execute, Func<object, bool> canExecute = null, Action<Exception> onError = null)
+            : base(execute, canExecute)
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
             _onError = onError;
         }
 
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute(parameter);
-        }
-
-        public void Execute(object parameter)
+        public override void Execute(object parameter)
         {
             Task.Run(() => ExecuteSync(parameter));
         }
@@ -45,7 +30,7 @@ namespace Aura.Core.MVVM
         {
             try
             {
-                _execute(parameter);
+                base.Execute(parameter);
             }
             catch (Exception ex) when (_onError != null)
             {

@@ -29,37 +29,20 @@ namespace Aura.Core.MVVM
             return _canExecute == null || _canExecute(parameter);
         }
 
-        public void Execute(object parameter)
+        public virtual void Execute(object parameter)
         {
             _execute(parameter);
         }
     }
 
-    public class DelegateCommand<T> : ICommand
+    /// <summary>
+    /// A DelegateCommand whose handlers take the parameter as T.
+    /// </summary>
+    public class DelegateCommand<T> : DelegateCommand
     {
-        private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
-
         public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+            : base(x => execute((T)x), canExecute == null ? (Func<object, bool>)null : x => canExecute((T)x))
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute((T)parameter);
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute((T)parameter);
         }
     }
 }
