@@ -10,8 +10,7 @@ namespace Microsoft.Practices.Prism.Events
     public enum ThreadOption
     {
         PublisherThread,
-        UIThread,
-        BackgroundThread
+        UIThread
     }
 
     public interface IEventAggregator
@@ -48,34 +47,21 @@ namespace Microsoft.Practices.Prism.Events
     {
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action)
+        public void Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive)
         {
-            return Subscribe(action, ThreadOption.PublisherThread, false);
-        }
-
-        public SubscriptionToken Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive)
-        {
-            return Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
-        }
-
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption)
-        {
-            return Subscribe(action, threadOption, false);
+            Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
         }
 
         /// <summary>
         /// Without keepSubscriberReferenceAlive the subscriber is held weakly, as in Prism, so a
         /// view model that is gone stops receiving.
         /// </summary>
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
+        public void Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
         {
-            var subscription = new Subscription(action, threadOption, keepSubscriberReferenceAlive);
             lock (_subscriptions)
             {
-                _subscriptions.Add(subscription);
+                _subscriptions.Add(new Subscription(action, threadOption, keepSubscriberReferenceAlive));
             }
-
-            return subscription.Token;
         }
 
         public void Unsubscribe(Action<TPayload> action)
@@ -83,14 +69,6 @@ namespace Microsoft.Practices.Prism.Events
             lock (_subscriptions)
             {
                 _subscriptions.RemoveAll(x => x.Matches(action));
-            }
-        }
-
-        public void Unsubscribe(SubscriptionToken token)
-        {
-            lock (_subscriptions)
-            {
-                _subscriptions.RemoveAll(x => x.Token == token);
             }
         }
 
@@ -124,9 +102,6 @@ namespace Microsoft.Practices.Prism.Events
                         }
 
                         break;
-                    case ThreadOption.BackgroundThread:
-                        System.Threading.ThreadPool.QueueUserWorkItem(_ => action(payload));
-                        break;
                     default:
                         action(payload);
                         break;
@@ -143,7 +118,6 @@ namespace Microsoft.Practices.Prism.Events
             public Subscription(Action<TPayload> action, ThreadOption threadOption, bool keepAlive)
             {
                 ThreadOption = threadOption;
-                Token = new SubscriptionToken();
                 if (keepAlive || action.Target == null)
                 {
                     _strongAction = action;
@@ -156,8 +130,6 @@ namespace Microsoft.Practices.Prism.Events
             }
 
             public ThreadOption ThreadOption { get; }
-
-            public SubscriptionToken Token { get; }
 
             public bool IsAlive => _strongAction != null || _target.IsAlive;
 
@@ -179,9 +151,5 @@ namespace Microsoft.Practices.Prism.Events
                     : ReferenceEquals(_target.Target, action.Target) && _method == action.Method;
             }
         }
-    }
-
-    public class SubscriptionToken
-    {
     }
 }

@@ -43,6 +43,7 @@ namespace Microsoft.Practices.Prism.Regions
         private readonly ObservableCollection<object> _views = new ObservableCollection<object>();
         private readonly RegionManager _regionManager;
         private object _activeView;
+        private DependencyObject _host;
 
         public Region(string name, RegionManager regionManager)
         {
@@ -51,8 +52,6 @@ namespace Microsoft.Practices.Prism.Regions
         }
 
         public string Name { get; }
-
-        public DependencyObject Host { get; private set; }
 
         public IEnumerable<object> Views => _views;
 
@@ -65,7 +64,7 @@ namespace Microsoft.Practices.Prism.Regions
                 _views.Add(view);
             }
 
-            if (Host is ContentControl && _activeView == null)
+            if (_host is ContentControl && _activeView == null)
             {
                 Activate(view);
             }
@@ -96,7 +95,7 @@ namespace Microsoft.Practices.Prism.Regions
 
         internal void Attach(DependencyObject host)
         {
-            Host = host;
+            _host = host;
             var itemsControl = host as ItemsControl;
             if (itemsControl != null)
             {
@@ -113,7 +112,7 @@ namespace Microsoft.Practices.Prism.Regions
 
         private void UpdateHost()
         {
-            var contentControl = Host as ContentControl;
+            var contentControl = _host as ContentControl;
             if (contentControl != null)
             {
                 contentControl.Content = _activeView;
