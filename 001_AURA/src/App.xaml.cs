@@ -5,10 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Aura.Core;
-using Aura.Core.Common.Exceptions;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.MVVM;
-using Aura.Core.Utilities;
 using System.Threading;
 using System.Diagnostics;
 using Microsoft.Practices.Prism.Regions;
@@ -30,9 +28,8 @@ namespace AURA
             // splash image resolve the same way whatever folder the program is started from.
             Directory.SetCurrentDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
 
-            // Add Dispatcher in case the exception was on a different thread
+            // UI-thread exceptions; those of other threads come through the AppDomain handler.
             DispatcherUnhandledException += CurrentDispatcherUnhandledException;
-            Current.DispatcherUnhandledException += CurrentDispatcherUnhandledException;
 
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
         }
@@ -43,9 +40,12 @@ namespace AURA
             // The named mutex lets only one copy run: a second copy gets createNew false and shuts
             // down. The field keeps the mutex referenced for the life of the process.
             _mutex = new Mutex(true, "AURA", out createNew);
-            // Shutdown only queues the exit, so the rest of this method still runs in the second
-            // copy.
-            if (!createNew) { Current.Shutdown(); }
+            if (!createNew)
+            {
+                MessageBox.Show(AURA.Resources.Strings.ApplicationIsRunning);
+                Current.Shutdown();
+                return;
+            }
 
             // Folder setup failures are swallowed so that startup goes on even if the base
             // directory cannot be written to.
@@ -63,7 +63,7 @@ namespace AURA
 
             var sw = new Stopwatch(); sw.Start();
 
-            // The path is relative to the working directory set in the constructor.
+            // A resource of this exe (AURA.csproj), not a file on disk.
             var splashScreen = new SplashScreen("Views\\Aura welcome screen.png");
             // Auto-close and topmost are both set, so the splash closes itself once the dispatcher
             // goes idle, and it is also closed explicitly after the bootstrapper finishes.
@@ -166,11 +166,11 @@ namespace AURA
         protected override void ConfigureContainer()
         {
             Container.RegisterType<ILogService, Services.LogService>(new Unity.Lifetime.ContainerControlledLifetimeManager());
-            // Both interfaces map to ShellView with container-controlled lifetime, but each
-            // registration keeps its own lifetime manager, so one instance per interface mapping
-            // is not guaranteed to be shared.
-            Container.RegisterType<Aura.Core.Services.IMenuService, Views.ShellView>(new Unity.Lifetime.ContainerControlledLifetimeManager());
-            Container.RegisterType<Aura.Core.Services.INotificationService, Views.ShellView>(new Unity.Lifetime.ContainerControlledLifetimeManager());
+            // One ShellView: Unity keeps a lifetime per registration, so the window is the
+            // singleton and both interfaces map to it without a lifetime of their own.
+            Container.RegisterType<Views.ShellView>(new Unity.Lifetime.ContainerControlledLifetimeManager());
+            Container.RegisterType<Aura.Core.Services.IMenuService, Views.ShellView>();
+            Container.RegisterType<Aura.Core.Services.INotificationService, Views.ShellView>();
 
             // Custom registrations come before the base call, which adds the Prism defaults.
             base.ConfigureContainer();

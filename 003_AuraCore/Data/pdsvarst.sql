@@ -8,6 +8,7 @@
 --   EcuParameter  Aura.Comm.Models.ECU.EcuParameter         the parameter blocks of the ECU commands
 --   DataType      Aura.Comm.Models.Commands.DataType        per command: first function version / last one
 --   Translation   (read by TranslationResource)             empty: a key without text shows the key
+--   Document      Aura.Documentation.Models.Document        documentation screen: documents, links, FAQ
 --
 -- EcuParameter: a reply to command C is a payload laid out by the rows of C, each value at
 -- "Index" with Size bytes (1, 2 or 4), big-endian (EcuResponse.GetValue). Writes (SetParameters)
@@ -55,6 +56,16 @@ CREATE TABLE "Translation" (
 "Key" varchar ,
 "Language" varchar ,
 "Text" varchar );
+
+CREATE TABLE "Document" (
+"Id" integer primary key autoincrement not null ,
+"Order" integer ,
+"File" varchar ,
+"Image" varchar ,
+"Title" varchar ,
+"Description" varchar ,
+"Type" integer ,
+"Language" varchar );
 
 BEGIN TRANSACTION;
 
@@ -605,5 +616,14 @@ WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 2
 SELECT 4001 + n, 0x21, n % 16, 1, 'adapt_correction_map' || (42 + n), 51, 0, 0, 0, 0,
        0, NULL, NULL, 'title.mapadaptation', 'title.adapt_correction_map' || (42 + n), 0, NULL, 'N0', NULL, 5
 FROM cell;
+
+-- Documentation screen (DocumentationService): Type 1 = document (File opened relative to the
+-- program's folder), 2 = link (absolute URL), 3 = FAQ (Title = question, Description = answer),
+-- each list in Order; a NULL Language shows the row in every language.
+INSERT INTO "Document" (Id, "Order", File, Image, Title, Description, Type, Language) VALUES
+(1, 1, 'Documentation/HotKeys.txt', NULL, 'Hot keys', 'Keyboard shortcuts of the program', 1, NULL),
+(2, 1, 'https://dotnet.microsoft.com/download/dotnet-framework/net48', NULL, '.NET Framework 4.8', 'Runtime the program needs', 2, NULL),
+(3, 1, NULL, NULL, 'The unit is not found.', 'Check the cable, set the default port on the Settings screen, then use Connection > Connect (Ctrl+C). The default port is tried first, then every other serial port.', 3, NULL),
+(4, 2, NULL, NULL, 'Where are the logs?', 'In the logs folder beside the program, one file per day.', 3, NULL);
 
 COMMIT;

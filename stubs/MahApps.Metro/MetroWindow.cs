@@ -1,5 +1,5 @@
-// Stand-in for MahApps.Metro's MetroWindow, TreeHelper and dialogs: a plain WPF window with an
-// overlay and simple modal dialogs, so the program's own code runs. It draws no Metro style.
+// Stand-in for MahApps.Metro's MetroWindow and TreeHelper: a plain WPF window with an
+// overlay, so the program's own code runs. It draws no Metro style.
 namespace MahApps.Metro.Controls
 {
     using System.Windows;

@@ -132,8 +132,26 @@ namespace AURA.Services
             }
         }
 
+        /// <summary>
+        /// Adds the exception, with its inner exceptions, first under Exceptions.
+        /// </summary>
         public void WriteErrorLog(Exception objException)
         {
+            try
+            {
+                string path;
+                XDocument doc = GetDocument(out path);
+
+                XElement exceptionRef = doc.Root.Element("Exceptions");
+                if (exceptionRef != null)
+                {
+                    exceptionRef.AddFirst(SerializeExceptionXml(objException));
+                    doc.Save(path);
+                }
+            }
+            catch
+            {
+            }
         }
 
 

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Input;
 using AURA.Models;
 using AURA.Views;
-using Aura.Core.EventArguments;
 using Aura.Core.Models;
 using Aura.Core.MVVM;
 using Aura.Core.Extensions;
@@ -586,7 +585,7 @@ namespace AURA.ViewModels
                 _currentLanguage = CustomSettings.GetValue<string>("current_language");
                 _updateServer = CustomSettings.GetValue<string>("update_server");
                 _defaultWindow = CustomSettings.GetValue<string>("default_window");
-                _saveWithEnter = CustomSettings.GetValue<bool>("save_with_enter");
+                _saveWithEnter = CustomSettings.GetValue<bool>("save_with_enter", true);
                 _companyname = CustomSettings.GetValue<string>("companyname");
                 _companyaddress = CustomSettings.GetValue<string>("companyaddress");
                 _companyphone = CustomSettings.GetValue<string>("companyphone");

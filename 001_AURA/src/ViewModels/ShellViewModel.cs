@@ -7,7 +7,6 @@ using Aura.Core;
 using Aura.Core.Common;
 using Aura.Core.Extensions;
 using Aura.Core.MVVM;
-using Aura.Core.Plugins;
 using Aura.Documentation;
 using Microsoft.Practices.Prism.Regions;
 using CommonServiceLocator;
