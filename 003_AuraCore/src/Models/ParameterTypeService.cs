@@ -9,7 +9,7 @@ namespace Aura.Core.Models
     /// <summary>
     /// Read-only lookup lists from pdsvarst.db beside the program, read on each use.
     /// </summary>
-    public static class ParameterTypeService
+    public static partial class ParameterTypeService
     {
         public static IEnumerable<GasInjector> Injectors
         {
