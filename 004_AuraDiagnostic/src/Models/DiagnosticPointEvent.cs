@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Aura.Core.Enums;
 using Aura.Comm.Parameters;
 using Aura.Comm.ViewModels;
 using Microsoft.Practices.Prism.Events;

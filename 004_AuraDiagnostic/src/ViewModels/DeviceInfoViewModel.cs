@@ -6,7 +6,6 @@ using System.Linq;
 using CommonServiceLocator;
 using Aura.Core.Extensions;
 using Aura.Core.Common.Interfaces;
-using Aura.Core.Common.ViewModels;
 
 namespace Aura.Diagnostic.ViewModels
 {

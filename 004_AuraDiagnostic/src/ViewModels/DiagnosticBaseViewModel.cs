@@ -22,7 +22,6 @@ using Aura.Core.Events;
 using Aura.Core.Extensions;
 using Aura.Core.MVVM;
 using Aura.Core.Services;
-using Aura.Core.Services.Base;
 using Aura.Core.Models;
 using Aura.Diagnostic.Resources;
 

@@ -22,19 +22,15 @@ namespace Aura.Diagnostic.ViewModels
 
     using Aura.Comm.ViewModels;
     using Aura.Core;
-    using Aura.Core.Common.Enums;
     using Aura.Core.Common.Interfaces;
-    using Aura.Core.Common.ViewModels;
     using Aura.Core.Events;
     using Aura.Core.Extensions;
     using Aura.Core.Models;
     using Aura.Core.MVVM;
     using Aura.Core.Services;
-    using Aura.Diagnostic.Interfaces;
     using Aura.Core.Properties;
     using Aura.Diagnostic.Models;
     using Aura.Diagnostic.Resources;
-    using Aura.Diagnostic.Services;
     using Aura.Diagnostic.Views;
 
     using OxyPlot;
