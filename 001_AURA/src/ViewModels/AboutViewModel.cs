@@ -1,27 +1,18 @@
-using System.Windows.Input;
-using Aura.Core.Extensions;
-using Aura.Core.MVVM;
+using Aura.Core.Common.Interfaces;
+using Aura.Core.Services;
+using Aura.Diagnostic.ViewModels;
 
 namespace AURA.ViewModels
 {
     /// <summary>
-    /// The about screen: the program's version.
+    /// The about screen: the program's version and the versions of the connected unit, read by the
+    /// diagnostic module's device information.
     /// </summary>
-    public class AboutViewModel : AuraViewModel
+    public class AboutViewModel : DeviceInfoViewModel
     {
-        public AboutViewModel()
+        public AboutViewModel(IEcuControlService ecuControlService, ILogService logService)
+            : base(ecuControlService, logService)
         {
-            InitializeCommand = new DelegateCommand(InitializeCommandExecute);
-        }
-
-        public ICommand InitializeCommand { get; private set; }
-
-        public string Version { get; private set; }
-
-        private void InitializeCommandExecute(object obj)
-        {
-            Version = SoftwareInfo.GetSoftwareVersion();
-            OnPropertyChanged(() => Version);
         }
     }
 }
