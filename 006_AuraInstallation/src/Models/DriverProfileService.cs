@@ -110,7 +110,7 @@ namespace Aura.Installation.Models
         /// <summary>
         /// Gets or sets a value indicating whether loaded changes are validated.
         /// </summary>
-        public bool ValidateLoadedChanges { get; set; }
+        public bool ValidateLoadedChanges { get; set; } = true;
         /// <summary>
         /// Gets or sets the instance.
         /// </summary>

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 using FluentValidation;
 
-using Aura.Core.Common.DriverProfiles;
+using Aura.Installation.Resources;
 using Aura.Installation.ViewModels;
 
 namespace Aura.Installation.Models
@@ -24,6 +24,7 @@ namespace Aura.Installation.Models
 
         public DriverProfileValidator()
         {
+            RuleFor(x => x.VehicleNumber).Must(ValidateVehicleNumber).WithMessage(Strings.ValidateVehicleNumber);
         }
 
         /// <summary>

@@ -1,6 +1,4 @@
 using System.Runtime.CompilerServices;
-using Aura.Core.Common.Attributes;
-using Aura.Core.Common.Enums;
 using Aura.Core.Extensions;
 using Aura.Core.MVVM;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Aura.Comm.Interfaces;
 using Aura.Comm.Views;
 using Aura.Core.MVVM;
 using Aura.Installation.Resources;
@@ -50,6 +49,7 @@ namespace Aura.Installation.Views
         {
             try
             {
+                _viewModel = DataContext as DiagnosticErrorStepViewModel;
                 if (_viewModel.WriteParametersCommand.CanExecute(null)) _viewModel.WriteParametersCommand.Execute(null);
             }
             catch (Exception ex)

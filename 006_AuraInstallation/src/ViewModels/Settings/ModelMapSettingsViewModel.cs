@@ -1,11 +1,6 @@
-using Aura.Comm.Helpers;
-using Aura.Comm.Helpers.Interfaces;
-using Aura.Comm.Models.Diagnostic;
 using Aura.Comm.Models.ECU;
-using Aura.Comm.Services.ECU.Interfaces;
 using Aura.Core;
 using Aura.Core.Common;
-using Aura.Core.Common.Connection;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Extensions;
 using Aura.Core.Models;
@@ -16,7 +11,6 @@ using System.Linq;
 using Aura.Core.MVVM;
 using System.Windows;
 using System.Windows.Input;
-using Aura.Installation.ViewModels.Interfaces;
 using System.Windows.Threading;
 
 namespace Aura.Installation.ViewModels.Settings
@@ -144,7 +138,7 @@ namespace Aura.Installation.ViewModels.Settings
         /// notification for every property. IsBusy is set for the duration and is cleared even if a
         /// read throws.
         /// </summary>
-        private void OnInitialize()
+        protected override void OnInitialize()
         {
             try
             {
@@ -155,7 +149,7 @@ namespace Aura.Installation.ViewModels.Settings
                     GetParameters((byte)EcuCommand.ModelMapStatus, Model);
                     // An empty property name tells WPF that all bindings must re-read. Without it
                     // the combo boxes keep their initial first entries.
-                    OnPropertyChanged(() => string.Empty);//Update statusus after parameters will be initialized
+                    OnPropertyChanged(string.Empty);//Update statusus after parameters will be initialized
                 }
             }
             catch (Exception ex)
@@ -1146,7 +1140,7 @@ namespace Aura.Installation.ViewModels.Settings
                         this["adaptation_time"].Value = (long)oldValue.Value;
                     }
                     SetProfileParameter(this["adaptation_time"]);
-                    OnPropertyChanged(() => MMAdaptationTime);
+                    OnPropertyChanged(() => AdaptationTime);
                 }
             }
         }
