@@ -626,4 +626,161 @@ INSERT INTO "Document" (Id, "Order", File, Image, Title, Description, Type, Lang
 (3, 1, NULL, NULL, 'The unit is not found.', 'Check the cable, set the default port on the Settings screen, then use Connection > Connect (Ctrl+C). The default port is tried first, then every other serial port.', 3, NULL),
 (4, 2, NULL, NULL, 'Where are the logs?', 'In the logs folder beside the program, one file per day.', 3, NULL);
 
+-- ---------------------------------------------------------------------------------------------
+-- Model-map (adaptation) settings lookup lists (ParameterTypeService.MM*, read by
+-- ModelMapSettingsViewModel and AdaptationViewModel): the choices of the settings of 0x22 and of
+-- the collection times of 0x23, matched on Value. Where ToString translates the row with Id 1
+-- ("off") or Id 15 ("always"), Title is a translation key. Times in hours, RPM in hundreds.
+-- The defaults the code picks must exist: tolerance Value 10, maximum correction Value 25.
+-- Car: the vehicle catalogue of the driver profile (CarMakeService: makes, models, modifications).
+-- ---------------------------------------------------------------------------------------------
+CREATE TABLE "MMStabilityTimes" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer ,
+"IsEnabled" integer );
+
+CREATE TABLE "MMMinTemperature" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMCollectDelayTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMCollectAvgAcc" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMRPM" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"EnabledOnMin" integer ,
+"EnabledOnMax" integer );
+
+CREATE TABLE "MMAdaptivityMethod" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer ,
+"IsExpert" integer );
+
+CREATE TABLE "MMAdaptivityTolerance" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"Percentage" integer );
+
+CREATE TABLE "MMAdaptivityMaxCorrection" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMPointsCollectionTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMGasMapAndAdaptivityTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMPetrolMapCollectTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMAdaptationTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMPetrolMapAutoLock" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "MMAdaptationType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar );
+
+CREATE TABLE "Car" (
+"Id" integer primary key autoincrement not null ,
+"Makeid" integer ,
+"Make" varchar ,
+"Modelid" integer ,
+"Model" varchar ,
+"ModelFrom" float ,
+"ModelTo" float ,
+"Modification" varchar ,
+"ModificationFrom" float ,
+"ModificationTo" float ,
+"Powerkw" integer ,
+"Powerhp" integer ,
+"Displacementcc" integer ,
+"Displacementltr" float ,
+"Cylinders" integer );
+
+INSERT INTO "MMStabilityTimes" (Id, Value, Title, SortId, IsActive, IsEnabled) VALUES
+  (1, 1, '1 s', 1, 1, 1), (2, 2, '2 s', 2, 1, 1), (3, 3, '3 s', 3, 1, 1), (4, 5, '5 s', 4, 1, 1);
+
+INSERT INTO "MMMinTemperature" (Id, Value, Title) VALUES
+  (1, 20, '20 C'), (2, 30, '30 C'), (3, 40, '40 C'), (4, 50, '50 C');
+
+INSERT INTO "MMCollectDelayTime" (Id, Value, Title) VALUES
+  (1, 1, '1 s'), (2, 2, '2 s'), (3, 3, '3 s'), (4, 5, '5 s');
+
+-- Shown as the number (a NULL Title adds no unit).
+INSERT INTO "MMCollectAvgAcc" (Id, Value, Title) VALUES
+  (1, 2, NULL), (2, 4, NULL), (3, 8, NULL), (4, 16, NULL);
+
+INSERT INTO "MMRPM" (Id, Value, Title, EnabledOnMin, EnabledOnMax) VALUES
+  (1, 6, '600', 1, 0), (2, 8, '800', 1, 0), (3, 10, '1000', 1, 1), (4, 20, '2000', 1, 1),
+  (5, 30, '3000', 0, 1), (6, 40, '4000', 0, 1), (7, 60, '6000', 0, 1);
+
+-- Id is the method id published as AppView.AdaptationMethodId, so it equals Value.
+INSERT INTO "MMAdaptivityMethod" (Id, Value, Title, SortId, IsActive, IsExpert) VALUES
+  (1, 1, 'label.adaptivitymethod1', 1, 1, 0), (2, 2, 'label.adaptivitymethod2', 2, 1, 0),
+  (3, 3, 'label.adaptivitymethod3', 3, 1, 1);
+
+INSERT INTO "MMAdaptivityTolerance" (Id, Value, Title, Percentage) VALUES
+  (1, 5, '5 %', 5), (2, 10, '10 %', 10), (3, 15, '15 %', 15), (4, 20, '20 %', 20);
+
+INSERT INTO "MMAdaptivityMaxCorrection" (Id, Value, Title) VALUES
+  (1, 0, 'label.setoff'), (2, 10, '10 %'), (3, 25, '25 %'), (4, 50, '50 %');
+
+INSERT INTO "MMPointsCollectionTime" (Id, Value, Title) VALUES
+  (1, 0, 'label.setoff'), (2, 1, '1 h'), (3, 2, '2 h'), (4, 4, '4 h'), (5, 8, '8 h');
+
+INSERT INTO "MMGasMapAndAdaptivityTime" (Id, Value, Title) VALUES
+  (1, 0, 'label.setoff'), (2, 1, '1 h'), (3, 2, '2 h'), (4, 4, '4 h'), (5, 8, '8 h'), (15, 255, 'label.ualways');
+
+INSERT INTO "MMPetrolMapCollectTime" (Id, Value, Title) VALUES
+  (1, 0, 'label.setoff'), (2, 1, '1 h'), (3, 2, '2 h'), (4, 4, '4 h'), (5, 8, '8 h');
+
+INSERT INTO "MMAdaptationTime" (Id, Value, Title) VALUES
+  (1, 1, '1 h'), (2, 2, '2 h'), (3, 4, '4 h'), (4, 8, '8 h'), (15, 255, 'label.ualways');
+
+-- Shown as the number (no Title).
+INSERT INTO "MMPetrolMapAutoLock" (Id, Value, Title) VALUES
+  (1, 0, NULL), (2, 1, NULL), (3, 2, NULL), (4, 3, NULL);
+
+INSERT INTO "MMAdaptationType" (Id, Value, Title) VALUES
+  (1, 0, 'label.adaptationtype0'), (2, 1, 'label.adaptationtype1');
+
+INSERT INTO "Car" (Id, Makeid, Make, Modelid, Model, ModelFrom, ModelTo, Modification, ModificationFrom, ModificationTo, Powerkw, Powerhp, Displacementcc, Displacementltr, Cylinders) VALUES
+  (1, 1, 'Audi', 1, 'A4', 2007, 2015, '1.8 TFSI', 2007, 2015, 118, 160, 1798, 1.8, 4),
+  (2, 1, 'Audi', 1, 'A4', 2007, 2015, '2.0 TFSI', 2008, 2015, 155, 211, 1984, 2.0, 4),
+  (3, 2, 'Skoda', 2, 'Octavia', 2004, 2013, '1.6 MPI', 2004, 2013, 75, 102, 1595, 1.6, 4),
+  (4, 3, 'Toyota', 3, 'Camry', 2011, 2017, '2.5', 2011, NULL, 133, 181, 2494, 2.5, 4);
+
 COMMIT;

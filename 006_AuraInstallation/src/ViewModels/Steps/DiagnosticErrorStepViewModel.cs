@@ -20,9 +20,13 @@ namespace Aura.Installation.ViewModels.Steps
     /// </summary>
     public class DiagnosticErrorStepViewModel : StepViewModel
     {
+        /// <summary>
+        /// The three blocks share their keys. The actions come first in Model, so the step's key
+        /// lookups (CancelEdit restoring the snapshot) find the action of a key.
+        /// </summary>
         private static readonly EcuCommand[] ErrorCommands =
         {
-            EcuCommand.DiagnosticCodeStatus, EcuCommand.DiagnosticCodeCount, EcuCommand.DiagnosticCodeAction
+            EcuCommand.DiagnosticCodeAction, EcuCommand.DiagnosticCodeStatus, EcuCommand.DiagnosticCodeCount
         };
 
         private DiagnosticErrorParamter _selectedErrorRow;

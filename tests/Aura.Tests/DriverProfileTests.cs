@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Aura.Comm.Models.ECU;
+using Aura.Core.Common.Interfaces;
+using Aura.Core.Events;
+using Aura.Core.Models;
+using Aura.Installation.Models;
+using Microsoft.Practices.Prism.Events;
+using Xunit;
+
+namespace Aura.Tests
+{
+    /// <summary>
+    /// The driver profile database through DriverProfileService, without a unit: the service gets
+    /// no IEcuControlService (none can load under Mono), so nothing is compared with or seeded from
+    /// a unit.
+    /// </summary>
+    public class DriverProfileTests : IDisposable
+    {
+        private readonly string _make = "Make" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly List<Exception> _errors = new List<Exception>();
+        private readonly List<DriverProfile> _published = new List<DriverProfile>();
+
+        private string Folder => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "databases", _make);
+
+        [Fact]
+        public void AProfileDatabaseIsCreatedWrittenAndReadBack()
+        {
+            var service = NewService();
+            service.DriverProfile = new DriverProfile { Make = _make, VehicleNumber = "AB12", HardWareUID = "UID42", Firstname = "Ivan", Mileage = 1200 };
+
+            service.CreateProfileDataBase("UID42");
+
+            Assert.True(File.Exists(service.Filepath));
+            Assert.Equal(Path.Combine(Folder, "AB12", string.Format("{0:yyyyMMdd}_{1}_AB12_UID42.tdp", DateTime.Now, _make)), service.Filepath);
+            Assert.Equal(service.Filepath, service.Find("UID42"));
+
+            DriverProfileService.UpdateProfileParameters(Parameters(3, 12));
+            DriverProfileService.UpdateProfileParameters(Parameters(4, 12).Take(1));
+
+            var read = Parameters(0, 0);
+            DriverProfileService.LoadProfileParameters(read);
+            Assert.Equal(new long[] { 4, 12 }, read.Select(x => x.Value));
+
+            var copy = Path.Combine(Folder, "copy.tdp");
+            service.Save(copy);
+            Assert.True(File.Exists(copy));
+
+            var other = NewService();
+            other.Load(copy, false);
+
+            Assert.Equal(copy, other.Filepath);
+            Assert.Equal("Ivan", other.DriverProfile.Firstname);
+            Assert.Equal(1200u, other.DriverProfile.Mileage);
+            Assert.Equal("Ivan", _published.Last().Firstname);
+
+            read = Parameters(0, 0);
+            DriverProfileService.LoadProfileParameters(read);
+            Assert.Equal(new long[] { 4, 12 }, read.Select(x => x.Value));
+        }
+
+        [Fact]
+        public void CarMakesModelsAndModificationsComeFromTheReferenceDatabase()
+        {
+            Assert.Contains("Audi", CarMakeService.GetMakes());
+            Assert.Equal(new[] { "A4" }, CarMakeService.GetModels("Audi"));
+            Assert.Equal(2, CarMakeService.GetModifications("Audi", "A4").Count());
+            Assert.Empty(CarMakeService.GetModels("audi"));
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        private DriverProfileService NewService()
+        {
+            var events = new EventAggregator();
+            events.GetEvent<DriverProfileChanged>().Subscribe(_published.Add, true);
+            return new DriverProfileService(new Log(_errors), null, events) { ValidateLoadedChanges = false };
+        }
+
+        /// <summary>
+        /// Two parameters of the injection block, as the steps hold them.
+        /// </summary>
+        private static List<IEcuParameter> Parameters(long valveType, long injectors)
+        {
+            return new List<IEcuParameter>
+            {
+                new EcuParameter { Command = 0x08, Key = "valve_type", Value = valveType, Size = 1 },
+                new EcuParameter { Command = 0x08, Key = "injectors_count", Value = injectors, Size = 1 }
+            };
+        }
+
+        private class Log : ILogService
+        {
+            private readonly List<Exception> _errors;
+
+            public Log(List<Exception> errors)
+            {
+                _errors = errors;
+            }
+
+            public void WriteErrorLog(Exception exception)
+            {
+                _errors.Add(exception);
+            }
+
+            public void WriteLine(string text)
+            {
+            }
+        }
+    }
+}
