@@ -626,4 +626,47 @@ INSERT INTO "Document" (Id, "Order", File, Image, Title, Description, Type, Lang
 (3, 1, NULL, NULL, 'The unit is not found.', 'Check the cable, set the default port on the Settings screen, then use Connection > Connect (Ctrl+C). The default port is tried first, then every other serial port.', 3, NULL),
 (4, 2, NULL, NULL, 'Where are the logs?', 'In the logs folder beside the program, one file per day.', 3, NULL);
 
+-- ---------------------------------------------------------------------------------------------
+-- Diagnostic lookups (004 OscillographViewModel through ParameterTypeService)
+--   OscWidgetsInfo  Aura.Core.Models.OscWidgetsInfo  oscillograph lines: colour (Hex), title, legend order
+--   LambdaType      Aura.Core.Models.LambdaType      lambda sensor types: Id = the lambda_type value (0x0A)
+-- ---------------------------------------------------------------------------------------------
+
+CREATE TABLE "OscWidgetsInfo" (
+"Id" integer primary key autoincrement not null ,
+"Key" varchar ,
+"Hex" varchar ,
+"Title" varchar ,
+"SortId" integer );
+
+CREATE TABLE "LambdaType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"OscValue" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+-- One row per plotted key that is not an injector (SetParameters: a key without a row is drawn
+-- white with SortId 99); the injector lines take the colour of gasavg / fuelavg, which must exist.
+-- SortId orders the legend and the F1..Fn keys; Title is a translation key.
+INSERT INTO "OscWidgetsInfo" (Id, "Key", Hex, Title, SortId) VALUES
+(1,  'rpm',           '#2ecc71', 'title.rpm',          1),
+(2,  'lambda',        '#f1c40f', 'title.lambda',       2),
+(3,  'presscol',      '#3498db', 'title.presscol',     3),
+(4,  'pressvap',      '#9b59b6', 'title.pressvap',     4),
+(5,  'diffpress',     '#1abc9c', 'label.diffpress',    5),
+(6,  'tempvap',       '#e67e22', 'title.tempvap',      6),
+(7,  'tempgas',       '#e74c3c', 'title.tempgas',      7),
+(8,  'volt',          '#7f8c8d', 'title.volt',         8),
+(9,  'gasavg',        '#2196F3', 'label.gasms',        9),
+(10, 'fuelavg',       '#d35400', 'label.fuelms',       10),
+(11, 'gastank_level', '#CDDC39', 'title.gastanklevel', 11);
+
+-- The lambda axis of the oscillograph runs to OscValue * 10 and is labelled up to OscValue, the
+-- sensor's top voltage; the row whose Id equals lambda_type (default 0) is taken.
+INSERT INTO "LambdaType" (Id, Value, OscValue, Title, SortId, IsActive) VALUES
+(0, 0, 1, '0-1 V', 1, 1),
+(1, 1, 5, '0-5 V', 2, 1);
+
 COMMIT;

@@ -28,7 +28,8 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// A slow sine between the row's Minimum and Maximum, in raw units (times Divider). Rows of
+        /// A slow sine between the row's Minimum and Maximum, in raw units (times Divider); a 0x18
+        /// correction without a range swings around its stored value. Rows of
         /// 0x03 with Id 9..16 are the fuel injectors 1..8 and Id 17..24 the gas injectors 1..8:
         /// fuel ones run in petrol mode, a gas one in a gas mode while it is switched on.
         /// </summary>
@@ -63,6 +64,12 @@ namespace EcuStandIn
             if (row.Maximum > row.Minimum)
             {
                 return Raw(row, row.Minimum + (row.Maximum - row.Minimum) * wave);
+            }
+
+            // A correction without a range swings 5 either side of its stored value (signed).
+            if (command == 0x18)
+            {
+                return row.Value + Raw(row, 10 * (wave - 0.5));
             }
 
             return row.Value;

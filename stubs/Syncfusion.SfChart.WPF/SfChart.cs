@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion's SfChart: a plain control that holds its axes and series, keeps the axes list
-// in step with them and converts a pixel position to an axis value. It draws nothing.
+// in step with them (the series as its logical children, so they share its DataContext) and converts a
+// pixel position to an axis value. It draws nothing.
 namespace Syncfusion.UI.Xaml.Charts
 {
     using System.Collections.ObjectModel;
@@ -89,6 +90,14 @@ namespace Syncfusion.UI.Xaml.Charts
 
         private void Series_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.OldItems != null)
+            {
+                foreach (ChartSeries series in e.OldItems)
+                {
+                    RemoveLogicalChild(series);
+                }
+            }
+
             if (e.NewItems == null)
             {
                 return;
@@ -96,6 +105,8 @@ namespace Syncfusion.UI.Xaml.Charts
 
             foreach (ChartSeries series in e.NewItems)
             {
+                // A logical child, so the series takes the chart's DataContext as in Syncfusion.
+                AddLogicalChild(series);
                 series.Area = this;
                 var cartesian = series as CartesianSeries;
                 if (cartesian != null)

@@ -640,8 +640,7 @@ namespace Aura.Diagnostic.ViewModels
             InjectorButtons.ForEach(x => x.Visibility = Visibility.Collapsed);
 
             // Shows the "*" button plus one button per injector. Gas and fuel widgets with a lower
-            // index stay visible and the rest are hidden. The loop expects at least eight of each
-            // widget type.
+            // index stay visible and the rest are hidden.
             InjectorButtons.Take((int)InjectorCount + 1).ForEach(x => x.Visibility = Visibility.Visible);
             var gasInjectorsCount = InjectorButtons.Count(x => x.Index > 0 && x.Visibility == Visibility.Visible);
             if (gasInjectorsCount > 0)
@@ -649,13 +648,13 @@ namespace Aura.Diagnostic.ViewModels
                 {
                     if (i < gasInjectorsCount)
                     {
-                        DiagnosticViewModels.OfType<GasInjectorViewModel>().ToList()[i].Visibility = Visibility.Visible;
-                        DiagnosticViewModels.OfType<FuelInjectorViewModel>().ToList()[i].Visibility = Visibility.Visible;
+                        DiagnosticViewModels.OfType<GasInjectorViewModel>().Skip(i).Take(1).ForEach(x => x.Visibility = Visibility.Visible);
+                        DiagnosticViewModels.OfType<FuelInjectorViewModel>().Skip(i).Take(1).ForEach(x => x.Visibility = Visibility.Visible);
                     }
                     else
                     {
-                        DiagnosticViewModels.OfType<GasInjectorViewModel>().ToList()[i].Visibility = Visibility.Collapsed;
-                        DiagnosticViewModels.OfType<FuelInjectorViewModel>().ToList()[i].Visibility = Visibility.Collapsed;
+                        DiagnosticViewModels.OfType<GasInjectorViewModel>().Skip(i).Take(1).ForEach(x => x.Visibility = Visibility.Collapsed);
+                        DiagnosticViewModels.OfType<FuelInjectorViewModel>().Skip(i).Take(1).ForEach(x => x.Visibility = Visibility.Collapsed);
                     }
                 }               
         }
@@ -684,7 +683,7 @@ namespace Aura.Diagnostic.ViewModels
                             if (DiagnosticIsLoaded)
                             {
                                 viewModeType = "DiagnosticViewModel";
-                                DiagnosticWidgets = diagnosticWidgets;
+                                DiagnosticWidgets = diagnosticWidgets ?? WidgetSettings;
                             }
 
                             var collection = new ThreadSafeObservableCollection<WidgetSetting>();
@@ -766,7 +765,7 @@ namespace Aura.Diagnostic.ViewModels
                                 AutoCalibrationWidgets = WidgetSettings;
                             }
                             if (DiagnosticIsLoaded)
-                                DiagnosticWidgets = diagnosticWidgets;
+                                DiagnosticWidgets = diagnosticWidgets ?? WidgetSettings;
                         }
                         catch { }
 

@@ -57,7 +57,7 @@ namespace Aura.Diagnostic.ViewModels
 			{
 				// Once a chart series is attached, its state decides the value and the stored
 				// field is only used before that.
-				return FastLineSeries != null ? FastLineSeries.IsVisible : _isEnabled;
+				return FastLineSeries != null ? FastLineSeries.IsSeriesVisible : _isEnabled;
 			}
 			set
 			{

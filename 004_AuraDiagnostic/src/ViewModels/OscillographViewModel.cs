@@ -439,24 +439,24 @@ namespace Aura.Diagnostic.ViewModels
                 {
                     if (!sensor.IsVisible)
                     {
-                        lineGraph.FastLineSeries.Visibility = Visibility.Collapsed;
+                        lineGraph.FastLineSeries.IsSeriesVisible = false;
                     }
                 }
                 else if (sensor is FuelInjectorViewModel)
                 {
                     if (!sensor.IsVisible)
                     {
-                        lineGraph.FastLineSeries.Visibility = Visibility.Collapsed;
+                        lineGraph.FastLineSeries.IsSeriesVisible = false;
                     }
                 }
             }
 
             // _lineGraphs is replaced with a new collection sorted by SortId, while _lineModels
-            // keeps the order in which items were added. Any binding taken to LineGraphs before
-            // this call still points at the old instance.
+            // keeps the order in which items were added.
             var lineGraphsClones = _lineGraphs.ToList();
             lineGraphsClones.Sort((s1, s2) => s1.SortId.CompareTo(s2.SortId));
             _lineGraphs = new ObservableCollection<LineGraphViewModel>(lineGraphsClones);
+            OnPropertyChanged(() => LineGraphs);
         }
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace Aura.Diagnostic.ViewModels
 
                     foreach (var sensorViewModel in sensorViewModels)
                     {
-                        _lineGraphs.FirstOrDefault(x => x.Parameter.Id == sensorViewModel.Id);
+                        _lineGraphs.FirstOrDefault(x => x.Parameter.Id == sensorViewModel.Id)?.AddValue((double)sensorViewModel.Value, timeSpent.TotalSeconds);
                     }
 
                     // Values are written in _lineGraphs order, the same order used for the Comment
@@ -830,7 +830,6 @@ namespace Aura.Diagnostic.ViewModels
             try
             {
                 ClearView(true);
-                _eventAggregator.GetEvent<DiagnosticPointEvent>().Subscribe(DataReceived, true);
             }
             catch (Exception ex)
             {

@@ -569,7 +569,6 @@ namespace Aura.Diagnostic.Views
                             // plotted and logged as line values; the rest of the batch is ignored.
                             if (item != null)
                             {
-                                (item.ItemsSource as Collection<DataPoint>).Add(new DataPoint(totalSeconds, (double)sensorViewModel.Value));
                                 LineGraphViewModel line = _viewModel.LineGraphs.FirstOrDefault(x => x.Parameter.Id == sensorViewModel.Id);
                                 if (line != null)
                                 {
@@ -650,7 +649,7 @@ namespace Aura.Diagnostic.Views
                         if (item != null)
                         {
                             var yAxis = item.YAxis as NumericalAxis;
-                            (item.ItemsSource as Collection<DataPoint>).Add(new DataPoint(-1, (double)yAxis.Minimum.Value));
+                            (item.ItemsSource as Collection<DataPoint>).Add(new DataPoint(-1, yAxis?.Minimum ?? 0));
                         }
                     }
                 }
