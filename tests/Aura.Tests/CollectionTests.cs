@@ -31,7 +31,8 @@ namespace Aura.Tests
             {
                 listener = new DispatcherListener();
                 collection.CollectionChanged += listener.OnChanged;
-                ready.Set();
+                // Set from the running loop: Mono's dispatcher takes calls from other threads only then.
+                Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Send, new System.Action(ready.Set));
                 Dispatcher.Run();
             });
             uiThread.Start();

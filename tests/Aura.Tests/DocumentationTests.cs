@@ -15,9 +15,9 @@ namespace Aura.Tests
             var language = CustomSettings.GetValue<string>("current_language", null);
             using (var db = new SQLiteConnection(Databases.ReferencePath))
             {
-                db.Execute("DELETE FROM Document WHERE Id >= 100");
-                db.Insert(new Document { Id = 100, Order = 5, Title = "Current", Type = 1, Language = language });
-                db.Insert(new Document { Id = 101, Order = 6, Title = "Other", Type = 1, Language = "XX" });
+                db.Execute("DELETE FROM Document WHERE Title IN ('Current', 'Other')");
+                db.Insert(new Document { Order = 5, Title = "Current", Type = 1, Language = language });
+                db.Insert(new Document { Order = 6, Title = "Other", Type = 1, Language = "XX" });
             }
 
             var documents = DocumentationService.GetDocuments().ToList();
