@@ -9,6 +9,12 @@
 --   DataType      Aura.Comm.Models.Commands.DataType        per command: first function version / last one
 --   Translation   (read by TranslationResource)             empty: a key without text shows the key
 --   Document      Aura.Documentation.Models.Document        documentation screen: documents, links, FAQ
+--   GasInjector, MapTable, MapTableColumns, MapTableRows, CorrectionTable (Aura.Core.Models)
+--                 the injector catalogue with its maps and temperature corrections
+--   GasType, EngineType, ExtraImpulsType, ExtraInfluenceType, InjectionTypes, ConditionDelayTime,
+--   DelayTimesAfterReductor, FuelOverlapCounter, GasLevelSensorType, SignalWireType,
+--   RpmDivisorType, MapType, RpmSensitivityTable (Aura.Core.Models)
+--                 the choices of the configuration and sensors steps (ParameterTypeService)
 --
 -- EcuParameter: a reply to command C is a payload laid out by the rows of C, each value at
 -- "Index" with Size bytes (1, 2 or 4), big-endian (EcuResponse.GetValue). Writes (SetParameters)
@@ -146,8 +152,8 @@ INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES
 -- The rest are grouped by block: 0x05 81, 0x07 91-98, 0x08 26-44, 0x09 45-64, 0x0A 65-77,
 -- 0x0F 101-132, 0x10 141-172, 0x12 181-182, 0x18 191, 0x1C 195, 0x1E 197, 0x19 201-216,
 -- 0x1A 221-236, 0x1F 241-256, 0x20 261-276, 0x22 281-295, 0x23 301-307, 0xC3 311-318,
--- 0xF3 321-335, 0xF4 341-355, 0xF5 361-375, paged 0x1B 1001-1256, 0x13 2001-2256,
--- 0x14 3001-3256, 0x21 4001-4256. Keys repeat only across commands (0x03/0xC3 live keys, the
+-- 0xF3 321-335, 0xF4 341-355, 0xF5 361-375, 0xF7 381-391, paged 0x1B 1001-1256, 0x13 2001-2256,
+-- 0x14 3001-3256, 0x21 4001-4256. Keys repeat only across commands (0x03/0xC3/0xF7 live keys, the
 -- error keys of 0xF3/0xF4/0xF5); EcuParametersService[key] returns the lowest Id.
 -- ---------------------------------------------------------------------------------------------
 
@@ -272,14 +278,16 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- 004 OscillographViewModel (lambda_type, command 10). Gas levels are volts (thousandths).
 -- rpm_sensitivity is OldByte / 10 and defaults to 0x07 / 0.7, RPM_Sensitivity2 the NewByte,
 -- default 0x01 (SensorsStepViewModel fallbacks); RPM_Sensitivity2 exists from function version 5.
+-- The gas levels and the sensor bits default to those of level sensor type 0 (GasLevelSensorType),
+-- so the levels fall from HH to LL as SensorsViewModelValidator wants before a write.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (65, 0x0A, 0 , 1, 'level_sensor_type'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.level_sensor_type'     , 0, NULL, 'N0', NULL, 0),
-  (66, 0x0A, 1 , 2, 'gas_level_hh'          , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_hh'          , 0, NULL, 'N2', NULL, 0),
-  (67, 0x0A, 3 , 2, 'gas_level_hm'          , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_hm'          , 0, NULL, 'N2', NULL, 0),
-  (68, 0x0A, 5 , 2, 'gas_level_mm'          , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_mm'          , 0, NULL, 'N2', NULL, 0),
-  (69, 0x0A, 7 , 2, 'gas_level_ml'          , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ml'          , 0, NULL, 'N2', NULL, 0),
-  (70, 0x0A, 9 , 2, 'gas_level_ll'          , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ll'          , 0, NULL, 'N2', NULL, 0),
-  (71, 0x0A, 11, 1, 'gas_level_sensor_param', 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_sensor_param', 0, NULL, 'N0', NULL, 0),
+  (66, 0x0A, 1 , 2, 'gas_level_hh'          , 2900, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_hh'          , 0, NULL, 'N2', NULL, 0),
+  (67, 0x0A, 3 , 2, 'gas_level_hm'          , 2400, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_hm'          , 0, NULL, 'N2', NULL, 0),
+  (68, 0x0A, 5 , 2, 'gas_level_mm'          , 1900, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_mm'          , 0, NULL, 'N2', NULL, 0),
+  (69, 0x0A, 7 , 2, 'gas_level_ml'          , 1400, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ml'          , 0, NULL, 'N2', NULL, 0),
+  (70, 0x0A, 9 , 2, 'gas_level_ll'          , 900 , 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ll'          , 0, NULL, 'N2', NULL, 0),
+  (71, 0x0A, 11, 1, 'gas_level_sensor_param', 1, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_sensor_param', 0, NULL, 'N0', NULL, 0),
   (72, 0x0A, 12, 1, 'signal_wire'           , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.signal_wire'           , 0, NULL, 'N0', NULL, 0),
   (73, 0x0A, 13, 1, 'rpm_sensitivity'       , 7, 10  , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.rpm_sensitivity'       , 0, NULL, 'N1', NULL, 0),
   (74, 0x0A, 14, 1, 'rpm_divisor'           , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.rpm_divisor'           , 0, NULL, 'N0', NULL, 0),
@@ -823,5 +831,602 @@ INSERT INTO "OscWidgetsInfo" (Id, "Key", Hex, Title, SortId) VALUES
 INSERT INTO "LambdaType" (Id, Value, OscValue, Title, SortId, IsActive) VALUES
 (0, 0, 1, '0-1 V', 1, 1),
 (1, 1, 5, '0-5 V', 2, 1);
+
+-- ---------------------------------------------------------------------------------------------
+-- Configuration and sensors steps (006 ConfigurationViewModel, SensorsStepViewModel through
+-- ParameterTypeService; also ReportPageModel, EcuChangesViewModel, CorrectionViewModel,
+-- AdaptationViewModel, DriverProfileService and 002 EcuControlService.GetInjectorModel):
+--   GasInjector        the injector catalogue; valve_type (0x08) is its Id. Choosing a type writes
+--                      its fields to 0x08, its map (MapTableId) to 0x19/0x1A/0x1B and its
+--                      temperature correction (CorrectionTableId) to 0x0F.
+--   MapTable           16 x 16 map cells: CellN -> parameter map{41 + N} (0x1B), -50..50 %.
+--   MapTableColumns    column headers of a map (MapTableId): ColN -> mapN (0x19), raw (7 = 700 rpm).
+--   MapTableRows       row headers of a map (MapTableId): RowN -> map{16 + N} (0x1A), raw (10 = 1.0 ms).
+--   CorrectionTable    Id 1: the temperature axis (Temp1..16 of 0x0F, degrees C) shared by every
+--                      injector; the others: an injector's corrections in % (Tempcorr1..16).
+--   GasType, EngineType, MapType, RpmDivisorType, SignalWireType, GasLevelSensorType: the choices
+--                      of gas_type, engine_type (0x08), map_type, rpm_divisor, signal_wire,
+--                      level_sensor_type (0x0A). The code matches them on Id in one place and on
+--                      Value in another, so Id = Value; the default of each (0) has its row.
+--   ExtraImpulsType, ExtraInfluenceType, ConditionDelayTime, DelayTimesAfterReductor,
+--   FuelOverlapCounter: the choices of extra_impuls, extra_influence (0x08), condition_delay_time,
+--                      delaytimeafterreducer, fueloverlap (0x09), matched on Value; the row with
+--                      Id 1 is "off" and its Title a translation key (ToString translates it).
+--   InjectionTypes     injection types (Title a translation key).
+--   RpmSensitivityTable rpm_sensitivity choices: OldByte is rpm_sensitivity (Value x 10), NewByte
+--                      RPM_Sensitivity2 (function version 5); rows without FwVersion are offered to
+--                      every unit. OldByte 7 / NewByte 1 (0.7) is the code's fallback and default.
+-- ---------------------------------------------------------------------------------------------
+CREATE TABLE "GasInjector" (
+"Id" integer primary key autoincrement not null ,
+"Title" varchar ,
+"Image" varchar ,
+"MinImpuls" integer ,
+"MaxImpuls" integer ,
+"StartImpuls" float ,
+"Freq" integer ,
+"Duty" integer ,
+"StaticFlowSlpm" float ,
+"StaticFlowSlope" float ,
+"CorrectionTableId" integer ,
+"MapTableId" integer ,
+"JetCoefficientMin" integer ,
+"JetCoefficientMax" integer ,
+"TankSize" integer ,
+"InjectorSlope" float ,
+"SortId" integer ,
+"ValveVersion" integer ,
+"VoltageLevel" integer ,
+"VoltageInfluence" float ,
+"VoltageInfluenceMin" float ,
+"VoltageInfluenceMax" float ,
+"IsActive" integer ,
+"IsVisible" integer );
+CREATE INDEX "GasInjector_CorrectionTableId" on "GasInjector"("CorrectionTableId");
+CREATE INDEX "GasInjector_MapTableId" on "GasInjector"("MapTableId");
+
+CREATE TABLE "CorrectionTable" (
+"Id" integer primary key autoincrement not null ,
+"Col1" integer ,
+"Col2" integer ,
+"Col3" integer ,
+"Col4" integer ,
+"Col5" integer ,
+"Col6" integer ,
+"Col7" integer ,
+"Col8" integer ,
+"Col9" integer ,
+"Col10" integer ,
+"Col11" integer ,
+"Col12" integer ,
+"Col13" integer ,
+"Col14" integer ,
+"Col15" integer ,
+"Col16" integer );
+
+CREATE TABLE "MapTable" (
+"Id" integer primary key autoincrement not null ,
+"Cell1" integer ,
+"Cell2" integer ,
+"Cell3" integer ,
+"Cell4" integer ,
+"Cell5" integer ,
+"Cell6" integer ,
+"Cell7" integer ,
+"Cell8" integer ,
+"Cell9" integer ,
+"Cell10" integer ,
+"Cell11" integer ,
+"Cell12" integer ,
+"Cell13" integer ,
+"Cell14" integer ,
+"Cell15" integer ,
+"Cell16" integer ,
+"Cell17" integer ,
+"Cell18" integer ,
+"Cell19" integer ,
+"Cell20" integer ,
+"Cell21" integer ,
+"Cell22" integer ,
+"Cell23" integer ,
+"Cell24" integer ,
+"Cell25" integer ,
+"Cell26" integer ,
+"Cell27" integer ,
+"Cell28" integer ,
+"Cell29" integer ,
+"Cell30" integer ,
+"Cell31" integer ,
+"Cell32" integer ,
+"Cell33" integer ,
+"Cell34" integer ,
+"Cell35" integer ,
+"Cell36" integer ,
+"Cell37" integer ,
+"Cell38" integer ,
+"Cell39" integer ,
+"Cell40" integer ,
+"Cell41" integer ,
+"Cell42" integer ,
+"Cell43" integer ,
+"Cell44" integer ,
+"Cell45" integer ,
+"Cell46" integer ,
+"Cell47" integer ,
+"Cell48" integer ,
+"Cell49" integer ,
+"Cell50" integer ,
+"Cell51" integer ,
+"Cell52" integer ,
+"Cell53" integer ,
+"Cell54" integer ,
+"Cell55" integer ,
+"Cell56" integer ,
+"Cell57" integer ,
+"Cell58" integer ,
+"Cell59" integer ,
+"Cell60" integer ,
+"Cell61" integer ,
+"Cell62" integer ,
+"Cell63" integer ,
+"Cell64" integer ,
+"Cell65" integer ,
+"Cell66" integer ,
+"Cell67" integer ,
+"Cell68" integer ,
+"Cell69" integer ,
+"Cell70" integer ,
+"Cell71" integer ,
+"Cell72" integer ,
+"Cell73" integer ,
+"Cell74" integer ,
+"Cell75" integer ,
+"Cell76" integer ,
+"Cell77" integer ,
+"Cell78" integer ,
+"Cell79" integer ,
+"Cell80" integer ,
+"Cell81" integer ,
+"Cell82" integer ,
+"Cell83" integer ,
+"Cell84" integer ,
+"Cell85" integer ,
+"Cell86" integer ,
+"Cell87" integer ,
+"Cell88" integer ,
+"Cell89" integer ,
+"Cell90" integer ,
+"Cell91" integer ,
+"Cell92" integer ,
+"Cell93" integer ,
+"Cell94" integer ,
+"Cell95" integer ,
+"Cell96" integer ,
+"Cell97" integer ,
+"Cell98" integer ,
+"Cell99" integer ,
+"Cell100" integer ,
+"Cell101" integer ,
+"Cell102" integer ,
+"Cell103" integer ,
+"Cell104" integer ,
+"Cell105" integer ,
+"Cell106" integer ,
+"Cell107" integer ,
+"Cell108" integer ,
+"Cell109" integer ,
+"Cell110" integer ,
+"Cell111" integer ,
+"Cell112" integer ,
+"Cell113" integer ,
+"Cell114" integer ,
+"Cell115" integer ,
+"Cell116" integer ,
+"Cell117" integer ,
+"Cell118" integer ,
+"Cell119" integer ,
+"Cell120" integer ,
+"Cell121" integer ,
+"Cell122" integer ,
+"Cell123" integer ,
+"Cell124" integer ,
+"Cell125" integer ,
+"Cell126" integer ,
+"Cell127" integer ,
+"Cell128" integer ,
+"Cell129" integer ,
+"Cell130" integer ,
+"Cell131" integer ,
+"Cell132" integer ,
+"Cell133" integer ,
+"Cell134" integer ,
+"Cell135" integer ,
+"Cell136" integer ,
+"Cell137" integer ,
+"Cell138" integer ,
+"Cell139" integer ,
+"Cell140" integer ,
+"Cell141" integer ,
+"Cell142" integer ,
+"Cell143" integer ,
+"Cell144" integer ,
+"Cell145" integer ,
+"Cell146" integer ,
+"Cell147" integer ,
+"Cell148" integer ,
+"Cell149" integer ,
+"Cell150" integer ,
+"Cell151" integer ,
+"Cell152" integer ,
+"Cell153" integer ,
+"Cell154" integer ,
+"Cell155" integer ,
+"Cell156" integer ,
+"Cell157" integer ,
+"Cell158" integer ,
+"Cell159" integer ,
+"Cell160" integer ,
+"Cell161" integer ,
+"Cell162" integer ,
+"Cell163" integer ,
+"Cell164" integer ,
+"Cell165" integer ,
+"Cell166" integer ,
+"Cell167" integer ,
+"Cell168" integer ,
+"Cell169" integer ,
+"Cell170" integer ,
+"Cell171" integer ,
+"Cell172" integer ,
+"Cell173" integer ,
+"Cell174" integer ,
+"Cell175" integer ,
+"Cell176" integer ,
+"Cell177" integer ,
+"Cell178" integer ,
+"Cell179" integer ,
+"Cell180" integer ,
+"Cell181" integer ,
+"Cell182" integer ,
+"Cell183" integer ,
+"Cell184" integer ,
+"Cell185" integer ,
+"Cell186" integer ,
+"Cell187" integer ,
+"Cell188" integer ,
+"Cell189" integer ,
+"Cell190" integer ,
+"Cell191" integer ,
+"Cell192" integer ,
+"Cell193" integer ,
+"Cell194" integer ,
+"Cell195" integer ,
+"Cell196" integer ,
+"Cell197" integer ,
+"Cell198" integer ,
+"Cell199" integer ,
+"Cell200" integer ,
+"Cell201" integer ,
+"Cell202" integer ,
+"Cell203" integer ,
+"Cell204" integer ,
+"Cell205" integer ,
+"Cell206" integer ,
+"Cell207" integer ,
+"Cell208" integer ,
+"Cell209" integer ,
+"Cell210" integer ,
+"Cell211" integer ,
+"Cell212" integer ,
+"Cell213" integer ,
+"Cell214" integer ,
+"Cell215" integer ,
+"Cell216" integer ,
+"Cell217" integer ,
+"Cell218" integer ,
+"Cell219" integer ,
+"Cell220" integer ,
+"Cell221" integer ,
+"Cell222" integer ,
+"Cell223" integer ,
+"Cell224" integer ,
+"Cell225" integer ,
+"Cell226" integer ,
+"Cell227" integer ,
+"Cell228" integer ,
+"Cell229" integer ,
+"Cell230" integer ,
+"Cell231" integer ,
+"Cell232" integer ,
+"Cell233" integer ,
+"Cell234" integer ,
+"Cell235" integer ,
+"Cell236" integer ,
+"Cell237" integer ,
+"Cell238" integer ,
+"Cell239" integer ,
+"Cell240" integer ,
+"Cell241" integer ,
+"Cell242" integer ,
+"Cell243" integer ,
+"Cell244" integer ,
+"Cell245" integer ,
+"Cell246" integer ,
+"Cell247" integer ,
+"Cell248" integer ,
+"Cell249" integer ,
+"Cell250" integer ,
+"Cell251" integer ,
+"Cell252" integer ,
+"Cell253" integer ,
+"Cell254" integer ,
+"Cell255" integer ,
+"Cell256" integer );
+
+CREATE TABLE "MapTableColumns" (
+"Id" integer primary key autoincrement not null ,
+"MapTableId" integer ,
+"Col1" integer ,
+"Col2" integer ,
+"Col3" integer ,
+"Col4" integer ,
+"Col5" integer ,
+"Col6" integer ,
+"Col7" integer ,
+"Col8" integer ,
+"Col9" integer ,
+"Col10" integer ,
+"Col11" integer ,
+"Col12" integer ,
+"Col13" integer ,
+"Col14" integer ,
+"Col15" integer ,
+"Col16" integer );
+CREATE INDEX "MapTableColumns_MapTableId" on "MapTableColumns"("MapTableId");
+
+CREATE TABLE "MapTableRows" (
+"Id" integer primary key autoincrement not null ,
+"MapTableId" integer ,
+"Row1" integer ,
+"Row2" integer ,
+"Row3" integer ,
+"Row4" integer ,
+"Row5" integer ,
+"Row6" integer ,
+"Row7" integer ,
+"Row8" integer ,
+"Row9" integer ,
+"Row10" integer ,
+"Row11" integer ,
+"Row12" integer ,
+"Row13" integer ,
+"Row14" integer ,
+"Row15" integer ,
+"Row16" integer );
+CREATE INDEX "MapTableRows_MapTableId" on "MapTableRows"("MapTableId");
+
+CREATE TABLE "GasType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "EngineType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "ExtraImpulsType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "ExtraInfluenceType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "InjectionTypes" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer ,
+"IsExpert" integer ,
+"IsVisible" integer );
+
+CREATE TABLE "ConditionDelayTime" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "DelayTimesAfterReductor" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "FuelOverlapCounter" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "GasLevelSensorType" (
+"Id" integer primary key autoincrement not null ,
+"ValueHH" integer ,
+"ValueHM" integer ,
+"ValueMM" integer ,
+"ValueML" integer ,
+"ValueLL" integer ,
+"Sensor_param" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "SignalWireType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "RpmDivisorType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "MapType" (
+"Id" integer primary key autoincrement not null ,
+"Value" integer ,
+"Title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "RpmSensitivityTable" (
+"Id" integer primary key autoincrement not null ,
+"Value" float ,
+"OldByte" integer ,
+"NewByte" integer ,
+"FwVersion" integer ,
+"IsActive" integer );
+
+-- Two injector types. MinImpuls is valve_min_impuls_time raw (0.1 ms), StartImpuls us, Freq Hz,
+-- Duty %; StaticFlowSlpm, StaticFlowSlope, InjectorSlope and VoltageInfluence are written times
+-- the parameter's Divider (100). TankSize: seconds for a 45 l tank (the reference-time tooltip).
+INSERT INTO "GasInjector" (Id, Title, Image, MinImpuls, MaxImpuls, StartImpuls, Freq, Duty, StaticFlowSlpm, StaticFlowSlope, CorrectionTableId, MapTableId, JetCoefficientMin, JetCoefficientMax, TankSize, InjectorSlope, SortId, ValveVersion, VoltageLevel, VoltageInfluence, VoltageInfluenceMin, VoltageInfluenceMax, IsActive, IsVisible) VALUES
+  (1, 'Injector A, 2 Ohm', NULL, 25, 30, 1500, 2000, 50, 120, 1.5, 2, 1, 80, 120, 10800, 1.2, 1, 1, 12, 1.0, 0.1, 3.5, 1, 1),
+  (2, 'Injector B, 3 Ohm', NULL, 30, 30, 1800, 2000, 40, 150, 1.8, 3, 2, 90, 130, 10800, 1.5, 2, 1, 12, 1.2, 0.1, 3.5, 1, 1);
+
+INSERT INTO "CorrectionTable" (Id, Col1, Col2, Col3, Col4, Col5, Col6, Col7, Col8, Col9, Col10, Col11, Col12, Col13, Col14, Col15, Col16) VALUES
+  (1, 0  , 8 , 16, 24, 32, 40, 48, 56, 64, 72, 80, 88, 96, 104, 112, 120),
+  (2, -5 , -4, -3, -2, -1, 0 , 1 , 2 , 3 , 4 , 5 , 6 , 7 , 8  , 9  , 10 ),
+  (3, -10, -8, -6, -4, -2, 0 , 2 , 4 , 6 , 8 , 10, 12, 14, 16 , 18 , 20 );
+
+-- Map 1: no correction; map 2: +5 % in every cell.
+INSERT INTO "MapTable" (Id, Cell1, Cell2, Cell3, Cell4, Cell5, Cell6, Cell7, Cell8, Cell9, Cell10, Cell11, Cell12, Cell13, Cell14, Cell15, Cell16, Cell17, Cell18, Cell19, Cell20, Cell21, Cell22, Cell23, Cell24, Cell25, Cell26, Cell27, Cell28, Cell29, Cell30, Cell31, Cell32, Cell33, Cell34, Cell35, Cell36, Cell37, Cell38, Cell39, Cell40, Cell41, Cell42, Cell43, Cell44, Cell45, Cell46, Cell47, Cell48, Cell49, Cell50, Cell51, Cell52, Cell53, Cell54, Cell55, Cell56, Cell57, Cell58, Cell59, Cell60, Cell61, Cell62, Cell63, Cell64, Cell65, Cell66, Cell67, Cell68, Cell69, Cell70, Cell71, Cell72, Cell73, Cell74, Cell75, Cell76, Cell77, Cell78, Cell79, Cell80, Cell81, Cell82, Cell83, Cell84, Cell85, Cell86, Cell87, Cell88, Cell89, Cell90, Cell91, Cell92, Cell93, Cell94, Cell95, Cell96, Cell97, Cell98, Cell99, Cell100, Cell101, Cell102, Cell103, Cell104, Cell105, Cell106, Cell107, Cell108, Cell109, Cell110, Cell111, Cell112, Cell113, Cell114, Cell115, Cell116, Cell117, Cell118, Cell119, Cell120, Cell121, Cell122, Cell123, Cell124, Cell125, Cell126, Cell127, Cell128, Cell129, Cell130, Cell131, Cell132, Cell133, Cell134, Cell135, Cell136, Cell137, Cell138, Cell139, Cell140, Cell141, Cell142, Cell143, Cell144, Cell145, Cell146, Cell147, Cell148, Cell149, Cell150, Cell151, Cell152, Cell153, Cell154, Cell155, Cell156, Cell157, Cell158, Cell159, Cell160, Cell161, Cell162, Cell163, Cell164, Cell165, Cell166, Cell167, Cell168, Cell169, Cell170, Cell171, Cell172, Cell173, Cell174, Cell175, Cell176, Cell177, Cell178, Cell179, Cell180, Cell181, Cell182, Cell183, Cell184, Cell185, Cell186, Cell187, Cell188, Cell189, Cell190, Cell191, Cell192, Cell193, Cell194, Cell195, Cell196, Cell197, Cell198, Cell199, Cell200, Cell201, Cell202, Cell203, Cell204, Cell205, Cell206, Cell207, Cell208, Cell209, Cell210, Cell211, Cell212, Cell213, Cell214, Cell215, Cell216, Cell217, Cell218, Cell219, Cell220, Cell221, Cell222, Cell223, Cell224, Cell225, Cell226, Cell227, Cell228, Cell229, Cell230, Cell231, Cell232, Cell233, Cell234, Cell235, Cell236, Cell237, Cell238, Cell239, Cell240, Cell241, Cell242, Cell243, Cell244, Cell245, Cell246, Cell247, Cell248, Cell249, Cell250, Cell251, Cell252, Cell253, Cell254, Cell255, Cell256) VALUES
+  (1,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+   0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
+  (2,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5,
+   5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5);
+
+INSERT INTO "MapTableColumns" (Id, MapTableId, Col1, Col2, Col3, Col4, Col5, Col6, Col7, Col8, Col9, Col10, Col11, Col12, Col13, Col14, Col15, Col16) VALUES
+  (1, 1, 7, 9 , 12, 15, 16, 17, 18, 19, 20, 21, 22, 25, 28, 30, 31, 35),
+  (2, 2, 8, 10, 13, 16, 18, 20, 22, 24, 26, 28, 30, 33, 36, 40, 45, 50);
+
+INSERT INTO "MapTableRows" (Id, MapTableId, Row1, Row2, Row3, Row4, Row5, Row6, Row7, Row8, Row9, Row10, Row11, Row12, Row13, Row14, Row15, Row16) VALUES
+  (1, 1, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 110, 120, 130, 140, 150, 160),
+  (2, 2, 10, 20, 30, 40, 50, 60, 70, 80, 90, 100, 120, 140, 160, 180, 200, 220);
+
+-- gas_type 0 is LPG (the code gives it 1.0 bar reducer pressure), 1 CNG (1.8 bar); engine_type 1 is
+-- the turbocharged engine (AdaptationViewModel spaces its row headers wider).
+INSERT INTO "GasType" (Id, Value, Title, SortId, IsActive) VALUES
+  (0, 0, 'LPG', 1, 1), (1, 1, 'CNG', 2, 1);
+
+INSERT INTO "EngineType" (Id, Value, Title, SortId, IsActive) VALUES
+  (0, 0, 'Naturally aspirated', 1, 1), (1, 1, 'Turbocharged', 2, 1);
+
+INSERT INTO "ExtraImpulsType" (Id, Value, Title, SortId, IsActive) VALUES
+  (1, 0, 'label.setoff', 1, 1), (2, 1, '1', 2, 1), (3, 2, '2', 3, 1), (4, 3, '3', 4, 1);
+
+INSERT INTO "ExtraInfluenceType" (Id, Value, Title, SortId, IsActive) VALUES
+  (1, 0, 'label.setoff', 1, 1), (2, 10, '10 %', 2, 1), (3, 20, '20 %', 3, 1), (4, 30, '30 %', 4, 1);
+
+INSERT INTO "InjectionTypes" (Id, Value, Title, SortId, IsActive, IsExpert, IsVisible) VALUES
+  (1, 0, 'label.sequential', 1, 1, 0, 1), (2, 1, 'label.fullgroup', 2, 1, 0, 1);
+
+INSERT INTO "ConditionDelayTime" (Id, Value, Title, SortId, IsActive) VALUES
+  (1, 0, 'label.setoff', 1, 1), (2, 5, '5 s', 2, 1), (3, 10, '10 s', 3, 1), (4, 20, '20 s', 4, 1), (5, 30, '30 s', 5, 1);
+
+INSERT INTO "DelayTimesAfterReductor" (Id, Value, Title, SortId, IsActive) VALUES
+  (1, 0, 'label.setoff', 1, 1), (2, 1, '1 s', 2, 1), (3, 2, '2 s', 3, 1), (4, 3, '3 s', 4, 1), (5, 5, '5 s', 5, 1);
+
+INSERT INTO "FuelOverlapCounter" (Id, Value, Title, SortId, IsActive) VALUES
+  (1, 0, 'label.setoff', 1, 1), (2, 1, '1', 2, 1), (3, 2, '2', 3, 1), (4, 3, '3', 4, 1), (5, 4, '4', 5, 1);
+
+-- Levels in mV, falling from HH to LL (SensorsViewModelValidator). The steps decide by the title:
+-- "reserve" lets the levels and the reverse/low-ohm bits be edited, "software" reads the tank
+-- times (ReportPageModel takes Id 5 for it). Sensor_param 1: not low-ohm, not reverse.
+INSERT INTO "GasLevelSensorType" (Id, ValueHH, ValueHM, ValueMM, ValueML, ValueLL, Sensor_param, Title, SortId, IsActive) VALUES
+  (0, 2900, 2400, 1900, 1400, 900, 1, 'Resistive sensor', 1, 1),
+  (1, 2900, 2400, 1900, 1400, 900, 1, 'Reserve sensor', 2, 1),
+  (5, 2900, 2400, 1900, 1400, 900, 1, 'Software sensor', 3, 1);
+
+-- signal_wire 1 is the one the automatic sensitivity search is offered for.
+INSERT INTO "SignalWireType" (Id, Value, Title, SortId, IsActive) VALUES
+  (0, 0, 'label.signalwire0', 1, 1), (1, 1, 'label.signalwire1', 2, 1);
+
+INSERT INTO "RpmDivisorType" (Id, Value, Title, SortId, IsActive) VALUES
+  (0, 0, '1', 1, 1), (1, 1, '2', 2, 1), (2, 2, '3', 3, 1), (3, 3, '4', 4, 1);
+
+INSERT INTO "MapType" (Id, Value, Title, SortId, IsActive) VALUES
+  (0, 0, 'Built-in', 1, 1), (1, 1, 'External', 2, 1);
+
+-- 0.1 .. 2.0 for every unit, 2.5 and 3.0 from function version 5.
+INSERT INTO "RpmSensitivityTable" (Id, Value, OldByte, NewByte, FwVersion, IsActive)
+WITH RECURSIVE step(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM step WHERE n < 20)
+SELECT n, n / 10.0, n, 1, NULL, 1 FROM step;
+INSERT INTO "RpmSensitivityTable" (Id, Value, OldByte, NewByte, FwVersion, IsActive) VALUES
+  (21, 2.5, 25, 1, 5, 1), (22, 3.0, 30, 1, 5, 1);
+
+-- 0xF7 FreezeFrame: the live values kept when an error was raised, read with payload [error code]
+-- by 006 DiagnosticErrorStepViewModel (EcuControlService.GetFrameParameters); a 2-byte reply means
+-- no frame. EcuResponse.GetValue reads 0xF7 unsigned except the 2-byte values at 0x0B, 0x0D and
+-- 0x0F: the two temperatures and the voltage correction (0x18). Keys and scaling as the live rows.
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
+  (381, 0xF7, 0 , 1, 'error_code', 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.code'    , 0, NULL, 'N0', NULL, 0),
+  (382, 0xF7, 1 , 2, 'rpm'       , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
+  (383, 0xF7, 3 , 2, 'presscol'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
+  (384, 0xF7, 5 , 2, 'pressvap'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
+  (385, 0xF7, 7 , 2, 'volt'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.volt'    , 0, NULL, 'N2', NULL, 0),
+  (386, 0xF7, 9 , 2, 'lambda'    , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lambda'  , 0, NULL, 'N2', NULL, 0),
+  (387, 0xF7, 11, 2, 'tempgas'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0),
+  (388, 0xF7, 13, 2, 'tempvap'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempvap' , 0, NULL, 'N0', NULL, 0),
+  (389, 0xF7, 15, 2, 'voltage'   , 0, 10  , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.voltage' , 0, NULL, 'N1', NULL, 0),
+  (390, 0xF7, 17, 2, 'gas1'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gas1'    , 0, NULL, 'N2', NULL, 0),
+  (391, 0xF7, 19, 2, 'fuel1'     , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.fuel1'   , 0, NULL, 'N2', NULL, 0);
 
 COMMIT;

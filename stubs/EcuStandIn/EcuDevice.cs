@@ -45,6 +45,7 @@ namespace EcuStandIn
         private readonly byte[] _uniqueId = { 0x53, 0x54, 0x59, 0x58, 0x00, 0x01, 0x23, 0x45 };
         private readonly byte[] _vehicleInfo = new byte[18];
         private readonly SortedDictionary<byte, byte> _activeErrors = new SortedDictionary<byte, byte>();
+        private readonly Dictionary<byte, byte[]> _freezeFrames = new Dictionary<byte, byte[]>();
 
         private byte _currentMode;
         private byte _setMode;
@@ -158,12 +159,14 @@ namespace EcuStandIn
                 case 0xC2:
                     return CalibrationStatus(payload);
                 case 0xF1:
-                    return ReadOrClear(command, payload, ActiveErrorCodes, () => _activeErrors.Clear());
+                    return ReadOrClear(command, payload, ActiveErrorCodes, ClearErrors);
                 case 0xF3:
-                    return ReadOrClear(command, payload, ErrorStatuses, () => _activeErrors.Clear());
+                    return ReadOrClear(command, payload, ErrorStatuses, ClearErrors);
                 case 0xF4:
                 case 0xF5:
                     return ReadOrClear(command, payload, () => ImageOf(command), () => _table.Block(command)?.Reset());
+                case 0xF7:
+                    return FreezeFrame(payload);
                 case WarningType:
                     return payload.Length == 0 ? Reply(command, (byte)(_warnings >> 8), (byte)_warnings) : Fault(UnknownDataLength);
                 case 0xFA:
@@ -234,9 +237,9 @@ namespace EcuStandIn
             _correctionControl = correctionRow != null ? (byte)correctionRow.Value : (byte)0;
             _serviceSeconds = 0;
             _serviceOnGas = false;
-            _activeErrors.Clear();
-            RaiseError(0x0A, 0x03); // lowvoltage, warning
+            ClearErrors();
             Restart();
+            RaiseError(0x0A, 0x03); // lowvoltage, warning
         }
 
         /// <summary>
@@ -524,6 +527,10 @@ namespace EcuStandIn
             return _table.Block(command)?.Image;
         }
 
+        /// <summary>
+        /// An error becomes active with its status, its counter (0xF4) counts it, and its freeze
+        /// frame (0xF7) keeps the live values of this moment.
+        /// </summary>
         private void RaiseError(byte code, byte status)
         {
             _activeErrors[code] = status;
@@ -533,6 +540,47 @@ namespace EcuStandIn
             {
                 counters.Set(row, Math.Min(counters.Get(row) + 1, 255));
             }
+
+            var frame = _table.Block(0xF7);
+            if (frame != null)
+            {
+                var image = new byte[frame.Image.Length];
+                var sources = new[] { _table.Block(0x03), _table.Block(0x18) }.Where(x => x != null).ToList();
+                sources.ForEach(RefreshLive);
+                foreach (var frameRow in frame.Rows)
+                {
+                    var source = sources.Select(x => new { Block = x, Row = x.Find(frameRow.Key) }).FirstOrDefault(x => x.Row != null);
+                    var value = string.Equals(frameRow.Key, "error_code", StringComparison.OrdinalIgnoreCase) ? code
+                        : source != null ? source.Block.Get(source.Row) : frameRow.Value;
+                    frame.Set(frameRow, value, image);
+                }
+
+                _freezeFrames[code] = image;
+            }
+        }
+
+        /// <summary>
+        /// 0xF1 / 0xF3 [01]: no error is active any more and their freeze frames are gone; the
+        /// counters (0xF4) and actions (0xF5) stay.
+        /// </summary>
+        private void ClearErrors()
+        {
+            _activeErrors.Clear();
+            _freezeFrames.Clear();
+        }
+
+        /// <summary>
+        /// 0xF7 [code]: the freeze frame of that error; two bytes [code, 00] when it has none.
+        /// </summary>
+        private Frame FreezeFrame(byte[] payload)
+        {
+            if (payload.Length > 1)
+            {
+                return Fault(UnknownDataLength);
+            }
+
+            var code = payload.Length == 1 ? payload[0] : (byte)0;
+            return _freezeFrames.TryGetValue(code, out var frame) ? Reply(0xF7, frame) : Reply(0xF7, code, 0x00);
         }
 
         /// <summary>

@@ -53,4 +53,25 @@ namespace Aura.Core.Models
         PetrolMap = 0x05,
         GasAdaptation = 0x06,
     }
+
+    /// <summary>
+    /// The same "adaptation_progress_status" as the adaptation step names it: Stopped is
+    /// WaitingCommand (not running), Start begins collecting petrol points, Loaded is the state
+    /// after the petrol points are collected and averaged into the map.
+    /// </summary>
+    public enum MMAdaptivityProgress
+    {
+        Stopped = 0x01,
+        Start = 0x02,
+        Loaded = 0x03,
+    }
+
+    /// <summary>
+    /// First byte of the two-byte command 0x23 request of the adaptation step (the same 0x07 as
+    /// MMAdaptationProgress.StartAdaptation): the second byte sets the progress status.
+    /// </summary>
+    public enum MMAdaptationEnableOption
+    {
+        Start = 0x07,
+    }
 }
