@@ -10,8 +10,8 @@ using Aura.Comm.Models;
 using Aura.Comm.ViewModels;
 using Aura.Core.Common;
 using Aura.Core.Controls;
+using Aura.Core.Extensions;
 using Aura.Diagnostic.ViewModels;
-using Aura.Installation.Base;
 using Aura.Installation.ViewModels;
 using MahApps.Metro.Controls;
 using CommonServiceLocator;
@@ -79,6 +79,10 @@ namespace Aura.Installation.Resources
 
         public StepView()
         {
+            // The default style is the one keyed typeof(StepView) in the application's resources
+            // (Themes/Generic.xaml, merged by AURA App.xaml), for the derived step views too: this
+            // assembly has no ThemeInfo attribute, which Mono cannot load for the tests.
+            SetResourceReference(StyleProperty, typeof(StepView));
             Loaded += StepView_Loaded;
             Unloaded += StepView_Unloaded;
 
@@ -111,8 +115,8 @@ namespace Aura.Installation.Resources
 
             MouseRightButtonDown += StepView_MouseRightButtonDown;
 
-            // Widget.SaveWidgetPosition is static, so the most recently constructed StepView owns
-            // it and every widget saves through that view's model.
+            // Widget.SaveWidgetPosition is static: the most recently constructed StepView owns it
+            // until a step is loaded (shown).
             Widget.SaveWidgetPosition = SaveWidgetsPositions;
         }
 
@@ -153,12 +157,8 @@ namespace Aura.Installation.Resources
         void StepView_Loaded(object sender, RoutedEventArgs e)
         {
 
-            // Only fills the static hook when it is unset, so an already registered view keeps
-            // ownership of widget saving.
-            if (Widget.SaveWidgetPosition == null)
-            {
-                Widget.SaveWidgetPosition = SaveWidgetsPositions;
-            }
+            // The shown step takes over the static hooks, so widgets save through its model.
+            Widget.SaveWidgetPosition = SaveWidgetsPositions;
             Widget.FreezeFuelValue = FreezeFuelValue;
             
             // SizeChanged is also subscribed in OnApplyTemplate, so once both run the handler can

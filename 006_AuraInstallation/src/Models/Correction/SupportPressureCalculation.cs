@@ -1,4 +1,5 @@
 using System;
+using Aura.Core.Models;
 using Aura.Installation.ViewModels.Steps;
 
 namespace Aura.Installation.Models.Correction

@@ -1,6 +1,5 @@
 namespace Aura.Installation.ViewModels.Steps
 {
-	using Microsoft.Runtime.CompilerServices;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
@@ -205,9 +204,8 @@ namespace Aura.Installation.ViewModels.Steps
 
 			this.SetAdaptationCommand = new AsyncCommand(this.SetAdaptationCommandExecute, this.SetAdaptationCommandCanExecute);
 
-			// The injection and configuration steps call this back when they need the row headers
-			// recalculated from the engine type.
-			InjectionStepViewModel.ResetAdaptTableHeaders = this.ResetAdaptTableRowHeaders;
+			// The configuration step calls this back when it needs the row headers recalculated
+			// from the engine type.
 			ConfigurationViewModel.ResetAdaptTableHeaders = this.ResetAdaptTableRowHeaders;
 
 			CommunicationModule.ColorAdaptView = this.ColorAdaptView;
@@ -704,17 +702,17 @@ namespace Aura.Installation.ViewModels.Steps
 
 										switch (currentMode)
 										{
-											case WorkingMode.GSI:
+											case Aura.Core.Services.WorkingMode.GSI:
 												var deviationRowGPetrol = GasAdaptMap[index];
 												this.GetParameters((byte)EcuCommand.Read_Collected_Gas_Points, deviationRowGPetrol.Model, new[] { (byte)(index + 1) });
 												break;
 
-											case WorkingMode.GSM:
+											case Aura.Core.Services.WorkingMode.GSM:
 												var deviationRowG = GasAdaptMap[index];
 												this.GetParameters((byte)EcuCommand.Read_Collected_Gas_Points, deviationRowG.Model, new[] { (byte)(index + 1) });
 												break;
 
-											case WorkingMode.Petrol:
+											case Aura.Core.Services.WorkingMode.Petrol:
 												var deviationRowP = PetrolAdaptMap[index];
 												this.GetParameters((byte)EcuCommand.Read_Collected_Petrol_Points, deviationRowP.Model, new[] { (byte)(index + 1) });
 												break;
@@ -1147,7 +1145,7 @@ namespace Aura.Installation.ViewModels.Steps
 
 		internal void OnAdaptMapRowChanged(string title, string value = null, string oldvalue = null, string group = null)
 		{
-			this.OnParameterChanged(title, value, oldvalue, group, true, true, isCancellable: true);
+			this.OnParameterChanged(title, value, oldvalue, group, true, true);
 		}
 
 		protected override void ParametersCancelled()

@@ -7,9 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Aura.Comm;
-using Aura.Comm.Diagnostic;
-using Aura.Comm.Extensions;
-using Aura.Comm.Helpers;
 using Aura.Comm.Models.ECU;
 using Aura.Comm.ViewModels;
 using Aura.Core.Common;
@@ -230,7 +227,7 @@ namespace Aura.Installation.ViewModels.Steps {
                 this["map6"].Value = mc.Col6;
                 this["map7"].Value = mc.Col7;
                 this["map8"].Value = mc.Col8;
-                this["map9"].Value = mc.Coll9;
+                this["map9"].Value = mc.Col9;
                 this["map10"].Value = mc.Col10;
                 this["map11"].Value = mc.Col11;
                 this["map12"].Value = mc.Col12;

@@ -4,7 +4,6 @@ using Aura.Comm.ViewModels;
 using Aura.Core;
 using Aura.Core.Common;
 using Aura.Core.Common.Interfaces;
-using Aura.Core.Common.Interfaces.Ecu;
 using Aura.Core.Constants;
 using Aura.Core.Extensions;
 using Aura.Core.Models;

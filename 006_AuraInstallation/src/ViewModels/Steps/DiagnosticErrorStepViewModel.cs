@@ -9,6 +9,9 @@ using Aura.Core.Extensions;
 using Aura.Core.Models;
 using Aura.Core.MVVM;
 using Aura.Installation.Models;
+using Aura.Installation.Resources;
+using Aura.Installation.Views;
+using MahApps.Metro.Controls.Dialogs;
 
 namespace Aura.Installation.ViewModels.Steps
 {
@@ -46,6 +49,8 @@ namespace Aura.Installation.ViewModels.Steps
             Model = ErrorCommands.SelectMany(x => EcuParameterService.GetCommandParameters(x)).ToList();
 
             ShowFreezeFrameCommand = new AsyncCommand(ShowFreezeFrameCommandExecute, ShowFreezeFrameCommandCanExecute);
+            ClearErrorsCommand = new AsyncCommand(ClearErrorsCommandExecute, ClearErrorsCommandCanExecute);
+            ShowErrorSettingsCommand = new AsyncCommand(ShowErrorSettingsCommandExecute, x => true);
         }
 
         public MtObservableCollection<DiagnosticErrorParamter> Errors { get; }
@@ -97,6 +102,13 @@ namespace Aura.Installation.ViewModels.Steps
         }
 
         public ICommand ShowFreezeFrameCommand { get; private set; }
+
+        public ICommand ClearErrorsCommand { get; private set; }
+
+        /// <summary>
+        /// Opens the error settings window (actions, reset of the actions) over this step.
+        /// </summary>
+        public ICommand ShowErrorSettingsCommand { get; private set; }
 
         /// <summary>
         /// Reads the status, counter and action blocks (from the unit, offline from the driver
@@ -192,6 +204,63 @@ namespace Aura.Installation.ViewModels.Steps
         private void TakeActions()
         {
             _readActions = Actions.GroupBy(x => x.Key).ToDictionary(x => x.Key, x => x.First().Value);
+        }
+
+        private bool ClearErrorsCommandCanExecute(object arg)
+        {
+            return !IsBusy && EcuControlService.CanQuery;
+        }
+
+        /// <summary>
+        /// After a confirmation, clears the unit's errors (0xF3 [01]; counters and actions stay)
+        /// and reads the list again.
+        /// </summary>
+        private async void ClearErrorsCommandExecute(object obj)
+        {
+            if (await NotificationService.ShowAskMessage(Strings.ClearElementErrorsQuestion, Strings.DiagnosticErrorStep) != MessageDialogResult.Affirmative)
+            {
+                return;
+            }
+
+            try
+            {
+                IsBusy = true;
+                EcuControlService.ClearErrorStatus(Model, Errors);
+                InitErrorModel();
+            }
+            catch (Exception ex)
+            {
+                LogService.WriteErrorLog(ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// The window works on this step: its grid shows Errors, its write button writes the actions
+        /// through WriteParametersCommand.
+        /// </summary>
+        private void ShowErrorSettingsCommandExecute(object obj)
+        {
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                try
+                {
+                    AppView.ShowOverlay();
+                    var window = new DiagnosticErrorSettingsView { DataContext = this, Owner = Application.Current.MainWindow };
+                    window.ShowDialog();
+                }
+                catch (Exception ex)
+                {
+                    LogService.WriteErrorLog(ex);
+                }
+                finally
+                {
+                    AppView.HideOverlay();
+                }
+            });
         }
 
         private bool ShowFreezeFrameCommandCanExecute(object arg)

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Input;
 using Aura.Comm.Models.ECU;
-using Aura.Comm.Parsers;
 using Aura.Comm.ViewModels;
 using Aura.Core;
 using Aura.Core.Common;
@@ -14,7 +13,6 @@ using Aura.Core.MVVM;
 using Aura.Core.Models;
 using Aura.Installation.Models;
 using Aura.Installation.Resources;
-using Aura.Installation.Service;
 using MahApps.Metro.Controls.Dialogs;
 
 namespace Aura.Installation.ViewModels.Steps
@@ -237,9 +235,7 @@ namespace Aura.Installation.ViewModels.Steps
 						OnParameterChanged(this["RPM_Sensitivity"].Title,
 							_rpmSensitivity.Value.ToString("N1"),
 							prevSensitivity.Value.ToString("N1"),
-							this["RPM_Sensitivity"].Group,
-							targetChanged: true,
-							isSignificant: true);
+							this["RPM_Sensitivity"].Group);
 					}
 					// Older firmware has no second byte, so only OldByte is written there.
 					if (EcuControlService.CanQuery && EcuControlService.Connection.FunctionVersion < 5)
@@ -291,9 +287,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["map_type"].Title, 
 						currentMapType?.Title, 
 						previousMapType?.Title, 
-						this["map_type"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["map_type"].Group);
 					
 					SetProfileParameter(this["map_type"]);
 					OnPropertyChanged(() => MapId);
@@ -313,9 +307,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Lambda_Type"].Title,
 						currentType?.Title,
 						previousType?.Title,
-						this["Lambda_Type"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Lambda_Type"].Group);
 
 					SetProfileParameter(this["Lambda_Type"]);
 					OnPropertyChanged(() => LambdaId);
@@ -378,9 +370,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Level_Sensor_Type"].Title, 
 						currentType?.Title,
 						previousType?.Title, 
-						this["Level_Sensor_Type"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Level_Sensor_Type"].Group);
 
 					SetProfileParameter(this["Level_Sensor_Type"]);
 					OnPropertyChanged(() => LevelGaugeId);
@@ -416,9 +406,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Gas_Level_HH"].Title,
 						value.ToString("N2"),
 						Level1.ToString("N2"),
-						this["Gas_Level_HH"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Gas_Level_HH"].Group);
 
 					this["Gas_Level_HH"].ValueDivided = value;
 					SetProfileParameter(this["Gas_Level_HH"]);
@@ -449,9 +437,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Gas_Level_HM"].Title,
 						value.ToString("N2"),
 						Level2.ToString("N2"),
-						this["Gas_Level_HM"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Gas_Level_HM"].Group);
 
 					this["Gas_Level_HM"].ValueDivided = value;
 					SetProfileParameter(this["Gas_Level_HM"]);
@@ -482,9 +468,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Gas_Level_MM"].Title,
 						value.ToString("N2"),
 						Level3.ToString("N2"),
-						this["Gas_Level_MM"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Gas_Level_MM"].Group);
 
 					this["Gas_Level_MM"].ValueDivided = value;
 					SetProfileParameter(this["Gas_Level_MM"]);
@@ -515,9 +499,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Gas_Level_ML"].Title,
 						value.ToString("N2"),
 						Level4.ToString("N2"),
-						this["Gas_Level_ML"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Gas_Level_ML"].Group);
 
 					this["Gas_Level_ML"].ValueDivided = value;
 					SetProfileParameter(this["Gas_Level_ML"]);
@@ -544,9 +526,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["Gas_Level_LL"].Title,
 						value.ToString("N2"),
 						Level5.ToString("N2"),
-						this["Gas_Level_LL"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["Gas_Level_LL"].Group);
 
 					this["Gas_Level_LL"].ValueDivided = value;
 					SetProfileParameter(this["Gas_Level_LL"]);
@@ -619,9 +599,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["RPM_Sensitivity"].Title,
 						value.ToString("N1"),
 						Sensitivity.ToString("N1"),
-						this["RPM_Sensitivity"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["RPM_Sensitivity"].Group);
 					}
 
 					this["RPM_Sensitivity"].ValueDivided = value;
@@ -657,9 +635,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["RPM_Divisor"].Title,
 						currentDivisorType?.Title,
 						previousDivisorType?.Title,
-						this["RPM_Divisor"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["RPM_Divisor"].Group);
 
 					OnPropertyChanged(() => RpmDivisorId);
 				}
@@ -712,9 +688,7 @@ namespace Aura.Installation.ViewModels.Steps
 						this["signal_wire"].Title,
 						currentSignalWireType?.ToString(),
 						previousSignalWireType?.ToString(),
-						this["signal_wire"].Group,
-						targetChanged: true,
-						isSignificant: true);
+						this["signal_wire"].Group);
 
 					OnPropertyChanged(() => SignalWireId);
 				}
@@ -1177,7 +1151,7 @@ namespace Aura.Installation.ViewModels.Steps
 					delay = 500;
 					
 					for (int i = down - 1;
-						i > minValue;
+						i >= current;
 						i--)
 					{
 						try
