@@ -1150,7 +1150,11 @@ namespace Aura.Installation.ViewModels.Steps {
 
         protected override void OnInitialize() {
             try {
-                GetParameters((byte)EcuCommand.ReadParametersC, Model);
+                // One read per block: a read fills only the parameters of its command (offline,
+                // those of the first parameter's command).
+                foreach (var command in new[] { EcuCommand.ReadParametersA, EcuCommand.ReadParametersB, EcuCommand.ReadParametersC }) {
+                    GetParameters((byte)command, Model.Where(x => x.Command == (byte)command).ToList());
+                }
             } catch (Exception e) {
                 throw new Exception("Unable to load configuration data from ECU", e);
             }
