@@ -36,6 +36,18 @@ namespace Aura.Core.MVVM
         }
 
         /// <summary>
+        /// True when the view model's validator, if it has one, finds no fault.
+        /// </summary>
+        public bool IsValid
+        {
+            get
+            {
+                var validator = CreateValidator();
+                return validator == null || validator.Validate(new ValidationContext<object>(this)).IsValid;
+            }
+        }
+
+        /// <summary>
         /// Throws ValidationException with every failed rule when the view model is invalid.
         /// </summary>
         protected void Validate()

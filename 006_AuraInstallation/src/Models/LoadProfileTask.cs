@@ -188,8 +188,14 @@ namespace Aura.Installation.Models
             });
         }
 
+        /// <summary>
+        /// Raised after each run, on the task's thread.
+        /// </summary>
+        public event EventHandler Finished;
+
         protected override void OnFinished()
         {
+            Finished?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Aura.Comm.Models.ECU;
 using Aura.Core.Common;
@@ -37,13 +36,13 @@ namespace Aura.Installation.Models
             GasTypes = ParameterTypeService.GasTypes;
             var gasTypeModel = Model.FirstOrDefault(x => x.Key == "gas_type");
             _gasTypeModel = GasTypes.FirstOrDefault(x => x.IsActive);
-            _gasTypeModel = GasTypes.FirstOrDefault(x => x.Id == gasTypeModel.Value);
+            _gasTypeModel = GasTypes.FirstOrDefault(x => x.Id == gasTypeModel.Value) ?? _gasTypeModel;
 
 
             Injectors = ParameterTypeService.Injectors.Select(x => new GasInjectorTypeViewModel(x));
             var injectorModel = Model.FirstOrDefault(x => x.Key == "valve_type");
             Injector = Injectors.FirstOrDefault();
-            Injector = Injectors.FirstOrDefault(x => x.Id == injectorModel.Value);
+            Injector = Injectors.FirstOrDefault(x => x.Id == injectorModel.Value) ?? Injector;
 
             var injectorModelCount = Model.FirstOrDefault(x => x.Key == "valve_quantity");
 
@@ -60,7 +59,7 @@ namespace Aura.Installation.Models
             EngineTypes = ParameterTypeService.EngineTypes;
             var engineModel = Model.FirstOrDefault(x => x.Key == "engine_type");
             EngineType = EngineTypes.FirstOrDefault(x => x.IsActive);
-            EngineType = EngineTypes.FirstOrDefault(x => x.Id == engineModel.Value);
+            EngineType = EngineTypes.FirstOrDefault(x => x.Id == engineModel.Value) ?? EngineType;
 
             var startStop = Model.FirstOrDefault(x => x.Key == "injcheckboxes");
 
@@ -68,7 +67,7 @@ namespace Aura.Installation.Models
             {
                 // Bit 1 of injcheckboxes holds the start-stop flag. When the key is missing, the
                 // report shows "OFF".
-                bool status  = Convert.ToByte(startStop.Value).GetBit(1);
+                bool status  = Convert.ToByte(startStop.Value).IsBitSet(1);
                 StartStop = status ? "ON" : "OFF";
             }
             else
@@ -132,7 +131,7 @@ namespace Aura.Installation.Models
             {
                 // Bit 1 of the fuelheckbox parameter holds the gas leakage flag. When the key is
                 // missing, it is reported as "OFF".
-                bool status = Convert.ToByte(gasLeackage.Value).GetBit(1);
+                bool status = Convert.ToByte(gasLeackage.Value).IsBitSet(1);
                 GasLeakage = status ? "ON" : "OFF";
             }
             else
@@ -172,18 +171,18 @@ namespace Aura.Installation.Models
             {
                 var rpmG1 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_over");
 
-                RpmUnder = rpmG1.Value;
+                RpmOver = rpmG1.Value;
 
                 var rmpG2 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_under");
 
-                RpmOver =rmpG2.Value;
+                RpmUnder = rmpG2.Value;
 
             }
             else
             {
                 var enrich1Rpm = Model.FirstOrDefault(x => x.Key == "fuel_enrich_rpm_over");
 
-                Enrich1Rpm = enrich1Rpm.Value;
+                Enrich1Rpm = enrich1Rpm.ValueDivided;
 
                 var enrich2Rpm = Model.FirstOrDefault(x => x.Key == "fuel_enrich_rmp_under");
 
@@ -232,15 +231,14 @@ namespace Aura.Installation.Models
                 var gasLevelSensorParam = Model.FirstOrDefault(x => x.Key == "gas_level_sensor_param");
 
                 // When the key is absent, SensorParam stays 0. The report then shows IsReverse
-                // "YES" and IsLowOh "NO".
+                // "NO" and IsLowOh "YES".
                 if (gasLevelSensorParam != null)
                 {
                     SensorParam = gasLevelSensorParam.Value;
                 }
 
-                // The sense is inverted: a clear bit 1 means reverse, and a set bit 1 means not
-                // reverse.
-                if (!((byte)SensorParam).IsBitSet(1))
+                // Bit 1 set marks the reverse sensor, as the sensors step reads it.
+                if (((byte)SensorParam).IsBitSet(1))
                 {
                     IsReverse = "YES";
                 }
@@ -249,8 +247,8 @@ namespace Aura.Installation.Models
                     IsReverse = "NO";
                 }
 
-                // Bit 0 set marks the low-ohm sensor variant.
-                if (((byte)SensorParam).IsBitSet(0))
+                // Bit 0 clear marks the low-ohm sensor variant, as the sensors step reads it.
+                if (!((byte)SensorParam).IsBitSet(0))
                 {
                     IsLowOh = "YES";
                 }
@@ -263,7 +261,7 @@ namespace Aura.Installation.Models
             SignalWireTypes = ParameterTypeService.SignalWireTypes;
             var signalWireModel = Model.FirstOrDefault(x => x.Key == "signal_wire");
             // A missing key falls back to the first signal wire type in the list.
-            SignalWireType = signalWireModel != null ? SignalWireTypes.FirstOrDefault(x => x.Id == signalWireModel.Value) : SignalWireTypes.FirstOrDefault();
+            SignalWireType = signalWireModel != null ? SignalWireTypes.FirstOrDefault(x => x.Value == signalWireModel.Value) : SignalWireTypes.FirstOrDefault();
 
             var sensitivity = Model.FirstOrDefault(x => x.Key == "rpm_sensitivity");
 
@@ -282,7 +280,7 @@ namespace Aura.Installation.Models
             MapTypes = ParameterTypeService.MapTypes;
             var mapTypeModel = Model.FirstOrDefault(x => x.Key == "map_type");
             // A missing key falls back to the first MAP sensor type in the list.
-            MapType = mapTypeModel != null ? MapTypes.FirstOrDefault(x => x.Id == mapTypeModel.Value) : MapTypes.FirstOrDefault();
+            MapType = mapTypeModel != null ? MapTypes.FirstOrDefault(x => x.Value == mapTypeModel.Value) : MapTypes.FirstOrDefault();
 
             Model = EcuParameterService.GetCommandParameters((EcuCommand)0xC3).ToList();
             GetParameters(0xC3, Model);

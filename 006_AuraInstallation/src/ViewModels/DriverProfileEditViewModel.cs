@@ -39,6 +39,9 @@ namespace Aura.Installation.ViewModels
 
             LoadModelsCommand = new DelegateCommand(LoadModelsCommandExecute, x => x is string);
             LoadModificationsCommand = new DelegateCommand(LoadModificationsCommandExecute, x => x is string && Profile?.Make != null);
+
+            // The view reads the profile when it loads, before the (asynchronous) initialisation.
+            LoadProfile();
         }
 
         public DriverProfileViewModel Profile
@@ -119,15 +122,23 @@ namespace Aura.Installation.ViewModels
 
         protected override void OnInitialize()
         {
+            LoadProfile();
+
+            Profile.BeginEdit();
+            BeginEdit();
+        }
+
+        /// <summary>
+        /// The current profile of the service, with the models and modifications of its make.
+        /// </summary>
+        private void LoadProfile()
+        {
             Profile = new DriverProfileViewModel(_driverProfileService.DriverProfile ?? (_driverProfileService.DriverProfile = new DriverProfile()), this);
 
             Models = Profile.Make != null ? CarMakeService.GetModels(Profile.Make).ToList() : Enumerable.Empty<string>();
             Modifications = Profile.Make != null && Profile.MakeModel != null
                 ? CarMakeService.GetModifications(Profile.Make, Profile.MakeModel).ToList()
                 : Enumerable.Empty<Car>();
-
-            Profile.BeginEdit();
-            BeginEdit();
         }
 
         protected override void OnDiagnosticElapsed()

@@ -2,7 +2,6 @@ namespace Aura.Installation.ViewModels
 {
     #region
 
-    using Aura.Diagnostic.Services;
     using Aura.Diagnostic.ViewModels;
 
     #endregion
@@ -21,6 +20,7 @@ namespace Aura.Installation.ViewModels
     using Aura.Core;
     using Aura.Core.Common;
     using Aura.Core.Common.Interfaces;
+    using Aura.Core.Extensions;
     using Aura.Core.MVVM;
     using Aura.Core.Models;
     using Aura.Core.Services;
@@ -55,7 +55,7 @@ namespace Aura.Installation.ViewModels
         {
             _controlService = controlService;
             _profileService = profileService;
-            // Pairs are (controller value, profile value). The list is adjusted in place right
+            // Pairs are (profile value, controller value). The list is adjusted in place right
             // after loading, before any view model is built from it.
             this._changes = this._profileService?.GetChanges()?.ToList();
             // This must run before the view models are built. It rescales values, renames groups
@@ -311,8 +311,8 @@ namespace Aura.Installation.ViewModels
                     {
                         var parametr = this._changes.FirstOrDefault(x => x.Item1.Key == "low_gas_temp");
                         // This applies the same shift of 128 as for reducer_temperature.
-                        // ReverseValidateParametersExeceptions adds 128 back to the
-                        // controller-side value only, and only before an injector-parameter write.
+                        // ReverseValidateParametersExeceptions adds 128 back to the profile-side
+                        // value (the one written) before its command's parameters are written.
                         parametr.Item1.Value = parametr.Item1.Value - 128;
                         parametr.Item2.Value = parametr.Item2.Value - 128;
                     }
@@ -383,7 +383,7 @@ namespace Aura.Installation.ViewModels
                     var parametersToRemove = new List<Tuple<IEcuParameter, IEcuParameter>>();
                     foreach (var profileParameter in this._changes)
                     {
-                        // For mixer, injector and cold-enrichment commands, controller values of 0
+                        // For mixer, injector and cold-enrichment commands, profile values of 0
                         // are dropped from the list, except gas_type and engine_type. Command-30
                         // entries are dropped except reducer_temperature.
                         if (profileParameter.Item1.Command == (byte)EcuCommand.WriteMixerParameters ||
@@ -432,9 +432,18 @@ namespace Aura.Installation.ViewModels
                         if (this._changes.Any(x => x.Item1.Key == "low_gas_temp"))
                         {
                             var parametr = this._changes.FirstOrDefault(x => x.Item1.Key == "low_gas_temp");
-                            // This restores the controller-side value to its stored form before
+                            // This restores the profile-side value to its stored form before
                             // injector parameters are written. Running it twice would add 128
                             // twice, so it must run at most once per write.
+                            parametr.Item1.Value = parametr.Item1.Value + 128;
+                        }
+                    }
+
+                    if (command == (byte)EcuCommand.EmergencyMode)
+                    {
+                        var parametr = this._changes.FirstOrDefault(x => x.Item1.Key == "reducer_temperature");
+                        if (parametr != null)
+                        {
                             parametr.Item1.Value = parametr.Item1.Value + 128;
                         }
                     }
@@ -494,8 +503,10 @@ namespace Aura.Installation.ViewModels
             try
             {
                 this.IsBusy = true;
-                // On cancel, the profile is overwritten with the profile-side values of every
-                // pair, including any rows the user left unselected.
+                // On cancel, the profile is overwritten with the controller-side values of every
+                // pair, including any rows the user selected; the two temperatures shown 128 lower
+                // go back as the controller holds them.
+                _changes.Where(x => x.Item2.Key == "reducer_temperature" || x.Item2.Key == "low_gas_temp").ForEach(x => x.Item2.Value = x.Item2.Value + 128);
                 DriverProfileService.UpdateProfileParameters(_changes.Select(x => x.Item2));
                 this.ViewModelCollection.Clear();
                 this.OnClose();
@@ -547,7 +558,7 @@ namespace Aura.Installation.ViewModels
                                                      (byte)EcuCommand.Gasman1Bytes,
                                                      (byte)EcuCommand.Gasman2Bytes
                                                  };
-                    var invertedBitsCommands = new byte[] { (byte)EcuCommand.WriteInjectorParameters };
+                    var invertedBitsCommands = new byte[] { (byte)EcuCommand.WriteInjectorParameters, (byte)EcuCommand.EmergencyMode };
 
                     foreach (var commandGroup in selectedParameters.GroupBy(x => x.Command))
                     {
