@@ -55,6 +55,16 @@ namespace Aura.Installation
             // correction step from the container gets that same object (built on first use).
             _container.RegisterFactory<CorrectionViewModel>(x => CorrectionViewModel.Instance);
 
+            // A click on a gauge of the auto calibration step opens the diagnostic screen.
+            Views.Steps.AutoCalibrationView.ShowDiagnoseView = () =>
+            {
+                var view = _regionManager.Regions[RegionNames.MainRegion].Views.OfType<Diagnostic.Views.DiagnosticView>().FirstOrDefault()
+                           ?? ServiceLocator.Current.GetInstance<Diagnostic.Views.DiagnosticView>();
+                _regionManager.AddToRegion(RegionNames.MainRegion, view);
+                _regionManager.Regions[RegionNames.MainRegion].Activate(view);
+                return true;
+            };
+
             ShowInstallationViewCommand = new DelegateCommand(x => ShowInstallationView());
             var installationButton = new Button
             {

@@ -1,8 +1,10 @@
 // Stand-in for Syncfusion's chart series (FastLineSeries, FastScatterBitmapSeries): controls that hold their
-// data source, binding paths, brush and Y axis; IsSeriesVisible shows or collapses them. They draw nothing.
+// data source, binding paths, brush, Y axis and marker settings (AdornmentsInfo, Adornments);
+// IsSeriesVisible shows or collapses them. They draw nothing.
 namespace Syncfusion.UI.Xaml.Charts
 {
     using System.Collections;
+    using System.Collections.ObjectModel;
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
@@ -59,7 +61,7 @@ namespace Syncfusion.UI.Xaml.Charts
         /// <summary>
         /// The chart the series was added to.
         /// </summary>
-        internal SfChart Area { get; set; }
+        public SfChart Area { get; internal set; }
 
         private static void OnIsSeriesVisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -79,7 +81,19 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public abstract class XyDataSeries : CartesianSeries
     {
+        public XyDataSeries()
+        {
+            Adornments = new ObservableCollection<ChartAdornment>();
+        }
+
         public string YBindingPath { get; set; }
+
+        public ChartAdornmentInfo AdornmentsInfo { get; set; }
+
+        /// <summary>
+        /// The markers of the data points, in the order of the points.
+        /// </summary>
+        public ObservableCollection<ChartAdornment> Adornments { get; private set; }
     }
 
     public class FastLineSeries : XyDataSeries

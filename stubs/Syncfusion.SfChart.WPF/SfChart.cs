@@ -1,9 +1,10 @@
-// Stand-in for Syncfusion's SfChart: a plain control that holds its axes and series, keeps the axes list
-// in step with them (the series as its logical children, so they share its DataContext) and converts a
-// pixel position to an axis value. It draws nothing.
+// Stand-in for Syncfusion's SfChart: a plain control that holds its axes, series and annotations, keeps
+// the axes list in step with them (the series as its logical children, so they share its DataContext)
+// and converts a pixel position to an axis value. It draws nothing.
 namespace Syncfusion.UI.Xaml.Charts
 {
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Collections.Specialized;
     using System.Windows;
     using System.Windows.Controls;
@@ -16,8 +17,14 @@ namespace Syncfusion.UI.Xaml.Charts
     {
     }
 
+    public class AnnotationCollection : ObservableCollection<Annotation>
+    {
+    }
+
     public class SfChart : Control
     {
+        private ChartSeriesCollection _series;
+
         public static readonly DependencyProperty PrimaryAxisProperty =
             DependencyProperty.Register("PrimaryAxis", typeof(ChartAxisBase2D), typeof(SfChart), new PropertyMetadata(null, OnAxisChanged));
 
@@ -28,7 +35,7 @@ namespace Syncfusion.UI.Xaml.Charts
         {
             Series = new ChartSeriesCollection();
             Axes = new ChartAxisCollection();
-            Series.CollectionChanged += Series_CollectionChanged;
+            Annotations = new AnnotationCollection();
         }
 
         public ChartAxisBase2D PrimaryAxis
@@ -43,7 +50,30 @@ namespace Syncfusion.UI.Xaml.Charts
             set { SetValue(SecondaryAxisProperty, value); }
         }
 
-        public ChartSeriesCollection Series { get; private set; }
+        public ChartSeriesCollection Series
+        {
+            get { return _series; }
+            set
+            {
+                if (_series != null)
+                {
+                    _series.CollectionChanged -= Series_CollectionChanged;
+                    Series_CollectionChanged(_series, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, _series.ToList()));
+                }
+
+                _series = value;
+                if (_series != null)
+                {
+                    _series.CollectionChanged += Series_CollectionChanged;
+                    Series_CollectionChanged(_series, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _series.ToList()));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lines and other shapes drawn over the series.
+        /// </summary>
+        public AnnotationCollection Annotations { get; set; }
 
         /// <summary>
         /// The primary and secondary axes and every Y axis the series bring along.

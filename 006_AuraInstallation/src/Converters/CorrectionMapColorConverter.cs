@@ -21,7 +21,7 @@ namespace Aura.Installation.Converters
                 {
                     // Positive values drift towards red. For example, 25 gives coef 0.5, so the
                     // colour is (227,174,193) at half opacity.
-                    var coef = decimal.Abs(digit / 50m);
+                    var coef = Math.Abs(digit / 50m);
                     var red = 204m + 46m * coef;
                     var green = 204m + -59m * coef;
                     var blue = 204m + -21m * coef;
@@ -35,7 +35,7 @@ namespace Aura.Installation.Converters
                 {
                     // Negative values drift towards blue. For example, -50 gives (68,176,218), and
                     // -100 clamps red to 0.
-                    var coef = decimal.Abs((decimal)digit/50);
+                    var coef = Math.Abs((decimal)digit/50);
                     var red = 204m + -136 * coef;
                     var green = 204m + -28 * coef;
                     var blue = 204m + 14 * coef;

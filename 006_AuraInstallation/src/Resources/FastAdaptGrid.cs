@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using Aura.Core.Models;
-using Aura.Core.Utilities;
-using Aura.Installation.Helpers;
 using Aura.Installation.Models.Adaptation;
 using Aura.Installation.ViewModels.Steps;
 using FastWpfGrid;
@@ -362,9 +360,8 @@ namespace Aura.Installation.Resources
 
         public override string GetCellText(int row, int column)
         {
-            // Always reads the petrol map, whichever table or grid is active.
-            var value = ViewModel.PetrolAdaptMap[row].Cells[column].ValueDivided;
-            return string.Format("{0:N1}", value).Replace(",", ".");
+            // The text of the active table, or of the correction grid.
+            return GetCellItemText(row, column, new FastGridCellImpl());
         }
 
         /// <summary>

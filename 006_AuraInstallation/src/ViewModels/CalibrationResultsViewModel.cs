@@ -14,7 +14,6 @@ using CommonServiceLocator;
 using Microsoft.Practices.Prism;
 using Aura.Core.Common;
 using Aura.Comm.Models.ECU;
-using Aura.Installation.Services;
 using System.Collections.ObjectModel;
 
 namespace Aura.Installation.ViewModels

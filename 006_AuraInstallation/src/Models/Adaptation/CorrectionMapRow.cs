@@ -124,8 +124,9 @@ namespace Aura.Installation.Models.Adaptation
             foreach (var x in Cells)
             {
                 x.Invalidate();
-                OnPropertyChanged(() => string.Empty);
             }
+
+            OnPropertyChanged(string.Empty);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace Aura.Installation.Models.Correction
                     // The driver profile is updated only when the ECU cannot be queried.
                     if (Parent.EcuControlService.CanQuery == false)
                     {
-                        DriverProfileService.UpdateProfileParameters(Model);
+                        DriverProfileService.UpdateProfileParameters(new IEcuParameter[] { Model });
                     }
                     
                 }

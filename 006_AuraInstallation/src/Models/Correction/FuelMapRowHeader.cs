@@ -154,7 +154,7 @@ namespace Aura.Installation.Models.Correction
                     Tooltip = null;
                 }
 
-                if (value != (decimal)Model.Value)
+                if (value != Model.ValueDivided)
                 {
                     Parent.OnMapRowChanged(Model.Key, string.Format("{0}", value),
                                 string.Format("{0}", Model.ValueDivided), Model.Group);
@@ -162,7 +162,7 @@ namespace Aura.Installation.Models.Correction
                     // The driver profile is updated only when the ECU cannot be queried.
                     if (Parent.EcuControlService.CanQuery == false)
                     {
-                        DriverProfileService.UpdateProfileParameters(Model);
+                        DriverProfileService.UpdateProfileParameters(new IEcuParameter[] { Model });
                     }
                     OnPropertyChanged(() => Value);
                     Parent.ResetTableValues();

@@ -8,7 +8,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Exceptions;
 using Aura.Core.Models;
-using Aura.Core.Models.Base;
 using Aura.Installation.ViewModels.Steps;
 using Microsoft.Practices.Prism.Events;
 using CommonServiceLocator;
@@ -492,7 +491,7 @@ namespace Aura.Installation.Models.Correction
 
         public void MoveLine(decimal value)
         {
-            // Only the difference from MoveValue is applied.
+            // Only the difference from MoveValue, the value last applied, is applied.
             decimal diff = value - MoveValue;
             if (diff == 0)
             {
@@ -534,6 +533,7 @@ namespace Aura.Installation.Models.Correction
                 point.Y = point.Y + (double)diff;
             }
 
+            MoveValue = value;
             OnInvalidate(InvalidateType.Hard);
         }
 
@@ -549,6 +549,7 @@ namespace Aura.Installation.Models.Correction
                 return;
             }
 
+            // Only the difference from TiltValue, the value last applied, is applied.
             decimal diff = value - TiltValue;
 
             if (diff == 0)
@@ -562,6 +563,7 @@ namespace Aura.Installation.Models.Correction
                 return;
             }
 
+            TiltValue = value;
             var index = Parent.LineDataSource.IndexOf(point);
             List<CalibrationPointViewModel> points = Parent.LineDataSource.Skip(index + 1).ToList();
             double maxY = Parent.LineDataSource[index].Y;

@@ -70,13 +70,12 @@ namespace Aura.Installation.Models.Correction
 
             set
             {
-                // The dirty check and the change check both compare the raw input, before it is
-                // rounded or clamped. So typing 70 over a stored 50 still counts as a change, even
-                // though 50 gets stored again.
+                // The dirty check and the change check compare the value as it is stored, rounded
+                // and clamped. So typing 70 over a stored 50 is no change.
                 _valueBeforeValidation = value;
                 value = this.ValidateValue(value);
 
-                if (_valueBeforeValidation != this.Model.ValueDivided)
+                if (value != this.Model.ValueDivided)
                 {
                     this.IsDirty = true;
                     this.Tooltip = string.Format("{0}: {1}", Strings.OldValue, this.OldValue);
@@ -88,7 +87,7 @@ namespace Aura.Installation.Models.Correction
                     this.Tooltip = null;
                 }
 
-                if (_valueBeforeValidation != this.Model.ValueDivided )
+                if (value != this.Model.ValueDivided)
                 {
                     // The column index picks the matching X-axis cell. Its value and row header
                     // make up this parameter's title and the name reported to the host.

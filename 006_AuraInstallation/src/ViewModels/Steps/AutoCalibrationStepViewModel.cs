@@ -1,5 +1,6 @@
 using Aura.Comm.Models.Calibration;
 using Aura.Core.Common;
+using Aura.Core.Extensions;
 using Aura.Core.MVVM;
 using Aura.Installation.Models;
 using Aura.Installation.Resources;
@@ -173,13 +174,13 @@ namespace Aura.Installation.ViewModels.Steps
                         var idleCalibrationResult = EcuParameterService
                             .GetCommandParameters(EcuCommand.Idlestart)
                             .ToList();
-                        GetParameters(EcuCommand.Idlestart, idleCalibrationResult);
+                        GetParameters((byte)EcuCommand.Idlestart, idleCalibrationResult);
                         DriverProfileService.UpdateProfileParameters(idleCalibrationResult);
 
                         var mapSensorResults = EcuParameterService
                             .GetCommandParameters(EcuCommand.Sensors)
                             .ToList();
-                        GetParameters(EcuCommand.Sensors, mapSensorResults);
+                        GetParameters((byte)EcuCommand.Sensors, mapSensorResults);
                         DriverProfileService.UpdateProfileParameters(mapSensorResults);
                     }
 

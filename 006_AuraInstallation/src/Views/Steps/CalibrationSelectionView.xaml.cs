@@ -3,7 +3,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Aura.Comm.CommunicationModule;
+using static Aura.Comm.CommunicationModule;
 using Aura.Core.MVVM;
 using Aura.Core.Services;
 using Aura.Installation.Models;

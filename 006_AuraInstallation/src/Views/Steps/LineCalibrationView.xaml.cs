@@ -11,7 +11,6 @@ using System.Windows.Media;
 using Aura.Comm;
 using Aura.Core.Common;
 using Aura.Core.Common.Interfaces;
-using Aura.Core.Common.Logging;
 using Aura.Installation.Models;
 using Aura.Installation.Resources;
 using Aura.Installation.ViewModels;
@@ -271,9 +270,9 @@ namespace Aura.Installation.Views.Steps
                     {
                         // Points are matched by exact double equality on X, so a pair is drawn
                         // only when ValueDivided equals a plotted X exactly.
-                        var foundPointPetrol = lineViewModel.FuelLineDataSource.FirstOrDefault(a => a.X == pair.Key.ValueDivided);
+                        var foundPointPetrol = lineViewModel.FuelLineDataSource.FirstOrDefault(a => a.X == (double)pair.Key.ValueDivided);
                         int index = lineViewModel.FuelLineDataSource.IndexOf(foundPointPetrol);
-                        var foundPointGas = lineViewModel.GasLineDataSource.FirstOrDefault(a => a.X == pair.Value.ValueDivided);
+                        var foundPointGas = lineViewModel.GasLineDataSource.FirstOrDefault(a => a.X == (double)pair.Value.ValueDivided);
                         // A pair is drawn only if both the petrol point and the gas point exist
                         // and have X above zero. A missing gas point makes foundPointGas null, and
                         // the catch below skips that pair.
@@ -697,7 +696,7 @@ namespace Aura.Installation.Views.Steps
                     if (LineViewModel.SelectedPoint != null && e.LeftButton == MouseButtonState.Pressed)
                     {
                         _pointWasMoved = true;
-                        var area = SyncModelChart.Series.FirstOrDefault(x => x.Name == "GasPetrolLegend") as FastLineSeries;
+                        var area = SyncModelChart.Series.FirstOrDefault(s => s.Name == "GasPetrolLegend") as FastLineSeries;
                         Point cursor = e.GetPosition(area);
 
 
