@@ -1429,4 +1429,116 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (390, 0xF7, 17, 2, 'gas1'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gas1'    , 0, NULL, 'N2', NULL, 0),
   (391, 0xF7, 19, 2, 'fuel1'     , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.fuel1'   , 0, NULL, 'N2', NULL, 0);
 
+-- ---------------------------------------------------------------------------------------------
+-- Calibration half of the installation wizard (issue 8): the line, the collected points, the
+-- idle start result, the adaptation headers' defaults and the auto calibration's methods and texts.
+-- ---------------------------------------------------------------------------------------------
+
+-- 0x0C MapCurve: the correction line of 006 LineCalibrationViewModel, ten points, each X (petrol
+-- time, ms) then Y (gas time, ms; the multiplier is Y / X), 2 bytes, Divider 100. The first point
+-- sits at X 0, the last at the X range (10..25, LineControlViewModel); Y rises (absolute mode) and
+-- is at least 0.4. Default: gas time = petrol time.
+INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES (0x0C, 0, NULL);
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
+  (401, 0x0C, 0 , 2, 'curve_x1' , 0   , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x1' , 0, NULL, 'N2', NULL, 0),
+  (402, 0x0C, 2 , 2, 'curve_y1' , 40  , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y1' , 0, NULL, 'N2', NULL, 0),
+  (403, 0x0C, 4 , 2, 'curve_x2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x2' , 0, NULL, 'N2', NULL, 0),
+  (404, 0x0C, 6 , 2, 'curve_y2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y2' , 0, NULL, 'N2', NULL, 0),
+  (405, 0x0C, 8 , 2, 'curve_x3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x3' , 0, NULL, 'N2', NULL, 0),
+  (406, 0x0C, 10, 2, 'curve_y3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y3' , 0, NULL, 'N2', NULL, 0),
+  (407, 0x0C, 12, 2, 'curve_x4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x4' , 0, NULL, 'N2', NULL, 0),
+  (408, 0x0C, 14, 2, 'curve_y4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y4' , 0, NULL, 'N2', NULL, 0),
+  (409, 0x0C, 16, 2, 'curve_x5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x5' , 0, NULL, 'N2', NULL, 0),
+  (410, 0x0C, 18, 2, 'curve_y5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y5' , 0, NULL, 'N2', NULL, 0),
+  (411, 0x0C, 20, 2, 'curve_x6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x6' , 0, NULL, 'N2', NULL, 0),
+  (412, 0x0C, 22, 2, 'curve_y6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y6' , 0, NULL, 'N2', NULL, 0),
+  (413, 0x0C, 24, 2, 'curve_x7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x7' , 0, NULL, 'N2', NULL, 0),
+  (414, 0x0C, 26, 2, 'curve_y7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y7' , 0, NULL, 'N2', NULL, 0),
+  (415, 0x0C, 28, 2, 'curve_x8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x8' , 0, NULL, 'N2', NULL, 0),
+  (416, 0x0C, 30, 2, 'curve_y8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y8' , 0, NULL, 'N2', NULL, 0),
+  (417, 0x0C, 32, 2, 'curve_x9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x9' , 0, NULL, 'N2', NULL, 0),
+  (418, 0x0C, 34, 2, 'curve_y9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y9' , 0, NULL, 'N2', NULL, 0),
+  (419, 0x0C, 36, 2, 'curve_x10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x10', 0, NULL, 'N2', NULL, 0),
+  (420, 0x0C, 38, 2, 'curve_y10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y10', 0, NULL, 'N2', NULL, 0);
+
+-- 0x0D PetrolPoints / 0x0E PetrolPointsGas: the points the unit collected on petrol and on gas,
+-- sixteen each: the injection time (ms, Divider 100) and the manifold pressure it was taken at (BAR,
+-- Divider 1000), 2 bytes. EcuResponse reads 0xFFFF (a cleared slot, [01] clears) as 0. The n-th
+-- petrol and n-th gas point are a pair (LineCalibrationViewModel.PairsToPaint); the line view
+-- removes pair lines by "point" in their key.
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
+WITH RECURSIVE point(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM point WHERE n < 31)
+SELECT 421 + n, 0x0D, n * 2, 2, CASE n % 2 WHEN 0 THEN 'petrolpoint_time' ELSE 'petrolpoint_press' END || (n / 2 + 1), 0,
+       CASE n % 2 WHEN 0 THEN 100 ELSE 1000 END, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy',
+       CASE n % 2 WHEN 0 THEN 'title.petrolpoint_time' ELSE 'title.petrolpoint_press' END || (n / 2 + 1), 0, NULL, 'N2', NULL, 0
+FROM point;
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
+WITH RECURSIVE point(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM point WHERE n < 31)
+SELECT 461 + n, 0x0E, n * 2, 2, CASE n % 2 WHEN 0 THEN 'gaspoint_time' ELSE 'gaspoint_press' END || (n / 2 + 1), 0,
+       CASE n % 2 WHEN 0 THEN 100 ELSE 1000 END, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy',
+       CASE n % 2 WHEN 0 THEN 'title.gaspoint_time' ELSE 'title.gaspoint_press' END || (n / 2 + 1), 0, NULL, 'N2', NULL, 0
+FROM point;
+
+-- 0xC4 Idlestart: the idle the unit measured at the end of an auto calibration, copied to the
+-- profile with the 0xC3 result (AutoCalibrationStepViewModel). Same keys and scaling as the live
+-- rows of 0x03.
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
+  (511, 0xC4, 0, 2, 'rpm'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
+  (512, 0xC4, 2, 2, 'presscol', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
+  (513, 0xC4, 4, 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
+  (514, 0xC4, 6, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
+
+-- The adaptation map's axes of a new unit: RPM 800..6800 (0x1F) and 0.06..0.96 BAR (0x20, the
+-- rows AdaptationViewModel.CalculateRowHraders writes for engine types other than 1).
+UPDATE "EcuParameter" SET Value = 800 + 400 * (Id - 241) WHERE Command = 0x1F;
+UPDATE "EcuParameter" SET Value = 6 * (Id - 260) WHERE Command = 0x20;
+
+-- Auto calibration (002 CalibrationTypesService): the methods offered (id = the method byte of
+-- 0xC0), their steps (id = the process id of a 0xC2 status), the temporary texts and the stop
+-- reasons (id = the reason byte of 0xC1; 0xFE is a finished run; parameterkey marks the gauges).
+CREATE TABLE "CalibrationMethod" (
+"id" integer primary key autoincrement not null ,
+"title" varchar ,
+"SortId" integer ,
+"IsActive" integer );
+
+CREATE TABLE "CalibrationStep" (
+"id" integer primary key autoincrement not null ,
+"title" varchar ,
+"calibrationmethodid" integer );
+CREATE INDEX "CalibrationStep_calibrationmethodid" on "CalibrationStep"("calibrationmethodid");
+
+CREATE TABLE "CalibrationTempText" (
+"id" integer primary key autoincrement not null ,
+"title" varchar ,
+"timing" integer );
+
+CREATE TABLE "CalibrationStopReason" (
+"id" integer primary key autoincrement not null ,
+"title" varchar ,
+"parameterkey" varchar );
+
+INSERT INTO "CalibrationMethod" (id, title, SortId, IsActive) VALUES
+  (1, 'Idle', 1, 1),
+  (2, 'Idle and load', 2, 1);
+
+INSERT INTO "CalibrationStep" (id, title, calibrationmethodid) VALUES
+  (1, 'Checking the sensors', 1), (2, 'Measuring on petrol', 1), (3, 'Switching to gas', 1),
+  (4, 'Measuring on gas', 1), (5, 'Setting the line', 1), (6, 'Back to petrol', 1),
+  (11, 'Checking the sensors', 2), (12, 'Measuring on petrol at idle', 2), (13, 'Measuring on petrol under load', 2),
+  (14, 'Switching to gas', 2), (15, 'Measuring on gas at idle', 2), (16, 'Measuring on gas under load', 2),
+  (17, 'Setting the line', 2), (18, 'Back to petrol', 2);
+
+INSERT INTO "CalibrationTempText" (id, title, timing) VALUES
+  (1, 'Keep the engine at idle', 3000),
+  (2, 'Raise the engine speed', 3000);
+
+INSERT INTO "CalibrationStopReason" (id, title, parameterkey) VALUES
+  (1, 'Stopped by the user', NULL),
+  (2, 'The engine speed is out of range', 'rpm'),
+  (3, 'The gas temperature is too low', 'tempgas;tempvap'),
+  (4, 'The reducer pressure is too low', 'pressvap;presscol;diffpress'),
+  (5, 'The battery voltage is too low', 'volt'),
+  (254, 'Calibration finished', NULL);
+
 COMMIT;

@@ -1,5 +1,6 @@
 // Stand-in for the ECU: live values (0x03 status, 0x05 sensors, 0x18 corrections) that change over
-// time, and the auto-calibration run (0xC0 start, 0xC1 stop, 0xC2 status, 0xC3 result block).
+// time, and the auto-calibration run (0xC0 start, 0xC1 stop, 0xC2 status, 0xC3 result block, 0xC4
+// idle start).
 using System;
 using System.Linq;
 
@@ -147,17 +148,21 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// The result block (rows of 0xC3) takes the live values of the 0x03 rows with the same keys.
+        /// The result blocks (rows of 0xC3 and 0xC4) take the live values of the 0x03 rows with the
+        /// same keys.
         /// </summary>
         private void FinishCalibration()
         {
             _calibrationRunning = false;
             _calibrationReason = Done;
             var live = _table.Block(0x03);
-            var result = _table.Block(0xC3);
-            if (live != null && result != null)
+            if (live != null)
             {
                 RefreshLive(live);
+            }
+
+            foreach (var result in new[] { _table.Block(0xC3), _table.Block(0xC4) }.Where(x => x != null && live != null))
+            {
                 foreach (var row in result.Rows)
                 {
                     var source = live.Find(row.Key);

@@ -93,7 +93,8 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// Time-driven state: the mode follows the set mode, the tank time counts on gas.
+        /// Time-driven state: the mode follows the set mode, the tank time counts on gas, a running
+        /// adaptation collects points.
         /// </summary>
         public void Tick()
         {
@@ -111,6 +112,8 @@ namespace EcuStandIn
                 {
                     AddTime("GasTankCurrentTime", 1);
                 }
+
+                AdvanceAdaptation();
             }
         }
 
@@ -472,7 +475,8 @@ namespace EcuStandIn
 
         /// <summary>
         /// Model-map status (0x23): [] reads the block; [sub, value] writes a setting and the reply
-        /// is the status block again (sub 07 = adaptation progress, e.g. [07 01] stops it).
+        /// is the status block again (sub 07 = adaptation progress, e.g. [07 01] stops it, [07 02]
+        /// starts it; 03..06 = a collection time).
         /// </summary>
         private Frame AdaptationStatus(byte[] payload)
         {
@@ -488,6 +492,10 @@ namespace EcuStandIn
                 if (payload[0] == 0x07 && progress != null)
                 {
                     block.Set(progress, payload[1]);
+                }
+                else
+                {
+                    SetCollectionTime(payload[0], payload[1]);
                 }
             }
             else if (payload.Length == block.WriteLength && payload.Length > 1)
