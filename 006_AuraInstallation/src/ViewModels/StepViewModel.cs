@@ -1093,6 +1093,8 @@ namespace Aura.Installation.ViewModels
                             asyncCommand.ExecuteSync(null);
                         }
                     }
+
+                    IsAskedToSave = false;
                 }
                 this.OnDeinitialize();
             }

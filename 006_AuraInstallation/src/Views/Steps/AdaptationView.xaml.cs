@@ -512,7 +512,7 @@ namespace Aura.Installation.Views.Steps
             }
             // Selecting one cell and then clearing it runs the fill-handle code once, which
             // creates it against the current layout. The handle is then hidden and dropped.
-            SfAdaptDataGrid.SelectCell(_viewModel.DeviationAdaptMap.FirstOrDefault(),
+            SfAdaptDataGrid.SelectCell(SfAdaptDataGrid.ItemsSource.Cast<object>().FirstOrDefault(),
                 SfAdaptDataGrid.Columns[1]);
             SfAdaptCellsSelectionChanged();
             SfAdaptDataGrid.ClearSelections(false);
