@@ -69,7 +69,10 @@ namespace Aura.Installation
             // correction step from the container gets that same object (built on first use).
             _container.RegisterFactory<CorrectionViewModel>(x => CorrectionViewModel.Instance);
 
-            ShowInstallationViewCommand = new DelegateCommand(x => ShowInstallationView());
+            // A click on a gauge of the auto calibration step opens the diagnostic screen.
+            Views.Steps.AutoCalibrationView.ShowDiagnoseView = () => ShowInMainRegion<DiagnosticView>() != null;
+
+            ShowInstallationViewCommand = new DelegateCommand(x => ShowInMainRegion<InstallationView>());
             var installationButton = new Button
             {
                 Command = ShowInstallationViewCommand,
@@ -88,31 +91,6 @@ namespace Aura.Installation
             InitializeDriverProfiles();
         }
 
-        /// <summary>
-        /// Adds the wizard to the main region, or shows the one already there; returns it.
-        /// </summary>
-        private InstallationView ShowInstallationView()
-        {
-            try
-            {
-                var region = _regionManager.Regions[RegionNames.MainRegion];
-                var view = region.Views.OfType<InstallationView>().FirstOrDefault();
-                if (view == null)
-                {
-                    view = ServiceLocator.Current.GetInstance<InstallationView>();
-                    _regionManager.AddToRegion(RegionNames.MainRegion, view);
-                }
-
-                region.Activate(view);
-                return view;
-            }
-            catch (Exception ex)
-            {
-                _logService.WriteErrorLog(ex);
-                return null;
-            }
-        }
-
         private void SwitchWindowCommandExecute(object obj)
         {
             int i;
@@ -123,7 +101,7 @@ namespace Aura.Installation
 
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                var view = ShowInstallationView();
+                var view = ShowInMainRegion<InstallationView>();
                 if (i == 12 && view != null)
                 {
                     var step = view.TabControl.Items.OfType<TabItem>().FirstOrDefault(x => Equals(x.Header, Strings.CorrectionStep));
@@ -209,7 +187,7 @@ namespace Aura.Installation
         /// </summary>
         private bool ShowLineMapView()
         {
-            var view = ShowInstallationView();
+            var view = ShowInMainRegion<InstallationView>();
             if (view == null)
             {
                 return false;
