@@ -67,19 +67,10 @@ namespace Aura.Tests
             _ecu = ecu;
         }
 
-        private static IEcuResponse Send(EcuConnection connection, byte command, params byte[] payload)
-        {
-            var request = connection.CreateRequest();
-            request.Command = command;
-            var response = request.SendRequestRetry(3, payload);
-            response.Validate();
-            return response;
-        }
-
         private static List<EcuParameter> Read(EcuConnection connection, byte command, params byte[] payload)
         {
             var rows = ConfigurationLookupTests.Rows(command);
-            var response = Send(connection, command, payload);
+            var response = EcuStandInFixture.Send(connection, command, payload);
             foreach (var row in rows)
             {
                 row.Value = response.GetValue(row.Index, row.Size);
@@ -94,7 +85,7 @@ namespace Aura.Tests
         private static List<EcuParameter> ReadPage(EcuConnection connection, byte command, int page)
         {
             var rows = ConfigurationLookupTests.Rows(command).OrderBy(x => x.Id).Skip((page - 1) * 16).Take(16).ToList();
-            var response = Send(connection, command, (byte)page);
+            var response = EcuStandInFixture.Send(connection, command, (byte)page);
             foreach (var row in rows)
             {
                 row.Value = response.GetValue(row.Index, row.Size);
@@ -139,20 +130,20 @@ namespace Aura.Tests
                 var y5 = line.Parameter("curve_y5");
                 var original = y5.Value;
                 y5.ValueDivided += 0.5M;
-                Assert.Equal(new byte[] { 0xFE }, Send(connection, (byte)EcuCommand.MapCurve, Payload(line)).Data);
+                Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, (byte)EcuCommand.MapCurve, Payload(line)).Data);
                 Assert.Equal(8.5M, Read(connection, (byte)EcuCommand.MapCurve).Parameter("curve_y5").ValueDivided);
                 y5.Value = original;
-                Send(connection, (byte)EcuCommand.MapCurve, Payload(line));
+                EcuStandInFixture.Send(connection, (byte)EcuCommand.MapCurve, Payload(line));
 
                 // Map page 3 (cells map74..map89): the write is echoed, a negative cell reads signed.
                 var page = ReadPage(connection, (byte)EcuCommand.MapTable, 3);
                 Assert.Equal("map76", page[2].Key);
                 page[2].Value = -7;
                 var write = Payload(page, 3);
-                Assert.Equal(write, Send(connection, (byte)EcuCommand.MapTable, write).Data);
-                Assert.Equal(-7, Send(connection, (byte)EcuCommand.MapTable, 3).GetValue(2, 1));
+                Assert.Equal(write, EcuStandInFixture.Send(connection, (byte)EcuCommand.MapTable, write).Data);
+                Assert.Equal(-7, EcuStandInFixture.Send(connection, (byte)EcuCommand.MapTable, 3).GetValue(2, 1));
                 page[2].Value = 0;
-                Send(connection, (byte)EcuCommand.MapTable, Payload(page, 3));
+                EcuStandInFixture.Send(connection, (byte)EcuCommand.MapTable, Payload(page, 3));
             }
         }
 
@@ -162,16 +153,16 @@ namespace Aura.Tests
             using (var connection = new EcuConnection(_ecu.PortName, 9600))
             {
                 connection.Open();
-                Send(connection, (byte)EcuCommand.Mode, (byte)Aura.Core.Services.WorkingMode.Petrol);
+                EcuStandInFixture.Send(connection, (byte)EcuCommand.Mode, (byte)Aura.Core.Services.WorkingMode.Petrol);
                 Thread.Sleep(1200);
-                Assert.Equal(new byte[] { 0xFE }, Send(connection, (byte)EcuCommand.Reset_Collected_Petrol_Points, 0x00).Data);
+                Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, (byte)EcuCommand.Reset_Collected_Petrol_Points, 0x00).Data);
                 var before = Read(connection, (byte)EcuCommand.ModelMapStatus).Parameter("time_on_petrol").Value;
 
                 // [07 02] starts (MMAdaptivityProgress.Start), [07 01] stops; the reply is the status block.
-                var started = Send(connection, (byte)EcuCommand.ModelMapStatus, (byte)MMAdaptationEnableOption.Start, (byte)MMAdaptivityProgress.Start);
+                var started = EcuStandInFixture.Send(connection, (byte)EcuCommand.ModelMapStatus, (byte)MMAdaptationEnableOption.Start, (byte)MMAdaptivityProgress.Start);
                 Assert.Equal((long)MMAdaptivityProgress.Start, started.GetValue(0, 1));
                 Thread.Sleep(3500);
-                Send(connection, (byte)EcuCommand.ModelMapStatus, (byte)MMAdaptationEnableOption.Start, (byte)MMAdaptivityProgress.Stopped);
+                EcuStandInFixture.Send(connection, (byte)EcuCommand.ModelMapStatus, (byte)MMAdaptationEnableOption.Start, (byte)MMAdaptivityProgress.Stopped);
                 var seconds = Read(connection, (byte)EcuCommand.ModelMapStatus).Parameter("time_on_petrol").Value - before;
                 var cells = PetrolPoints(connection);
 
@@ -187,7 +178,7 @@ namespace Aura.Tests
                 // Stopped, nothing more is collected; [00] clears the points.
                 Thread.Sleep(1200);
                 Assert.Equal(cells, PetrolPoints(connection));
-                Assert.Equal(new byte[] { 0xFE }, Send(connection, (byte)EcuCommand.Reset_Collected_Petrol_Points, 0x00).Data);
+                Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, (byte)EcuCommand.Reset_Collected_Petrol_Points, 0x00).Data);
                 Assert.All(PetrolPoints(connection), x => Assert.Equal(0, x));
             }
         }

@@ -90,10 +90,7 @@ namespace Aura.Tests
         /// </summary>
         private static Dictionary<string, decimal> Poll(EcuConnection connection, EcuCommand command, List<IEcuParameter> rows, params byte[] payload)
         {
-            var request = connection.CreateRequest();
-            request.Command = (byte)command;
-            var response = request.SendRequestRetry(3, payload);
-            response.Validate();
+            var response = EcuStandInFixture.Send(connection, (byte)command, payload);
             foreach (var row in rows.Where(x => response.CanGetValue(x.Index, x.Size)))
             {
                 row.Value = response.GetValue(row.Index, row.Size);

@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using Aura.Comm.Models.ECU;
+using Aura.Core.Common.Interfaces;
 using Aura.Core.Services;
 using CommonServiceLocator;
 using MahApps.Metro.Controls.Dialogs;
@@ -23,6 +25,18 @@ namespace Aura.Tests
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "aura-" + Guid.NewGuid().ToString("N"));
         private readonly List<Process> _processes = new List<Process>();
+
+        /// <summary>
+        /// Sends one request through the program's request and checks the reply.
+        /// </summary>
+        public static IEcuResponse Send(EcuConnection connection, byte command, params byte[] payload)
+        {
+            var request = connection.CreateRequest();
+            request.Command = command;
+            var response = request.SendRequestRetry(3, payload);
+            response.Validate();
+            return response;
+        }
 
         public EcuStandInFixture()
         {

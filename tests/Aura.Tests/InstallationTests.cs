@@ -124,15 +124,6 @@ namespace Aura.Tests
             _ecu = ecu;
         }
 
-        private static IEcuResponse Send(EcuConnection connection, byte command, params byte[] payload)
-        {
-            var request = connection.CreateRequest();
-            request.Command = command;
-            var response = request.SendRequestRetry(3, payload);
-            response.Validate();
-            return response;
-        }
-
         /// <summary>
         /// Puts the rows' values in place (missing ones 0), as EcuControlService.GetFrameParameters does.
         /// </summary>
@@ -156,7 +147,7 @@ namespace Aura.Tests
             TgStreamInputPacket.Timeout = 3000;
             try
             {
-                Send(connection, 0x11);
+                EcuStandInFixture.Send(connection, 0x11);
             }
             finally
             {
@@ -171,10 +162,10 @@ namespace Aura.Tests
         {
             using (var connection = OpenFresh(_ecu.PortName))
             {
-                var codes = Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data.Where(x => x != 0).ToList();
-                var statuses = Parse(Send(connection, (byte)EcuCommand.ErrorStatus, 0x00), ConfigurationLookupTests.Rows(0xF3));
-                var counters = Parse(Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4));
-                var actions = Parse(Send(connection, (byte)EcuCommand.DiagnosticCodeAction), ConfigurationLookupTests.Rows(0xF5));
+                var codes = EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data.Where(x => x != 0).ToList();
+                var statuses = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.ErrorStatus, 0x00), ConfigurationLookupTests.Rows(0xF3));
+                var counters = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4));
+                var actions = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticCodeAction), ConfigurationLookupTests.Rows(0xF5));
 
                 Assert.Equal(new[] { (int)DiagnosticError.lowvoltage }, codes.Select(x => (int)x));
                 Assert.Equal((decimal)ErrorStatus.enstatuswarning, statuses["lowvoltage"]);
@@ -185,10 +176,10 @@ namespace Aura.Tests
                 // An action written in the settings window reads back; [01] resets the actions.
                 var rows = ConfigurationLookupTests.Rows(0xF5);
                 rows.Parameter("lowvoltage").Value = (long)ActionStatus.enActionG2P_Once;
-                Assert.Equal(new byte[] { 0xFE }, Send(connection, 0xF5, rows.Select(x => (byte)x.Value).ToArray()).Data);
-                Assert.Equal((decimal)ActionStatus.enActionG2P_Once, Parse(Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
-                Send(connection, 0xF5, 0x01);
-                Assert.Equal((decimal)ActionStatus.enActionNoAction, Parse(Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
+                Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, 0xF5, rows.Select(x => (byte)x.Value).ToArray()).Data);
+                Assert.Equal((decimal)ActionStatus.enActionG2P_Once, Parse(EcuStandInFixture.Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
+                EcuStandInFixture.Send(connection, 0xF5, 0x01);
+                Assert.Equal((decimal)ActionStatus.enActionNoAction, Parse(EcuStandInFixture.Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
             }
         }
 
@@ -198,7 +189,7 @@ namespace Aura.Tests
             using (var connection = OpenFresh(_ecu.PortName))
             {
                 var live = ConfigurationLookupTests.Rows(0x03);
-                var frame = Parse(Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage), ConfigurationLookupTests.Rows(0xF7));
+                var frame = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage), ConfigurationLookupTests.Rows(0xF7));
 
                 Assert.Equal(LowVoltage, frame["error_code"]);
                 foreach (var key in new[] { "rpm", "presscol", "pressvap", "volt", "tempgas", "tempvap" })
@@ -208,13 +199,13 @@ namespace Aura.Tests
                 }
 
                 // No frame: a two-byte reply.
-                Assert.Equal(2, Send(connection, (byte)EcuCommand.FreezeFrame, (byte)DiagnosticError.gasleakage).Data.Count);
+                Assert.Equal(2, EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, (byte)DiagnosticError.gasleakage).Data.Count);
 
                 // Clearing the errors (0xF3 [01]) drops them and their frames; the counters stay.
-                Assert.Equal(new byte[] { 0xFE }, Send(connection, (byte)EcuCommand.ErrorStatus, 0x01).Data);
-                Assert.Equal(new byte[] { 0x00 }, Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data);
-                Assert.Equal(2, Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage).Data.Count);
-                Assert.Equal(1, Parse(Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4))["lowvoltage"]);
+                Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, (byte)EcuCommand.ErrorStatus, 0x01).Data);
+                Assert.Equal(new byte[] { 0x00 }, EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data);
+                Assert.Equal(2, EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage).Data.Count);
+                Assert.Equal(1, Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4))["lowvoltage"]);
             }
         }
     }
