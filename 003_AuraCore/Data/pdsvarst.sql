@@ -105,6 +105,7 @@ INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES
   (0x08, 0, NULL),  -- injection parameters
   (0x09, 0, NULL),  -- fuel change parameters
   (0x0A, 0, NULL),  -- sensor parameters
+  (0x0C, 0, NULL),  -- correction line (006 LineCalibrationViewModel)
   (0x0D, 0, NULL),  -- clear petrol points (ClearFuelPoints)
   (0x0E, 0, NULL),  -- clear gas points (ClearGasPoints)
   (0x0F, 0, NULL),  -- temperature correction table
@@ -152,7 +153,8 @@ INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES
 -- The rest are grouped by block: 0x05 81, 0x07 91-98, 0x08 26-44, 0x09 45-64, 0x0A 65-77,
 -- 0x0F 101-132, 0x10 141-172, 0x12 181-182, 0x18 191, 0x1C 195, 0x1E 197, 0x19 201-216,
 -- 0x1A 221-236, 0x1F 241-256, 0x20 261-276, 0x22 281-295, 0x23 301-307, 0xC3 311-318,
--- 0xF3 321-335, 0xF4 341-355, 0xF5 361-375, 0xF7 381-391, paged 0x1B 1001-1256, 0x13 2001-2256,
+-- 0xF3 321-335, 0xF4 341-355, 0xF5 361-375, 0xF7 381-391, 0x0C 401-420, 0x0D 421-452,
+-- 0x0E 461-492, 0xC4 511-514, paged 0x1B 1001-1256, 0x13 2001-2256,
 -- 0x14 3001-3256, 0x21 4001-4256. Keys repeat only across commands (0x03/0xC3/0xF7 live keys, the
 -- error keys of 0xF3/0xF4/0xF5); EcuParametersService[key] returns the lowest Id.
 -- ---------------------------------------------------------------------------------------------
@@ -419,87 +421,89 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 
 -- 0x1A ReadMapRows / Gasman2Bytes: map row headers map17..map32, u8 (read unsigned). 006
 -- ConfigurationViewModel; FuelMapRowHeader shows 1.0..25.0 ms in steps of 0.1, so Divider 10.
+-- Defaults: the rows of MapTableRows 1 (1.0..16.0 ms).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (221, 0x1A, 0 , 1, 'map17', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map17', 0, NULL, 'N1', NULL, 0),
-  (222, 0x1A, 1 , 1, 'map18', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map18', 0, NULL, 'N1', NULL, 0),
-  (223, 0x1A, 2 , 1, 'map19', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map19', 0, NULL, 'N1', NULL, 0),
-  (224, 0x1A, 3 , 1, 'map20', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map20', 0, NULL, 'N1', NULL, 0),
-  (225, 0x1A, 4 , 1, 'map21', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map21', 0, NULL, 'N1', NULL, 0),
-  (226, 0x1A, 5 , 1, 'map22', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map22', 0, NULL, 'N1', NULL, 0),
-  (227, 0x1A, 6 , 1, 'map23', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map23', 0, NULL, 'N1', NULL, 0),
-  (228, 0x1A, 7 , 1, 'map24', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map24', 0, NULL, 'N1', NULL, 0),
-  (229, 0x1A, 8 , 1, 'map25', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map25', 0, NULL, 'N1', NULL, 0),
-  (230, 0x1A, 9 , 1, 'map26', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map26', 0, NULL, 'N1', NULL, 0),
-  (231, 0x1A, 10, 1, 'map27', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map27', 0, NULL, 'N1', NULL, 0),
-  (232, 0x1A, 11, 1, 'map28', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map28', 0, NULL, 'N1', NULL, 0),
-  (233, 0x1A, 12, 1, 'map29', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map29', 0, NULL, 'N1', NULL, 0),
-  (234, 0x1A, 13, 1, 'map30', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map30', 0, NULL, 'N1', NULL, 0),
-  (235, 0x1A, 14, 1, 'map31', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map31', 0, NULL, 'N1', NULL, 0),
-  (236, 0x1A, 15, 1, 'map32', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map32', 0, NULL, 'N1', NULL, 0);
+  (221, 0x1A, 0 , 1, 'map17', 10, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map17', 0, NULL, 'N1', NULL, 0),
+  (222, 0x1A, 1 , 1, 'map18', 20, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map18', 0, NULL, 'N1', NULL, 0),
+  (223, 0x1A, 2 , 1, 'map19', 30, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map19', 0, NULL, 'N1', NULL, 0),
+  (224, 0x1A, 3 , 1, 'map20', 40, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map20', 0, NULL, 'N1', NULL, 0),
+  (225, 0x1A, 4 , 1, 'map21', 50, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map21', 0, NULL, 'N1', NULL, 0),
+  (226, 0x1A, 5 , 1, 'map22', 60, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map22', 0, NULL, 'N1', NULL, 0),
+  (227, 0x1A, 6 , 1, 'map23', 70, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map23', 0, NULL, 'N1', NULL, 0),
+  (228, 0x1A, 7 , 1, 'map24', 80, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map24', 0, NULL, 'N1', NULL, 0),
+  (229, 0x1A, 8 , 1, 'map25', 90, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map25', 0, NULL, 'N1', NULL, 0),
+  (230, 0x1A, 9 , 1, 'map26', 100, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map26', 0, NULL, 'N1', NULL, 0),
+  (231, 0x1A, 10, 1, 'map27', 110, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map27', 0, NULL, 'N1', NULL, 0),
+  (232, 0x1A, 11, 1, 'map28', 120, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map28', 0, NULL, 'N1', NULL, 0),
+  (233, 0x1A, 12, 1, 'map29', 130, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map29', 0, NULL, 'N1', NULL, 0),
+  (234, 0x1A, 13, 1, 'map30', 140, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map30', 0, NULL, 'N1', NULL, 0),
+  (235, 0x1A, 14, 1, 'map31', 150, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map31', 0, NULL, 'N1', NULL, 0),
+  (236, 0x1A, 15, 1, 'map32', 160, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map32', 0, NULL, 'N1', NULL, 0);
 
 -- 0x1F Read_Column_Header / Write_Column_Header: adaptation column headers (RPM, 600..9000,
 -- AdaptMapColumnHeader), 2 bytes. 006 AdaptationViewModel, function version 5. No key is named by
--- the code: the keys follow the map1..map32 scheme of 0x19/0x1A.
+-- the code: the keys follow the map1..map32 scheme of 0x19/0x1A. Defaults: RPM 800..6800.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (241, 0x1F, 0 , 2, 'adapt_map1' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map1' , 0, NULL, 'N0', NULL, 5),
-  (242, 0x1F, 2 , 2, 'adapt_map2' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map2' , 0, NULL, 'N0', NULL, 5),
-  (243, 0x1F, 4 , 2, 'adapt_map3' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map3' , 0, NULL, 'N0', NULL, 5),
-  (244, 0x1F, 6 , 2, 'adapt_map4' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map4' , 0, NULL, 'N0', NULL, 5),
-  (245, 0x1F, 8 , 2, 'adapt_map5' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map5' , 0, NULL, 'N0', NULL, 5),
-  (246, 0x1F, 10, 2, 'adapt_map6' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map6' , 0, NULL, 'N0', NULL, 5),
-  (247, 0x1F, 12, 2, 'adapt_map7' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map7' , 0, NULL, 'N0', NULL, 5),
-  (248, 0x1F, 14, 2, 'adapt_map8' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map8' , 0, NULL, 'N0', NULL, 5),
-  (249, 0x1F, 16, 2, 'adapt_map9' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map9' , 0, NULL, 'N0', NULL, 5),
-  (250, 0x1F, 18, 2, 'adapt_map10', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map10', 0, NULL, 'N0', NULL, 5),
-  (251, 0x1F, 20, 2, 'adapt_map11', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map11', 0, NULL, 'N0', NULL, 5),
-  (252, 0x1F, 22, 2, 'adapt_map12', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map12', 0, NULL, 'N0', NULL, 5),
-  (253, 0x1F, 24, 2, 'adapt_map13', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map13', 0, NULL, 'N0', NULL, 5),
-  (254, 0x1F, 26, 2, 'adapt_map14', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map14', 0, NULL, 'N0', NULL, 5),
-  (255, 0x1F, 28, 2, 'adapt_map15', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map15', 0, NULL, 'N0', NULL, 5),
-  (256, 0x1F, 30, 2, 'adapt_map16', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map16', 0, NULL, 'N0', NULL, 5);
+  (241, 0x1F, 0 , 2, 'adapt_map1' , 800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map1' , 0, NULL, 'N0', NULL, 5),
+  (242, 0x1F, 2 , 2, 'adapt_map2' , 1200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map2' , 0, NULL, 'N0', NULL, 5),
+  (243, 0x1F, 4 , 2, 'adapt_map3' , 1600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map3' , 0, NULL, 'N0', NULL, 5),
+  (244, 0x1F, 6 , 2, 'adapt_map4' , 2000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map4' , 0, NULL, 'N0', NULL, 5),
+  (245, 0x1F, 8 , 2, 'adapt_map5' , 2400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map5' , 0, NULL, 'N0', NULL, 5),
+  (246, 0x1F, 10, 2, 'adapt_map6' , 2800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map6' , 0, NULL, 'N0', NULL, 5),
+  (247, 0x1F, 12, 2, 'adapt_map7' , 3200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map7' , 0, NULL, 'N0', NULL, 5),
+  (248, 0x1F, 14, 2, 'adapt_map8' , 3600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map8' , 0, NULL, 'N0', NULL, 5),
+  (249, 0x1F, 16, 2, 'adapt_map9' , 4000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map9' , 0, NULL, 'N0', NULL, 5),
+  (250, 0x1F, 18, 2, 'adapt_map10', 4400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map10', 0, NULL, 'N0', NULL, 5),
+  (251, 0x1F, 20, 2, 'adapt_map11', 4800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map11', 0, NULL, 'N0', NULL, 5),
+  (252, 0x1F, 22, 2, 'adapt_map12', 5200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map12', 0, NULL, 'N0', NULL, 5),
+  (253, 0x1F, 24, 2, 'adapt_map13', 5600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map13', 0, NULL, 'N0', NULL, 5),
+  (254, 0x1F, 26, 2, 'adapt_map14', 6000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map14', 0, NULL, 'N0', NULL, 5),
+  (255, 0x1F, 28, 2, 'adapt_map15', 6400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map15', 0, NULL, 'N0', NULL, 5),
+  (256, 0x1F, 30, 2, 'adapt_map16', 6800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map16', 0, NULL, 'N0', NULL, 5);
 
 -- 0x20 Read_Row_Header / Write_Row_Header: adaptation row headers (BAR, AdaptMapRowHeader), u8
 -- (read unsigned). CalculateRowHraders writes 6, 12, .. 96 (or 12 .. 192), the last header is
--- capped at 2.5 BAR: Divider 100.
+-- capped at 2.5 BAR: Divider 100. Defaults: 0.06..0.96 BAR, the rows CalculateRowHraders writes
+-- for engine types other than 1.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (261, 0x20, 0 , 1, 'adapt_map17', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map17', 0, NULL, 'N2', NULL, 5),
-  (262, 0x20, 1 , 1, 'adapt_map18', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map18', 0, NULL, 'N2', NULL, 5),
-  (263, 0x20, 2 , 1, 'adapt_map19', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map19', 0, NULL, 'N2', NULL, 5),
-  (264, 0x20, 3 , 1, 'adapt_map20', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map20', 0, NULL, 'N2', NULL, 5),
-  (265, 0x20, 4 , 1, 'adapt_map21', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map21', 0, NULL, 'N2', NULL, 5),
-  (266, 0x20, 5 , 1, 'adapt_map22', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map22', 0, NULL, 'N2', NULL, 5),
-  (267, 0x20, 6 , 1, 'adapt_map23', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map23', 0, NULL, 'N2', NULL, 5),
-  (268, 0x20, 7 , 1, 'adapt_map24', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map24', 0, NULL, 'N2', NULL, 5),
-  (269, 0x20, 8 , 1, 'adapt_map25', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map25', 0, NULL, 'N2', NULL, 5),
-  (270, 0x20, 9 , 1, 'adapt_map26', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map26', 0, NULL, 'N2', NULL, 5),
-  (271, 0x20, 10, 1, 'adapt_map27', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map27', 0, NULL, 'N2', NULL, 5),
-  (272, 0x20, 11, 1, 'adapt_map28', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map28', 0, NULL, 'N2', NULL, 5),
-  (273, 0x20, 12, 1, 'adapt_map29', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map29', 0, NULL, 'N2', NULL, 5),
-  (274, 0x20, 13, 1, 'adapt_map30', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map30', 0, NULL, 'N2', NULL, 5),
-  (275, 0x20, 14, 1, 'adapt_map31', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map31', 0, NULL, 'N2', NULL, 5),
-  (276, 0x20, 15, 1, 'adapt_map32', 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map32', 0, NULL, 'N2', NULL, 5);
+  (261, 0x20, 0 , 1, 'adapt_map17', 6, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map17', 0, NULL, 'N2', NULL, 5),
+  (262, 0x20, 1 , 1, 'adapt_map18', 12, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map18', 0, NULL, 'N2', NULL, 5),
+  (263, 0x20, 2 , 1, 'adapt_map19', 18, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map19', 0, NULL, 'N2', NULL, 5),
+  (264, 0x20, 3 , 1, 'adapt_map20', 24, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map20', 0, NULL, 'N2', NULL, 5),
+  (265, 0x20, 4 , 1, 'adapt_map21', 30, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map21', 0, NULL, 'N2', NULL, 5),
+  (266, 0x20, 5 , 1, 'adapt_map22', 36, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map22', 0, NULL, 'N2', NULL, 5),
+  (267, 0x20, 6 , 1, 'adapt_map23', 42, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map23', 0, NULL, 'N2', NULL, 5),
+  (268, 0x20, 7 , 1, 'adapt_map24', 48, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map24', 0, NULL, 'N2', NULL, 5),
+  (269, 0x20, 8 , 1, 'adapt_map25', 54, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map25', 0, NULL, 'N2', NULL, 5),
+  (270, 0x20, 9 , 1, 'adapt_map26', 60, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map26', 0, NULL, 'N2', NULL, 5),
+  (271, 0x20, 10, 1, 'adapt_map27', 66, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map27', 0, NULL, 'N2', NULL, 5),
+  (272, 0x20, 11, 1, 'adapt_map28', 72, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map28', 0, NULL, 'N2', NULL, 5),
+  (273, 0x20, 12, 1, 'adapt_map29', 78, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map29', 0, NULL, 'N2', NULL, 5),
+  (274, 0x20, 13, 1, 'adapt_map30', 84, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map30', 0, NULL, 'N2', NULL, 5),
+  (275, 0x20, 14, 1, 'adapt_map31', 90, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map31', 0, NULL, 'N2', NULL, 5),
+  (276, 0x20, 15, 1, 'adapt_map32', 96, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map32', 0, NULL, 'N2', NULL, 5);
 
 -- 0x22 ModelMapSettings / Read_Adaptation_Settings: adaptation settings, u8 each (read
 -- unsigned), written whole by 006 ModelMapSettingsViewModel.WriteParameterSuccess; read by
 -- AdaptationViewModel (MMSettingsModel) and FastAdaptGrid (offset_method). Function version 5.
 -- adaptivity_method defaults to 1 and adaptivity_tolerance to 10 (the values AdaptationViewModel
--- falls back to).
+-- falls back to); the choices of ModelMapSettingsViewModel default to a row of their MM* list.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (281, 0x22, 0 , 1, 'adaptivity_method'              , 1 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_method'              , 0, NULL, 'N0', NULL, 5),
   (282, 0x22, 1 , 1, 'adaptivity_tolerance'           , 10, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance'           , 0, NULL, 'N0', NULL, 5),
   (283, 0x22, 2 , 1, 'adaptivity_tolerance_percentage', 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance_percentage', 0, NULL, 'N0', NULL, 5),
   (284, 0x22, 3 , 1, 'adaptivity_max_correction'      , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_max_correction'      , 0, NULL, 'N0', NULL, 5),
   (285, 0x22, 4 , 1, 'offset_method'                  , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.offset_method'                  , 0, NULL, 'N0', NULL, 5),
-  (286, 0x22, 5 , 1, 'stability_time'                 , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.stability_time'                 , 0, NULL, 'N0', NULL, 5),
-  (287, 0x22, 6 , 1, 'min_red_temp'                   , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_red_temp'                   , 0, NULL, 'N0', NULL, 5),
-  (288, 0x22, 7 , 1, 'collect_delay_time'             , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_delay_time'             , 0, NULL, 'N0', NULL, 5),
-  (289, 0x22, 8 , 1, 'collect_avg_acc'                , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_avg_acc'                , 0, NULL, 'N0', NULL, 5),
-  (290, 0x22, 9 , 1, 'min_rpm'                        , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_rpm'                        , 0, NULL, 'N0', NULL, 5),
-  (291, 0x22, 10, 1, 'max_rpm'                        , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.max_rpm'                        , 0, NULL, 'N0', NULL, 5),
+  (286, 0x22, 5 , 1, 'stability_time'                 , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.stability_time'                 , 0, NULL, 'N0', NULL, 5),
+  (287, 0x22, 6 , 1, 'min_red_temp'                   , 30, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_red_temp'                   , 0, NULL, 'N0', NULL, 5),
+  (288, 0x22, 7 , 1, 'collect_delay_time'             , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_delay_time'             , 0, NULL, 'N0', NULL, 5),
+  (289, 0x22, 8 , 1, 'collect_avg_acc'                , 4 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_avg_acc'                , 0, NULL, 'N0', NULL, 5),
+  (290, 0x22, 9 , 1, 'min_rpm'                        , 8 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_rpm'                        , 0, NULL, 'N0', NULL, 5),
+  (291, 0x22, 10, 1, 'max_rpm'                        , 40, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.max_rpm'                        , 0, NULL, 'N0', NULL, 5),
   (292, 0x22, 11, 1, 'petrol_map_auto_lock'           , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock'           , 0, NULL, 'N0', NULL, 5),
   (293, 0x22, 12, 1, 'petrol_map_auto_lock_counter'   , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock_counter'   , 0, NULL, 'N0', NULL, 5),
   (294, 0x22, 13, 1, 'adaptation_type'                , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_type'                , 0, NULL, 'N0', NULL, 5),
-  (295, 0x22, 14, 1, 'adaptation_time'                , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_time'                , 0, NULL, 'N0', NULL, 5);
+  (295, 0x22, 14, 1, 'adaptation_time'                , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_time'                , 0, NULL, 'N0', NULL, 5);
 
 -- 0x23 ModelMapStatus / Read_Adaptation_Progress / Write_Adaptation_Settings: adaptation status,
 -- payload 25 bytes; also the reply of SetAdaptationProgress/StopAdaptation. 006
@@ -599,7 +603,7 @@ FROM cell;
 -- 0x13 Read_Collected_Petrol_Points / Reset_Collected_Petrol_Points: collected petrol points,
 -- 16 rows of 16 cells, u16 (read unsigned). Paged by row, payload [row 1..16] (006
 -- AdaptationViewModel, Id order); Index relative to the row, row payload 32 bytes. No key is named
--- by the code: the keys follow its "adapt_deviation_map{42 + i}" cells (AdaptationViewModel).
+-- by the code: the keys are numbered like its "adapt_deviation_map{42 + i}" cells (AdaptationViewModel).
 -- Function version 5.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 255)
@@ -1438,7 +1442,6 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- time, ms) then Y (gas time, ms; the multiplier is Y / X), 2 bytes, Divider 100. The first point
 -- sits at X 0, the last at the X range (10..25, LineControlViewModel); Y rises (absolute mode) and
 -- is at least 0.4. Default: gas time = petrol time.
-INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES (0x0C, 0, NULL);
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (401, 0x0C, 0 , 2, 'curve_x1' , 0   , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x1' , 0, NULL, 'N2', NULL, 0),
   (402, 0x0C, 2 , 2, 'curve_y1' , 40  , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y1' , 0, NULL, 'N2', NULL, 0),
@@ -1488,10 +1491,6 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (513, 0xC4, 4, 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
   (514, 0xC4, 6, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
 
--- The adaptation map's axes of a new unit: RPM 800..6800 (0x1F) and 0.06..0.96 BAR (0x20, the
--- rows AdaptationViewModel.CalculateRowHraders writes for engine types other than 1).
-UPDATE "EcuParameter" SET Value = 800 + 400 * (Id - 241) WHERE Command = 0x1F;
-UPDATE "EcuParameter" SET Value = 6 * (Id - 260) WHERE Command = 0x20;
 
 -- Auto calibration (002 CalibrationTypesService): the methods offered (id = the method byte of
 -- 0xC0), their steps (id = the process id of a 0xC2 status), the temporary texts and the stop

@@ -21,7 +21,7 @@ namespace Aura.Tests
     {
         private static MapRow Row(byte command, int skip, params long[] values)
         {
-            var rows = ConfigurationLookupTests.Rows(command).Skip(skip).Take(values.Length).ToList();
+            var rows = Databases.Rows(command).Skip(skip).Take(values.Length).ToList();
             for (var i = 0; i < values.Length; i++)
             {
                 rows[i].Value = values[i];
@@ -69,12 +69,9 @@ namespace Aura.Tests
 
         private static List<EcuParameter> Read(EcuConnection connection, byte command, params byte[] payload)
         {
-            var rows = ConfigurationLookupTests.Rows(command);
+            var rows = Databases.Rows(command);
             var response = EcuStandInFixture.Send(connection, command, payload);
-            foreach (var row in rows)
-            {
-                row.Value = response.GetValue(row.Index, row.Size);
-            }
+            EcuStandInFixture.Fill(response, rows);
 
             return rows;
         }
@@ -84,12 +81,9 @@ namespace Aura.Tests
         /// </summary>
         private static List<EcuParameter> ReadPage(EcuConnection connection, byte command, int page)
         {
-            var rows = ConfigurationLookupTests.Rows(command).OrderBy(x => x.Id).Skip((page - 1) * 16).Take(16).ToList();
+            var rows = Databases.Rows(command).OrderBy(x => x.Id).Skip((page - 1) * 16).Take(16).ToList();
             var response = EcuStandInFixture.Send(connection, command, (byte)page);
-            foreach (var row in rows)
-            {
-                row.Value = response.GetValue(row.Index, row.Size);
-            }
+            EcuStandInFixture.Fill(response, rows);
 
             return rows;
         }

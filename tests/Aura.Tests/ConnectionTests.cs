@@ -9,7 +9,6 @@ using Aura.Comm.Models.SerialPort.ECU;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Models;
 using Aura.Core.Services;
-using SQLite;
 using Xunit;
 
 namespace Aura.Tests
@@ -29,14 +28,6 @@ namespace Aura.Tests
             var connection = new EcuConnection(_ecu.PortName, 9600);
             connection.Open();
             return connection;
-        }
-
-        private static List<EcuParameter> Rows(byte command)
-        {
-            using (var db = new SQLiteConnection(Databases.ReferencePath))
-            {
-                return db.Table<EcuParameter>().Where(x => x.Command == command).ToList().OrderBy(x => x.Index).ToList();
-            }
         }
 
         [Fact]
@@ -68,7 +59,7 @@ namespace Aura.Tests
         {
             using (var connection = Open())
             {
-                var rows = Rows(0x08);
+                var rows = Databases.Rows(0x08);
                 var request = connection.CreateRequest();
                 request.Command = 0x08;
                 var response = request.SendRequestRetry(3);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Aura.Comm.Models.ECU;
 using Aura.Core.Models;
 using SQLite;
 
@@ -23,6 +26,17 @@ namespace Aura.Tests
                 {
                     db.CreateTable<AppSetting>();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The EcuParameter rows of a command in pdsvarst.db, in Index order.
+        /// </summary>
+        public static List<EcuParameter> Rows(byte command)
+        {
+            using (var db = new SQLiteConnection(ReferencePath))
+            {
+                return db.Table<EcuParameter>().Where(x => x.Command == command).ToList().OrderBy(x => x.Index).ToList();
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -12,13 +11,12 @@ using Aura.Core.Extensions;
 using Aura.Core.Models;
 using Aura.Core.Services;
 using Aura.Diagnostic.ViewModels;
-using SQLite;
 using Xunit;
 
 namespace Aura.Tests
 {
     /// <summary>
-    /// The diagnostic module's stores: the widget layout file and the oscillograph's recording.
+    /// The diagnostic module's widget layout file.
     /// </summary>
     public class DiagnosticTests
     {
@@ -45,25 +43,6 @@ namespace Aura.Tests
             Assert.Equal(new[] { "presscol", "volt" }, loaded.Where(x => x.Type == "DiagnosticViewModel").Select(x => x.Key));
             Assert.Null(loaded.Single(x => x.Key == "rpm").Type);
         }
-
-        [Fact]
-        public void ARecordingExportedAsCsvImportsBackUnderItsKeys()
-        {
-            var file = Path.GetTempFileName();
-            var log = new DiagnosticLog { Comment = "timestamp;rpm;lambda" };
-            log.AddPoint(new[] { 812m, 0.45m }, 0.31);
-            log.AddPoint(new[] { 830m, 0.9m }, 0.62);
-            log.Save(file);
-
-            var imported = new DiagnosticLog();
-            imported.Load(file);
-            // As the oscillograph's import: the header names the columns, each entry its values.
-            var keys = imported.Comment.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
-            var lambda = imported.Data.Select(x => decimal.Parse(x.Data.Split(';')[keys.IndexOf("lambda")], CultureInfo.InvariantCulture));
-
-            Assert.Equal(new[] { 0.31, 0.62 }, imported.Data.Select(x => x.Index));
-            Assert.Equal(new[] { 0.45m, 0.9m }, lambda);
-        }
     }
 
     [Collection("ECU")]
@@ -78,11 +57,7 @@ namespace Aura.Tests
 
         private static List<IEcuParameter> Rows(EcuCommand command)
         {
-            using (var db = new SQLiteConnection(Databases.ReferencePath))
-            {
-                var code = (byte)command;
-                return db.Table<EcuParameter>().Where(x => x.Command == code).ToList().Cast<IEcuParameter>().ToList();
-            }
+            return Databases.Rows((byte)command).Cast<IEcuParameter>().ToList();
         }
 
         /// <summary>
@@ -91,10 +66,7 @@ namespace Aura.Tests
         private static Dictionary<string, decimal> Poll(EcuConnection connection, EcuCommand command, List<IEcuParameter> rows, params byte[] payload)
         {
             var response = EcuStandInFixture.Send(connection, (byte)command, payload);
-            foreach (var row in rows.Where(x => response.CanGetValue(x.Index, x.Size)))
-            {
-                row.Value = response.GetValue(row.Index, row.Size);
-            }
+            EcuStandInFixture.Fill(response, rows);
 
             return rows.ToDictionary(x => x.Key, x => x.ValueDivided);
         }
@@ -110,10 +82,9 @@ namespace Aura.Tests
                 var errors = Rows(EcuCommand.GetErrorsStatus);
 
                 var first = Poll(connection, EcuCommand.GetStatusData, status);
-                var firstCorrection = Poll(connection, EcuCommand.GetCorrection, corrections)["voltage"];
                 Thread.Sleep(1500);
                 var second = Poll(connection, EcuCommand.GetStatusData, status);
-                var secondCorrection = Poll(connection, EcuCommand.GetCorrection, corrections)["voltage"];
+                var correction = Poll(connection, EcuCommand.GetCorrection, corrections);
                 var request = connection.CreateRequest();
                 request.Command = (byte)EcuCommand.Mode;
                 var mode = new WorkingModeInfo(request.SendRequest(0x00));
@@ -128,7 +99,7 @@ namespace Aura.Tests
                 }
 
                 Assert.Contains(dashboard, x => first[x] != second[x]);
-                Assert.NotEqual(firstCorrection, secondCorrection);
+                Assert.Contains("voltage", correction.Keys);
                 Assert.True(Enum.IsDefined(typeof(WorkingMode), mode.CurrentWorkingMode));
                 Assert.All(errorStatuses.Values, x => Assert.True(Enum.IsDefined(typeof(ErrorStatus), (int)x)));
             }

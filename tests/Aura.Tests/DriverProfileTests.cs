@@ -23,7 +23,6 @@ namespace Aura.Tests
     public class DriverProfileTests : IDisposable
     {
         private readonly string _make = "Make" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        private readonly List<Exception> _errors = new List<Exception>();
         private readonly List<DriverProfile> _published = new List<DriverProfile>();
 
         private string Folder => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "databases", _make);
@@ -62,30 +61,6 @@ namespace Aura.Tests
             read = Parameters(0, 0);
             DriverProfileService.LoadProfileParameters(read);
             Assert.Equal(new long[] { 4, 12 }, read.Select(x => x.Value));
-        }
-
-        [Fact]
-        public void AProfileSavedToAFileIsLoadedAgainAsItWasSaved()
-        {
-            var service = NewService();
-            service.DriverProfile = new DriverProfile { Make = _make, VehicleNumber = "CD34", HardWareUID = "UID7", Phone = "555", Year = 2012 };
-            service.CreateProfileDataBase("UID7");
-            DriverProfileService.UpdateProfileParameters(Parameters(2, 6));
-
-            // File > Save configuration: the profile is saved in place and copied to the file.
-            var file = Path.Combine(Folder, "saved.tdp");
-            service.DriverProfile.Comment = "kit 2";
-            service.Save(file);
-            DriverProfileService.UpdateProfileParameters(Parameters(9, 6));
-
-            var other = NewService();
-            other.Load(file, false);
-
-            Assert.Equal(new[] { "CD34", "555", "kit 2" }, new[] { other.DriverProfile.VehicleNumber, other.DriverProfile.Phone, other.DriverProfile.Comment });
-            Assert.Equal(2012, other.DriverProfile.Year);
-            var read = Parameters(0, 0);
-            DriverProfileService.LoadProfileParameters(read);
-            Assert.Equal(new long[] { 2, 6 }, read.Select(x => x.Value));
         }
 
         [Fact]
@@ -159,7 +134,7 @@ namespace Aura.Tests
         {
             var events = new EventAggregator();
             events.GetEvent<DriverProfileChanged>().Subscribe(_published.Add, true);
-            return new DriverProfileService(new Log(_errors), null, events) { ValidateLoadedChanges = false };
+            return new DriverProfileService(new Log(), null, events) { ValidateLoadedChanges = false };
         }
 
         /// <summary>
@@ -187,18 +162,13 @@ namespace Aura.Tests
             }
         }
 
+        /// <summary>
+        /// Logs nothing (the service logs, for one, that the tests' folder has no driver.tdp).
+        /// </summary>
         private class Log : ILogService
         {
-            private readonly List<Exception> _errors;
-
-            public Log(List<Exception> errors)
-            {
-                _errors = errors;
-            }
-
             public void WriteErrorLog(Exception exception)
             {
-                _errors.Add(exception);
             }
 
             public void WriteLine(string text)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -38,13 +37,24 @@ namespace Aura.Tests
             return response;
         }
 
+        /// <summary>
+        /// Puts the reply's values into the rows (0 where the reply is shorter), as the program's
+        /// GetParameters does.
+        /// </summary>
+        public static void Fill(IEcuResponse response, IEnumerable<IEcuParameter> rows)
+        {
+            foreach (var row in rows)
+            {
+                row.Value = response.CanGetValue(row.Index, row.Size) ? response.GetValue(row.Index, row.Size) : 0;
+            }
+        }
+
         public EcuStandInFixture()
         {
             Directory.CreateDirectory(_folder);
             Databases.CreateSettingTables();
-            Notifications = new RecordingNotificationService();
             var container = new UnityContainer();
-            container.RegisterInstance<INotificationService>(Notifications);
+            container.RegisterInstance<INotificationService>(new SilentNotificationService());
             ServiceLocator.SetLocatorProvider(() => new UnityServiceLocatorAdapter(container));
 
             PortName = OpenPtyPair("ecu", out var standInPort);
@@ -61,7 +71,6 @@ namespace Aura.Tests
 
         public string PortName { get; }
 
-        public RecordingNotificationService Notifications { get; }
 
         /// <summary>
         /// Two connected pseudo-terminals; returns the one for the program.
@@ -95,12 +104,15 @@ namespace Aura.Tests
                 try
                 {
                     process.Kill();
+                    process.WaitForExit();
                 }
                 catch (Exception)
                 {
                     // already ended
                 }
             }
+
+            Directory.Delete(_folder, true);
         }
     }
 
@@ -110,27 +122,22 @@ namespace Aura.Tests
     }
 
     /// <summary>
-    /// Keeps the messages the program shows instead of showing them.
+    /// Shows nothing of what the program would show.
     /// </summary>
-    public class RecordingNotificationService : INotificationService
+    public class SilentNotificationService : INotificationService
     {
-        public readonly ConcurrentQueue<string> Messages = new ConcurrentQueue<string>();
-
         public Task ShowMessage(string message, string title = null)
         {
-            Messages.Enqueue(message);
             return Task.FromResult(0);
         }
 
         public Task<MessageDialogResult> ShowAskMessage(string message, string title, MessageDialogStyle style = MessageDialogStyle.AffirmativeAndNegative)
         {
-            Messages.Enqueue(message);
             return Task.FromResult(MessageDialogResult.Affirmative);
         }
 
         public Task<ProgressDialogController> ShowProgress(string message, string title)
         {
-            Messages.Enqueue(message);
             return Task.FromResult(new ProgressDialogController(title, message, null));
         }
 

@@ -6,7 +6,6 @@ using Aura.Comm.Models.SerialPort.ECU;
 using Aura.Core.Common;
 using Aura.Core.Common.Interfaces;
 using Aura.Core.Models;
-using SQLite;
 using Xunit;
 
 namespace Aura.Tests
@@ -17,17 +16,9 @@ namespace Aura.Tests
     /// </summary>
     public class ConfigurationLookupTests
     {
-        internal static List<EcuParameter> Rows(byte command)
-        {
-            using (var db = new SQLiteConnection(Databases.ReferencePath))
-            {
-                return db.Table<EcuParameter>().Where(x => x.Command == command).ToList().OrderBy(x => x.Index).ToList();
-            }
-        }
-
         private static long Default(string key)
         {
-            return Rows(0x08).Concat(Rows(0x09)).Concat(Rows(0x0A)).Cast<IEcuParameter>().ToList().Parameter(key).Value;
+            return Databases.Rows(0x08).Concat(Databases.Rows(0x09)).Concat(Databases.Rows(0x0A)).Cast<IEcuParameter>().ToList().Parameter(key).Value;
         }
 
         [Fact]
@@ -64,10 +55,10 @@ namespace Aura.Tests
         [Fact]
         public void AnInjectorsMapHeadersAndCorrectionFillTheParametersOfItsType()
         {
-            var cells = Rows(0x1B);
-            var columns = Rows(0x19);
-            var rows = Rows(0x1A);
-            var temperatures = Rows(0x0F);
+            var cells = Databases.Rows(0x1B);
+            var columns = Databases.Rows(0x19);
+            var rows = Databases.Rows(0x1A);
+            var temperatures = Databases.Rows(0x0F);
             var injectors = ParameterTypeService.Injectors.ToList();
             Assert.NotEmpty(injectors);
 
@@ -125,14 +116,11 @@ namespace Aura.Tests
         }
 
         /// <summary>
-        /// Puts the rows' values in place (missing ones 0), as EcuControlService.GetFrameParameters does.
+        /// The rows' values in the reply by key.
         /// </summary>
         private static Dictionary<string, decimal> Parse(IEcuResponse response, List<EcuParameter> rows)
         {
-            foreach (var row in rows)
-            {
-                row.Value = response.CanGetValue(row.Index, row.Size) ? response.GetValue(row.Index, row.Size) : 0;
-            }
+            EcuStandInFixture.Fill(response, rows);
 
             return rows.ToDictionary(x => x.Key, x => x.ValueDivided);
         }
@@ -163,9 +151,9 @@ namespace Aura.Tests
             using (var connection = OpenFresh(_ecu.PortName))
             {
                 var codes = EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data.Where(x => x != 0).ToList();
-                var statuses = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.ErrorStatus, 0x00), ConfigurationLookupTests.Rows(0xF3));
-                var counters = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4));
-                var actions = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticCodeAction), ConfigurationLookupTests.Rows(0xF5));
+                var statuses = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.ErrorStatus, 0x00), Databases.Rows(0xF3));
+                var counters = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), Databases.Rows(0xF4));
+                var actions = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticCodeAction), Databases.Rows(0xF5));
 
                 Assert.Equal(new[] { (int)DiagnosticError.lowvoltage }, codes.Select(x => (int)x));
                 Assert.Equal((decimal)ErrorStatus.enstatuswarning, statuses["lowvoltage"]);
@@ -174,12 +162,12 @@ namespace Aura.Tests
                 Assert.All(actions.Values, x => Assert.Equal((decimal)ActionStatus.enActionNoAction, x));
 
                 // An action written in the settings window reads back; [01] resets the actions.
-                var rows = ConfigurationLookupTests.Rows(0xF5);
+                var rows = Databases.Rows(0xF5);
                 rows.Parameter("lowvoltage").Value = (long)ActionStatus.enActionG2P_Once;
                 Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, 0xF5, rows.Select(x => (byte)x.Value).ToArray()).Data);
-                Assert.Equal((decimal)ActionStatus.enActionG2P_Once, Parse(EcuStandInFixture.Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
+                Assert.Equal((decimal)ActionStatus.enActionG2P_Once, Parse(EcuStandInFixture.Send(connection, 0xF5), Databases.Rows(0xF5))["lowvoltage"]);
                 EcuStandInFixture.Send(connection, 0xF5, 0x01);
-                Assert.Equal((decimal)ActionStatus.enActionNoAction, Parse(EcuStandInFixture.Send(connection, 0xF5), ConfigurationLookupTests.Rows(0xF5))["lowvoltage"]);
+                Assert.Equal((decimal)ActionStatus.enActionNoAction, Parse(EcuStandInFixture.Send(connection, 0xF5), Databases.Rows(0xF5))["lowvoltage"]);
             }
         }
 
@@ -188,8 +176,8 @@ namespace Aura.Tests
         {
             using (var connection = OpenFresh(_ecu.PortName))
             {
-                var live = ConfigurationLookupTests.Rows(0x03);
-                var frame = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage), ConfigurationLookupTests.Rows(0xF7));
+                var live = Databases.Rows(0x03);
+                var frame = Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage), Databases.Rows(0xF7));
 
                 Assert.Equal(LowVoltage, frame["error_code"]);
                 foreach (var key in new[] { "rpm", "presscol", "pressvap", "volt", "tempgas", "tempvap" })
@@ -205,7 +193,7 @@ namespace Aura.Tests
                 Assert.Equal(new byte[] { 0xFE }, EcuStandInFixture.Send(connection, (byte)EcuCommand.ErrorStatus, 0x01).Data);
                 Assert.Equal(new byte[] { 0x00 }, EcuStandInFixture.Send(connection, (byte)EcuCommand.DiagnosticErrors, 0x00).Data);
                 Assert.Equal(2, EcuStandInFixture.Send(connection, (byte)EcuCommand.FreezeFrame, LowVoltage).Data.Count);
-                Assert.Equal(1, Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), ConfigurationLookupTests.Rows(0xF4))["lowvoltage"]);
+                Assert.Equal(1, Parse(EcuStandInFixture.Send(connection, (byte)EcuCommand.CounterStatus, 0x00), Databases.Rows(0xF4))["lowvoltage"]);
             }
         }
     }

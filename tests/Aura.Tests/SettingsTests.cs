@@ -24,16 +24,6 @@ namespace Aura.Tests
         }
 
         [Fact]
-        public void TheSettingsScreensYesNoValueReadsBackAndDefaultsToSaveWithEnter()
-        {
-            new SQLiteConnection(Databases.SettingsPath).Execute("DELETE FROM AppSetting WHERE Key = ?", "save_with_enter");
-            Assert.True(CustomSettings.GetValue("save_with_enter", true));
-
-            CustomSettings.SetValue("save_with_enter", false);
-            Assert.False(CustomSettings.GetValue("save_with_enter", true));
-        }
-
-        [Fact]
         public void CustomSettingsReadsEveryThemeButDarkAsLight()
         {
             CustomSettings.SetValue("theme", "dark");

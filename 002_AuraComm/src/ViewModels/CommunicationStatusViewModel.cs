@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Media;
 using Aura.Comm.Models;
-using Aura.Core.Common.Interfaces;
 using Aura.Core.Events;
 using Aura.Core.MVVM;
 using Microsoft.Practices.Prism.Events;
@@ -135,6 +134,12 @@ namespace Aura.Comm.ViewModels
             if (args.WorkingMode != null || !isOpen)
             {
                 WorkingMode = args.WorkingMode;
+            }
+
+            if (!isOpen)
+            {
+                CheckEngineColor = Brushes.White;
+                IsAdaptationRunning = false;
             }
         }
     }

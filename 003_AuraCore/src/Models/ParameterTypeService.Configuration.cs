@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using SQLite;
 
@@ -140,11 +138,6 @@ namespace Aura.Core.Models
                     .OrderBy(x => x.Id)
                     .ToList();
             }
-        }
-
-        private static SQLiteConnection Open()
-        {
-            return new SQLiteConnection(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pdsvarst.db"), false);
         }
     }
 }

@@ -18,10 +18,15 @@ namespace Aura.Core.Models
 
         private static List<T> Table<T>() where T : new()
         {
-            using (var db = new SQLiteConnection(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pdsvarst.db"), false))
+            using (var db = Open())
             {
                 return db.Table<T>().ToList();
             }
+        }
+
+        private static SQLiteConnection Open()
+        {
+            return new SQLiteConnection(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pdsvarst.db"), false);
         }
     }
 }

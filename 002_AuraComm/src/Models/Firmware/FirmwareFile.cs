@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Aura.Core.Common.Interfaces;
 
 namespace Aura.Comm.Models.Firmware
@@ -47,7 +46,8 @@ namespace Aura.Comm.Models.Firmware
 
 			for (var i = 0; i < recordCount; i++)
 			{
-				var record = bytes.Skip(HeaderSize + i * recordSize).Take(recordSize).ToArray();
+				var record = new byte[recordSize];
+				Array.Copy(bytes, HeaderSize + i * recordSize, record, 0, recordSize);
 				if (ReadUInt16(record, 0) != i + 1)
 					throw new InvalidDataException("Record out of order: " + filePath);
 				_records.Add(record);

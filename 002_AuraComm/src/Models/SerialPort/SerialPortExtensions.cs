@@ -44,7 +44,8 @@ namespace Aura.Comm.Models.SerialPort
                 Array.Copy(pending, buffer, pending.Length);
                 if (count > 0)
                 {
-                    serialPort.Read(buffer, pending.Length, count);
+                    // Read may return fewer bytes than BytesToRead announced.
+                    Array.Resize(ref buffer, pending.Length + serialPort.Read(buffer, pending.Length, count));
                 }
 
                 var used = packet.AppendData(buffer);

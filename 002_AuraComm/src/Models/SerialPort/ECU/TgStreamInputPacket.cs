@@ -1,6 +1,5 @@
 namespace Aura.Comm.Models.SerialPort.ECU
 {
-    using System;
     using System.Collections.Generic;
     using System.Linq;
 
