@@ -74,9 +74,12 @@ namespace Aura.Diagnostic
                     return;
                 }
 
-                var view = _regionManager.Regions[RegionNames.MainRegion].Views.OfType<DiagnosticView>().FirstOrDefault()
-                           ?? ServiceLocator.Current.GetInstance<DiagnosticView>();
-                _regionManager.AddToRegion(RegionNames.MainRegion, view);
+                var view = _regionManager.Regions[RegionNames.MainRegion].Views.OfType<DiagnosticView>().FirstOrDefault();
+                if (view == null)
+                {
+                    view = ServiceLocator.Current.GetInstance<DiagnosticView>();
+                    _regionManager.AddToRegion(RegionNames.MainRegion, view);
+                }
                 _regionManager.Regions[RegionNames.MainRegion].Activate(view);
             }
             catch (Exception ex)

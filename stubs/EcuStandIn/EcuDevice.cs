@@ -51,10 +51,7 @@ namespace EcuStandIn
         private byte _setMode;
         private DateTime _modeSwitchAt;
         private byte _valves;
-        private byte _correctionControl;
         private ushort _warnings;
-        private uint _serviceSeconds;
-        private bool _serviceOnGas;
         private DateTime _lastSecond = DateTime.Now;
         private int? _pendingBaudRate;
 
@@ -236,10 +233,6 @@ namespace EcuStandIn
             _vehicleInfo[16] = 0x46;
             _vehicleInfo[17] = 0x47;
 
-            var correctionRow = _table.Block(0x1C)?.Find("correction_control");
-            _correctionControl = correctionRow != null ? (byte)correctionRow.Value : (byte)0;
-            _serviceSeconds = 0;
-            _serviceOnGas = false;
             ClearErrors();
             Restart();
             RaiseError(0x0A, 0x03); // lowvoltage, warning
@@ -369,8 +362,8 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// [01] reads the times block; [04 s3..s0 gas] service time, [05 s3..s0] reference tank
-        /// time, [06 s3..s0] current tank time.
+        /// [01] reads the times block; [05 s3..s0] reference tank time, [06 s3..s0] current tank
+        /// time.
         /// </summary>
         private Frame WorkingTimes(byte[] payload)
         {
@@ -381,18 +374,12 @@ namespace EcuStandIn
 
             switch (payload[0])
             {
-                case 0x04 when payload.Length == 6:
-                    _serviceSeconds = BigEndian(payload, 1, 4);
-                    _serviceOnGas = payload[5] != 0;
-                    _log($"service time {_serviceSeconds} s, on gas: {_serviceOnGas}");
-                    return Reply(0x12, Done);
                 case 0x05 when payload.Length == 5:
                     SetTime("GasTankEtalonTime", BigEndian(payload, 1, 4));
                     return Reply(0x12, Done);
                 case 0x06 when payload.Length == 5:
                     SetTime("GasTankCurrentTime", BigEndian(payload, 1, 4));
                     return Reply(0x12, Done);
-                case 0x04:
                 case 0x05:
                 case 0x06:
                     return Fault(UnknownDataLength);
@@ -447,9 +434,11 @@ namespace EcuStandIn
         /// </summary>
         private Frame CorrectionControl(byte[] payload)
         {
+            var block = _table.Block(0x1C);
+            var row = block?.Find("correction_control");
             if (payload.Length == 0)
             {
-                return Reply(0x1C, _correctionControl);
+                return Reply(0x1C, row != null ? (byte)block.Get(row) : (byte)0);
             }
 
             if (payload.Length != 1)
@@ -462,12 +451,9 @@ namespace EcuStandIn
                 return Fault(UnknownPayload);
             }
 
-            _correctionControl = payload[0];
-            var block = _table.Block(0x1C);
-            var row = block?.Find("correction_control");
             if (row != null)
             {
-                block.Set(row, _correctionControl);
+                block.Set(row, payload[0]);
             }
 
             return Reply(0x1C, Done);

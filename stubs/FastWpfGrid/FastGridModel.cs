@@ -15,9 +15,7 @@ namespace FastWpfGrid
 
     public enum MouseHoverBehaviours
     {
-        HideWhenMouseOut,
-        HideButtonWhenMouseOut,
-        ShowAllWhenMouseOut
+        HideButtonWhenMouseOut
     }
 
     public abstract class FastGridModelBase
@@ -54,10 +52,6 @@ namespace FastWpfGrid
         public string TextData { get; set; }
 
         public string ImageSource { get; set; }
-
-        public int ImageWidth { get; set; }
-
-        public int ImageHeight { get; set; }
 
         public MouseHoverBehaviours MouseHoverBehaviour { get; set; }
 
@@ -96,7 +90,7 @@ namespace FastWpfGrid
 
         public FastGridBlockImpl AddImageBlock(string image, int width, int height)
         {
-            var block = new FastGridBlockImpl { ImageSource = image, ImageWidth = width, ImageHeight = height };
+            var block = new FastGridBlockImpl { ImageSource = image };
             Blocks.Add(block);
             return block;
         }

@@ -53,14 +53,13 @@ namespace Microsoft.Practices.Prism.Events
         }
 
         /// <summary>
-        /// Without keepSubscriberReferenceAlive the subscriber is held weakly, as in Prism, so a
-        /// view model that is gone stops receiving.
+        /// The subscriber is held strongly: every caller asks to keep it alive.
         /// </summary>
         public void Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive)
         {
             lock (_subscriptions)
             {
-                _subscriptions.Add(new Subscription(action, threadOption, keepSubscriberReferenceAlive));
+                _subscriptions.Add(new Subscription(action, threadOption));
             }
         }
 
@@ -68,7 +67,7 @@ namespace Microsoft.Practices.Prism.Events
         {
             lock (_subscriptions)
             {
-                _subscriptions.RemoveAll(x => x.Matches(action));
+                _subscriptions.RemoveAll(x => x.Action == action);
             }
         }
 
@@ -77,18 +76,12 @@ namespace Microsoft.Practices.Prism.Events
             List<Subscription> current;
             lock (_subscriptions)
             {
-                _subscriptions.RemoveAll(x => !x.IsAlive);
                 current = _subscriptions.ToList();
             }
 
             foreach (var subscription in current)
             {
-                var action = subscription.GetAction();
-                if (action == null)
-                {
-                    continue;
-                }
-
+                var action = subscription.Action;
                 switch (subscription.ThreadOption)
                 {
                     case ThreadOption.UIThread:
@@ -111,45 +104,15 @@ namespace Microsoft.Practices.Prism.Events
 
         private class Subscription
         {
-            private readonly Action<TPayload> _strongAction;
-            private readonly WeakReference _target;
-            private readonly System.Reflection.MethodInfo _method;
-
-            public Subscription(Action<TPayload> action, ThreadOption threadOption, bool keepAlive)
+            public Subscription(Action<TPayload> action, ThreadOption threadOption)
             {
+                Action = action;
                 ThreadOption = threadOption;
-                if (keepAlive || action.Target == null)
-                {
-                    _strongAction = action;
-                }
-                else
-                {
-                    _target = new WeakReference(action.Target);
-                    _method = action.Method;
-                }
             }
+
+            public Action<TPayload> Action { get; }
 
             public ThreadOption ThreadOption { get; }
-
-            public bool IsAlive => _strongAction != null || _target.IsAlive;
-
-            public Action<TPayload> GetAction()
-            {
-                if (_strongAction != null)
-                {
-                    return _strongAction;
-                }
-
-                var target = _target.Target;
-                return target == null ? null : (Action<TPayload>)Delegate.CreateDelegate(typeof(Action<TPayload>), target, _method);
-            }
-
-            public bool Matches(Action<TPayload> action)
-            {
-                return _strongAction != null
-                    ? _strongAction == action
-                    : ReferenceEquals(_target.Target, action.Target) && _method == action.Method;
-            }
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Prism 4 modularity: the entry point of a module, and the catalog that lists the
-// modules by name and assembly-qualified type, in load order.
+// modules by assembly-qualified type, in load order (the name is not kept).
 namespace Microsoft.Practices.Prism.Modularity
 {
     using System.Collections.Generic;
@@ -13,11 +13,8 @@ namespace Microsoft.Practices.Prism.Modularity
     {
         public ModuleInfo(string name, string type)
         {
-            ModuleName = name;
             ModuleType = type;
         }
-
-        public string ModuleName { get; }
 
         public string ModuleType { get; }
     }

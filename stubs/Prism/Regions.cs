@@ -11,8 +11,6 @@ namespace Microsoft.Practices.Prism.Regions
 
     public interface IRegion
     {
-        string Name { get; }
-
         IEnumerable<object> Views { get; }
 
         IEnumerable<object> ActiveViews { get; }
@@ -29,7 +27,7 @@ namespace Microsoft.Practices.Prism.Regions
         IRegionCollection Regions { get; }
     }
 
-    public interface IRegionCollection : IEnumerable<IRegion>
+    public interface IRegionCollection
     {
         IRegion this[string regionName] { get; }
     }
@@ -45,13 +43,10 @@ namespace Microsoft.Practices.Prism.Regions
         private object _activeView;
         private DependencyObject _host;
 
-        public Region(string name, RegionManager regionManager)
+        public Region(RegionManager regionManager)
         {
-            Name = name;
             _regionManager = regionManager;
         }
-
-        public string Name { get; }
 
         public IEnumerable<object> Views => _views;
 
@@ -86,7 +81,7 @@ namespace Microsoft.Practices.Prism.Regions
         {
             if (!_views.Contains(view))
             {
-                throw new ArgumentException("The view is not in the region " + Name);
+                throw new ArgumentException("The view is not in the region");
             }
 
             _activeView = view;
@@ -204,7 +199,7 @@ namespace Microsoft.Practices.Prism.Regions
                     Region region;
                     if (!_items.TryGetValue(regionName, out region))
                     {
-                        _items[regionName] = region = new Region(regionName, _owner);
+                        _items[regionName] = region = new Region(_owner);
                         List<Func<object>> registered;
                         if (RegisteredViews.TryGetValue(regionName, out registered))
                         {
@@ -215,10 +210,6 @@ namespace Microsoft.Practices.Prism.Regions
                     return region;
                 }
             }
-
-            public IEnumerator<IRegion> GetEnumerator() => _items.Values.Cast<IRegion>().GetEnumerator();
-
-            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
         }
     }
 

@@ -42,7 +42,6 @@ namespace Microsoft.Practices.Prism.UnityExtensions
 
         protected virtual void ConfigureContainer()
         {
-            Container.RegisterInstance(ModuleCatalog);
             Container.RegisterType<IRegionManager, RegionManager>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
         }

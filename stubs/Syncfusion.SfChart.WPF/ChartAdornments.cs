@@ -9,18 +9,7 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public enum ChartSymbol
     {
-        Custom,
-        Ellipse,
-        Cross,
-        Diamond,
-        Hexagon,
-        HorizontalLine,
-        InvertedTriangle,
-        Pentagon,
-        Plus,
-        Square,
-        Triangle,
-        VerticalLine
+        Ellipse
     }
 
     public class ChartAdornmentInfo : DependencyObject

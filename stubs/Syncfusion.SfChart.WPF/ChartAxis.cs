@@ -29,16 +29,7 @@ namespace Syncfusion.UI.Xaml.Charts
     {
         public ChartAxisLabel(double position, object labelContent, double actualValue)
         {
-            Position = position;
-            LabelContent = labelContent;
-            ActualValue = actualValue;
         }
-
-        public double Position { get; set; }
-
-        public object LabelContent { get; set; }
-
-        public double ActualValue { get; set; }
     }
 
     public class ActualRangeChangedEventArgs : EventArgs

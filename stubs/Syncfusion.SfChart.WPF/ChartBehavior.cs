@@ -1,5 +1,6 @@
-// Stand-in for Syncfusion's chart behaviours (ChartBehavior, ChartCrossHairBehavior) and ChartPointInfo: the
-// crosshair keeps the last mouse position and whether the mouse is over the chart. They draw nothing.
+// Stand-in for Syncfusion's chart behaviours (ChartBehavior, ChartCrossHairBehavior) and ChartPointInfo:
+// only the members a derived crosshair overrides or reads. Nothing attaches a behaviour to a chart here,
+// so it has no chart, gets no mouse input and draws nothing.
 namespace Syncfusion.UI.Xaml.Charts
 {
     using System.Collections.ObjectModel;
@@ -20,17 +21,12 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public abstract class ChartBehavior : DependencyObject
     {
-        private Canvas _adorningCanvas;
-
-        public SfChart ChartArea { get; internal set; }
+        public SfChart ChartArea { get; }
 
         /// <summary>
         /// The canvas over the chart that the behaviour puts its elements on.
         /// </summary>
-        public Canvas AdorningCanvas
-        {
-            get { return _adorningCanvas ?? (_adorningCanvas = new Canvas()); }
-        }
+        public Canvas AdorningCanvas { get; } = new Canvas();
 
         protected virtual void AttachElements()
         {
@@ -49,30 +45,9 @@ namespace Syncfusion.UI.Xaml.Charts
     {
         protected Point CurrentPoint;
 
-        public ChartCrossHairBehavior()
-        {
-            PointInfos = new ObservableCollection<ChartPointInfo>();
-        }
+        public ObservableCollection<ChartPointInfo> PointInfos { get; } = new ObservableCollection<ChartPointInfo>();
 
-        public ObservableCollection<ChartPointInfo> PointInfos { get; private set; }
-
-        protected bool IsActivated { get; private set; }
-
-        protected override void OnMouseMove(MouseEventArgs e)
-        {
-            if (ChartArea == null)
-            {
-                return;
-            }
-
-            CurrentPoint = e.GetPosition(ChartArea);
-            IsActivated = true;
-        }
-
-        protected override void OnMouseLeave(MouseEventArgs e)
-        {
-            IsActivated = false;
-        }
+        protected bool IsActivated { get; }
 
         protected virtual void GenerateLabel(ChartPointInfo pointInfo, ChartAxis axis)
         {

@@ -4,7 +4,6 @@
 namespace Syncfusion.UI.Xaml.Charts
 {
     using System.Collections.ObjectModel;
-    using System.Linq;
     using System.Collections.Specialized;
     using System.Windows;
     using System.Windows.Controls;
@@ -23,8 +22,6 @@ namespace Syncfusion.UI.Xaml.Charts
 
     public class SfChart : Control
     {
-        private ChartSeriesCollection _series;
-
         public static readonly DependencyProperty PrimaryAxisProperty =
             DependencyProperty.Register("PrimaryAxis", typeof(ChartAxisBase2D), typeof(SfChart), new PropertyMetadata(null, OnAxisChanged));
 
@@ -34,6 +31,7 @@ namespace Syncfusion.UI.Xaml.Charts
         public SfChart()
         {
             Series = new ChartSeriesCollection();
+            Series.CollectionChanged += Series_CollectionChanged;
             Axes = new ChartAxisCollection();
             Annotations = new AnnotationCollection();
         }
@@ -50,30 +48,12 @@ namespace Syncfusion.UI.Xaml.Charts
             set { SetValue(SecondaryAxisProperty, value); }
         }
 
-        public ChartSeriesCollection Series
-        {
-            get { return _series; }
-            set
-            {
-                if (_series != null)
-                {
-                    _series.CollectionChanged -= Series_CollectionChanged;
-                    Series_CollectionChanged(_series, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, _series.ToList()));
-                }
-
-                _series = value;
-                if (_series != null)
-                {
-                    _series.CollectionChanged += Series_CollectionChanged;
-                    Series_CollectionChanged(_series, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _series.ToList()));
-                }
-            }
-        }
+        public ChartSeriesCollection Series { get; }
 
         /// <summary>
         /// Lines and other shapes drawn over the series.
         /// </summary>
-        public AnnotationCollection Annotations { get; set; }
+        public AnnotationCollection Annotations { get; }
 
         /// <summary>
         /// The primary and secondary axes and every Y axis the series bring along.

@@ -1,4 +1,5 @@
-// Stand-in for Syncfusion's grid columns: the column's mapping, header text and width.
+// Stand-in for Syncfusion's grid columns: the column's mapping, header text and width (0: nothing lays
+// the grid out here).
 namespace Syncfusion.UI.Xaml.Grid
 {
     using System.Windows;
@@ -9,7 +10,7 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public string HeaderText { get; set; }
 
-        public double ActualWidth { get; set; }
+        public double ActualWidth { get; }
     }
 
     public class GridTextColumn : GridColumn

@@ -12,33 +12,21 @@ namespace Syncfusion.UI.Xaml.Grid
 
     public enum GridLengthUnitType
     {
-        None,
-        Auto,
-        AutoWithLastColumnFill,
-        AutoLastColumnFill,
-        SizeToCells,
-        SizeToHeader,
         Star
     }
 
     public enum GridSelectionUnit
     {
-        Row,
-        Cell,
-        Any
+        Cell
     }
 
     public enum GridSelectionMode
     {
-        None,
-        Single,
-        Multiple,
         Extended
     }
 
     public enum NavigationMode
     {
-        Row,
         Cell
     }
 
@@ -55,8 +43,6 @@ namespace Syncfusion.UI.Xaml.Grid
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(SfDataGrid), new PropertyMetadata(null));
 
-        private IGridSelectionController _selectionController;
-
         public SfDataGrid()
         {
             Columns = new Columns();
@@ -71,7 +57,7 @@ namespace Syncfusion.UI.Xaml.Grid
             set { SetValue(ItemsSourceProperty, value); }
         }
 
-        public Columns Columns { get; set; }
+        public Columns Columns { get; }
 
         public bool AutoGenerateColumns { get; set; }
 
@@ -95,11 +81,7 @@ namespace Syncfusion.UI.Xaml.Grid
 
         public Thickness CurrentCellBorderThickness { get; set; }
 
-        public IGridSelectionController SelectionController
-        {
-            get { return _selectionController; }
-            set { _selectionController = value; }
-        }
+        public IGridSelectionController SelectionController { get; set; }
 
         public void ClearSelections(bool exceptCurrentRow)
         {

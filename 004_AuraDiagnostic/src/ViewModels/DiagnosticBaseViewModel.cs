@@ -683,7 +683,7 @@ namespace Aura.Diagnostic.ViewModels
                             if (DiagnosticIsLoaded)
                             {
                                 viewModeType = "DiagnosticViewModel";
-                                DiagnosticWidgets = diagnosticWidgets ?? WidgetSettings;
+                                DiagnosticWidgets = diagnosticWidgets;
                             }
 
                             var collection = new ThreadSafeObservableCollection<WidgetSetting>();

@@ -114,6 +114,7 @@ namespace Aura.Diagnostic.ViewModels
 					}
 				}
 				OnPropertyChanged(() => CheckedInMenuItem);
+				OnPropertyChanged(() => IsEnabled);
 			}
 		}
 

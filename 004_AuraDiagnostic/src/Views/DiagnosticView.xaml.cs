@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Aura.Core.Controls;
@@ -25,7 +23,6 @@ namespace Aura.Diagnostic.Views
         {
             DiagnosticBaseViewModel.DiagnosticIsLoaded = true;
             Widget.SaveWidgetPosition = SaveWidgetsPositions;
-            Widget.FreezeFuelValue = FreezeFuelValue;
             _viewModel.LoadWidgets();
             if (_viewModel.InitializeCommand.CanExecute(null))
             {
@@ -36,26 +33,11 @@ namespace Aura.Diagnostic.Views
         private void DiagnosticView_Unloaded(object sender, RoutedEventArgs e)
         {
             DiagnosticBaseViewModel.DiagnosticIsLoaded = false;
-            // An installation step sets its own hook on load only while none is set.
-            if (Widget.SaveWidgetPosition == (Action)SaveWidgetsPositions)
-            {
-                Widget.SaveWidgetPosition = null;
-            }
         }
 
         private void SaveWidgetsPositions()
         {
             _viewModel.SaveWidgets();
-        }
-
-        private void FreezeFuelValue()
-        {
-            var injectorTiming = _viewModel.DiagnosticViewModels.FirstOrDefault(x => x.Key == "injectortiming") as InjectorTimingParameterViewModel;
-            var fuelAverage = _viewModel.DiagnosticViewModels.FirstOrDefault(x => x.Key == "fuelavg");
-            if (injectorTiming != null && fuelAverage != null)
-            {
-                injectorTiming.FrozenFuelAvgValue = fuelAverage.Value;
-            }
         }
 
         private void DiagnosticView_MouseRightButtonDown(object sender, MouseButtonEventArgs e)

@@ -564,18 +564,14 @@ namespace Aura.Diagnostic.Views
                     {
                         foreach (var sensorViewModel in sensorViewModels)
                         {
-                            var item = SyncChart.Series.FirstOrDefault(x => x.Name == sensorViewModel.Key);
-                            // Only sensors that have a chart series with a matching key are
-                            // plotted and logged as line values; the rest of the batch is ignored.
-                            if (item != null)
+                            // Only sensors that have a line are plotted and logged as line values;
+                            // the rest of the batch is ignored.
+                            LineGraphViewModel line = _viewModel.LineGraphs.FirstOrDefault(x => x.Parameter.Id == sensorViewModel.Id);
+                            if (line != null)
                             {
-                                LineGraphViewModel line = _viewModel.LineGraphs.FirstOrDefault(x => x.Parameter.Id == sensorViewModel.Id);
-                                if (line != null)
-                                {
 
-                                    line.AddValue((double)sensorViewModel.Value, totalSeconds);
-                                    line.Value = (double)sensorViewModel.Value;
-                                }
+                                line.AddValue((double)sensorViewModel.Value, totalSeconds);
+                                line.Value = (double)sensorViewModel.Value;
                             }
                         }
                         //handle log
