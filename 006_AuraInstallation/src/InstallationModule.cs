@@ -63,7 +63,6 @@ namespace Aura.Installation
             // Built now: its constructor sets DriverProfileService.Instance, which the steps' profile
             // calls use, and loads driver.tdp.
             _container.Resolve<IDriverProfileService>();
-            StepViewModel.AutoSave = CustomSettings.GetValue("save_with_enter", true);
 
             // The configuration step talks to CorrectionViewModel.Instance; a view resolving the
             // correction step from the container gets that same object (built on first use).

@@ -28,8 +28,6 @@ namespace Aura.Installation.ViewModels
             if (ecuModel == null) throw new ArgumentNullException(nameof(ecuModel));
             Model = model;
             EcuModel = ecuModel;
-            ValveType = valveType;
-            ValveVersion = valveVersion;
             Children = new List<DifferenceParameterViewModel>();
         }
 
@@ -42,13 +40,6 @@ namespace Aura.Installation.ViewModels
         /// The unit's parameter: the value kept when the row is deselected.
         /// </summary>
         public IEcuParameter EcuModel { get; }
-
-        /// <summary>
-        /// The injector the saved parameters name (valve_type, valve_version).
-        /// </summary>
-        public IEcuParameter ValveType { get; }
-
-        public IEcuParameter ValveVersion { get; }
 
         public string Key => Model.Key;
 

@@ -83,7 +83,8 @@ namespace Aura.Installation.ViewModels
         }
 
         /// <summary>
-        /// Set while the screen is shown, so the line map offered from it draws the pair points.
+        /// A flag the view sets: true while the screen is shown (loaded), false once unloaded.
+        /// Nothing in this version reads it.
         /// </summary>
         public bool LoadPairPoints
         {
@@ -96,7 +97,8 @@ namespace Aura.Installation.ViewModels
         }
 
         /// <summary>
-        /// Set when the line map was opened from this screen.
+        /// A flag the view sets: false when it is built, true when its line-map button is
+        /// pressed. Nothing in this version reads it.
         /// </summary>
         public bool IsPressedLineMap
         {

@@ -280,6 +280,31 @@ namespace Aura.Installation.ViewModels
             }
         }
 
+        public EngineType EngineType { get; private set; }
+
+        /// <summary>
+        /// Initializes the type of the engine.
+        /// </summary>
+        public void InitializeEngineType()
+        {
+            try
+            {
+                var engineTypes = ParameterTypeService.EngineTypes;
+                var engineModel = this.EcuParameterService.GetCommandParameters(EcuCommand.Read_Cilynders_Type).ToList();
+
+                var currentEngine = engineModel.FirstOrDefault(x => x.Key == "engine_type");
+
+                // If engine_type is missing or matches nothing, the catch falls back to the first
+                // engine type. A match that returns null instead would make
+                // AdaptationViewModel.CalculateRowHraders throw.
+                this.EngineType = engineTypes.FirstOrDefault(x => x.Id == currentEngine.Value);
+            }
+            catch
+            {
+                this.EngineType = ParameterTypeService.EngineTypes.FirstOrDefault();
+            }
+        }
+
         public IEcuParameter GetParameter(string key)
         {
             // Keys are compared case-insensitively, and parameters with an empty key are skipped.

@@ -53,9 +53,9 @@ namespace Aura.Installation.Models.Correction
 
         private IEventAggregator EventAggregator { get; set; }
 
-        private decimal MoveValue { get; set; }
+        public decimal MoveValue { get; private set; }
 
-        private decimal TiltValue { get; set; }
+        public decimal TiltValue { get; private set; }
 
         public DataPoint SelectedPoint { get; set; }
 
@@ -498,6 +498,8 @@ namespace Aura.Installation.Models.Correction
                 return;
             }
 
+            var selected = GetPoint();
+
             for (int i = 0; i < Parent.LineDataSource.Count; i++)
             {
                 var point = Parent.LineDataSource[i];
@@ -534,6 +536,11 @@ namespace Aura.Installation.Models.Correction
             }
 
             MoveValue = value;
+            // The chart point follows its moved point, so GetPoint still finds it.
+            if (selected != null)
+            {
+                SelectedPoint.SetValueXY(selected.X, new object[] { selected.Y });
+            }
             OnInvalidate(InvalidateType.Hard);
         }
 

@@ -243,8 +243,6 @@ namespace Aura.Installation.ViewModels.Steps
 
 		public bool IsRecalculating { get; private set; }
 
-		public EngineType EngineType { get; set; }
-
 		public ICommand SetAdaptationCommand { get; private set; }
 
 		public ICommand RecalculateColumnHeadersCommand { get; private set; }
@@ -1118,29 +1116,6 @@ namespace Aura.Installation.ViewModels.Steps
 
 			stopwatch.Stop();
 			var ts = stopwatch.Elapsed;
-		}
-
-		/// <summary>
-		/// Initializes the type of the engine.
-		/// </summary>
-		public void InitializeEngineType()
-		{
-			try
-			{
-				var engineTypes = ParameterTypeService.EngineTypes;
-				var engineModel = this.EcuParameterService.GetCommandParameters(EcuCommand.Read_Cilynders_Type).ToList();
-
-				var currentEngine = engineModel.FirstOrDefault(x => x.Key == "engine_type");
-
-				// If engine_type is missing or matches nothing, the catch falls back to the first
-				// engine type. A match that returns null instead would make CalculateRowHraders
-				// throw.
-				this.EngineType = engineTypes.FirstOrDefault(x => x.Id == currentEngine.Value);
-			}
-			catch
-			{
-				this.EngineType = ParameterTypeService.EngineTypes.FirstOrDefault();
-			}
 		}
 
 		internal void OnAdaptMapRowChanged(string title, string value = null, string oldvalue = null, string group = null)

@@ -111,35 +111,59 @@ namespace Aura.Installation.ViewModels.Steps
         public ICommand ShowErrorSettingsCommand { get; private set; }
 
         /// <summary>
-        /// Reads the status, counter and action blocks (from the unit, offline from the driver
-        /// profile) and rebuilds Errors from them.
+        /// Rebuilds Errors, one row per error of the status block, and reads the status, counter
+        /// and action blocks: from the unit through the control service, which also attaches
+        /// them to the rows and adds rows for errors the unit has beyond the known ones; offline
+        /// from the driver profile, attached here.
         /// </summary>
         public void InitErrorModel()
         {
-            foreach (var command in ErrorCommands)
+            var online = EcuControlService.CanQuery;
+            if (!online)
             {
-                // One list per command: offline, the profile is searched for the command of the
-                // first parameter passed only.
-                GetParameters((byte)command, Model.Where(x => x.Command == (byte)command).ToList());
+                foreach (var command in ErrorCommands)
+                {
+                    // One list per command: the profile is searched for the command of the first
+                    // parameter passed only.
+                    DriverProfileService.LoadProfileParameters(Model.Where(x => x.Command == (byte)command).ToList());
+                }
+            }
+
+            // The rows are filled before the grid gets them: their models raise no change.
+            var rows = new MtObservableCollection<DiagnosticErrorParamter>();
+            foreach (var parameter in Model.Where(x => x.Command == (byte)EcuCommand.DiagnosticCodeStatus).OrderBy(x => x.Index))
+            {
+                DiagnosticError error;
+                if (!Enum.TryParse(parameter.Key, out error))
+                {
+                    error = DiagnosticError.UnknownError;
+                }
+
+                var row = new DiagnosticErrorParamter(parameter.Command, parameter.Key, (int)error, error, parameter.Index);
+                if (!online)
+                {
+                    row.ErrorStatusModel = parameter;
+                    row.CounterStatusModel = Model.FirstOrDefault(x => x.Command == (byte)EcuCommand.DiagnosticCodeCount && x.Key == parameter.Key);
+                    row.ActionModel = Model.FirstOrDefault(x => x.Command == (byte)EcuCommand.DiagnosticCodeAction && x.Key == parameter.Key);
+                }
+
+                rows.Add(row);
+            }
+
+            if (online)
+            {
+                foreach (var command in ErrorCommands)
+                {
+                    EcuControlService.GetDiagnosticCodes((byte)command, Model, rows);
+                }
             }
 
             Application.Current.Dispatcher.Invoke(() =>
             {
                 Errors.Clear();
-                foreach (var parameter in Model.Where(x => x.Command == (byte)EcuCommand.DiagnosticCodeStatus).OrderBy(x => x.Index))
+                foreach (var row in rows)
                 {
-                    DiagnosticError error;
-                    if (!Enum.TryParse(parameter.Key, out error))
-                    {
-                        error = DiagnosticError.UnknownError;
-                    }
-
-                    Errors.Add(new DiagnosticErrorParamter(parameter.Command, parameter.Key, (int)error, error, parameter.Index)
-                    {
-                        ErrorStatusModel = parameter,
-                        CounterStatusModel = Model.FirstOrDefault(x => x.Command == (byte)EcuCommand.DiagnosticCodeCount && x.Key == parameter.Key),
-                        ActionModel = Model.FirstOrDefault(x => x.Command == (byte)EcuCommand.DiagnosticCodeAction && x.Key == parameter.Key)
-                    });
+                    Errors.Add(row);
                 }
             });
 
@@ -177,13 +201,7 @@ namespace Aura.Installation.ViewModels.Steps
         /// </summary>
         public override void ParametersWrite()
         {
-            var actions = Actions.ToList();
-            if (EcuControlService.CanQuery)
-            {
-                EcuControlService.SetParameters((byte)EcuCommand.DiagnosticCodeAction, actions);
-            }
-
-            DriverProfileService.UpdateProfileParameters(actions);
+            EcuControlService.SetParameters((byte)EcuCommand.DiagnosticCodeAction, Actions.ToList());
         }
 
         protected override void ParametersWritten()

@@ -27,8 +27,6 @@ namespace Aura.Installation.ViewModels.Steps
     {
         private DataPoint _selectedPoint;
         private double _mapYaxisMaximum = 1.2;
-        private decimal _moveValue;
-        private decimal _tiltValue;
 
         public LineCalibrationViewModel()
         {
@@ -131,8 +129,6 @@ namespace Aura.Installation.ViewModels.Steps
             }
         }
 
-        public EngineType EngineType { get; private set; }
-
         public ICommand ResetLineCommand { get; }
 
         /// <summary>
@@ -174,51 +170,29 @@ namespace Aura.Installation.ViewModels.Steps
             }
         }
 
-        public void InitializeEngineType()
-        {
-            try
-            {
-                var engineModel = EcuParameterService.GetCommandParameters(EcuCommand.Read_Cilynders_Type).ToList();
-                var currentEngine = engineModel.FirstOrDefault(x => x.Key == "engine_type");
-                EngineType = ParameterTypeService.EngineTypes.FirstOrDefault(x => x.Id == currentEngine.Value);
-            }
-            catch
-            {
-                EngineType = ParameterTypeService.EngineTypes.FirstOrDefault();
-            }
-        }
-
         protected override void OnInitialize()
         {
             GetParameters((byte)EcuCommand.MapCurve, Model);
             LoadCollectedPoints();
-            InitializeEngineType();
 
             // The range is taken from the points as read, without rescaling them.
-            LineDataSource.WasReseted = true;
             LineDataSource.BeginEdit();
-            LineDataSource.WasReseted = false;
             LineDataSource.EndEdit();
-            _moveValue = _tiltValue = 0;
             SelectedPoint = null;
 
             BeginEdit();
-            OnPropertyChanged(() => XAxisMaximum);
         }
 
         protected override void ParametersWritten()
         {
-            _moveValue = _tiltValue = 0;
             LineDataSource.EndEdit();
         }
 
         protected override void ParametersCancelled()
         {
             // The values are back as they were; the range follows them.
-            _moveValue = _tiltValue = 0;
             LineDataSource.BeginEdit();
             LineDataSource.EndEdit();
-            OnPropertyChanged(() => XAxisMaximum);
         }
 
         protected override void OnConnected()
@@ -298,20 +272,40 @@ namespace Aura.Installation.ViewModels.Steps
 
         private void MoveLineCommandExecute(object obj)
         {
-            _moveValue += Direction(obj) * Step;
-            LineDataSource.MoveLine(_moveValue);
+            ChangeLine(() => LineDataSource.MoveLine(LineDataSource.MoveValue + Direction(obj) * Step));
         }
 
         private void TiltLineCommandExecute(object obj)
         {
-            _tiltValue += Direction(obj) * Step;
-            LineDataSource.TiltLine(_tiltValue);
+            ChangeLine(() => LineDataSource.TiltLine(LineDataSource.TiltValue + Direction(obj) * Step));
+        }
+
+        /// <summary>
+        /// The points moved together are reported (and with auto-save written) once, not per
+        /// point, and only when one of them moved.
+        /// </summary>
+        private void ChangeLine(Action change)
+        {
+            var before = Model.Select(x => x.Value).ToList();
+            NotifyParameter = false;
+            try
+            {
+                change();
+            }
+            finally
+            {
+                NotifyParameter = true;
+            }
+
+            if (!before.SequenceEqual(Model.Select(x => x.Value)))
+            {
+                NotifyParameterChanged();
+            }
         }
 
         private void MovePointCommandExecute(object obj)
         {
             LineDataSource.MoveCurrentPoint((double)(Direction(obj) * Step), 0);
-            SelectedPoint = LineDataSource.SelectedPoint;
         }
 
         /// <summary>

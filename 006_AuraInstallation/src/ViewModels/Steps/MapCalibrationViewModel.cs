@@ -126,12 +126,6 @@ namespace Aura.Installation.ViewModels.Steps
 
         public override void ParametersWrite()
         {
-            if (!EcuControlService.CanQuery)
-            {
-                DriverProfileService.UpdateProfileParameters(Model);
-                return;
-            }
-
             if (ColumnHeaders.Any(x => x.IsDirty))
             {
                 EcuControlService.SetParameters((byte)EcuCommand.MapTableRpmHeaders, ColumnHeaderModel);
@@ -253,6 +247,7 @@ namespace Aura.Installation.ViewModels.Steps
             last = Math.Max(600, Math.Min(9000, last));
             var first = ColumnHeaders[0].Value;
             IsRecalculating = true;
+            CanSaveParamtersImidiatly = false;
             try
             {
                 for (var i = 1; i < ColumnHeaders.Count; i++)
@@ -263,6 +258,13 @@ namespace Aura.Installation.ViewModels.Steps
             finally
             {
                 IsRecalculating = false;
+                CanSaveParamtersImidiatly = true;
+            }
+
+            // Written once, not per header (offline each header went into the profile already).
+            if (EcuControlService.CanQuery && AutoSave)
+            {
+                WriteParametersCommand.Execute(null);
             }
         }
 
@@ -271,6 +273,7 @@ namespace Aura.Installation.ViewModels.Steps
             var last = Math.Round((decimal)obj, 1);
             var first = RowHeaders[0].Value;
             IsRecalculating = true;
+            CanSaveParamtersImidiatly = false;
             try
             {
                 for (var i = 1; i < RowHeaders.Count; i++)
@@ -281,6 +284,13 @@ namespace Aura.Installation.ViewModels.Steps
             finally
             {
                 IsRecalculating = false;
+                CanSaveParamtersImidiatly = true;
+            }
+
+            // Written once, not per header (offline each header went into the profile already).
+            if (EcuControlService.CanQuery && AutoSave)
+            {
+                WriteParametersCommand.Execute(null);
             }
         }
     }
