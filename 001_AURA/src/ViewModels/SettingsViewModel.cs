@@ -30,8 +30,8 @@ namespace AURA.ViewModels
         /// <summary>
         /// Pending settings changes, keyed by the settings name. Only values recorded through
         /// OnSettingsPropertyChanged end up here, and only these are written by SaveCommand and
-        /// SaveChangesToDB. Entries are never removed, so each later save writes every key changed
-        /// since construction again.
+        /// SaveChangesToDB. Entries are removed only by Cancel, so each later save writes every key
+        /// changed since construction or the last Cancel again.
         /// </summary>
         private Hashtable _changesDictionary;
         private string _currentLanguage;
@@ -650,6 +650,9 @@ namespace AURA.ViewModels
 
         private void CancelCommandExecute(object o)
         {
+            // The pending edits are dropped and the stored values shown again.
+            _changesDictionary.Clear();
+            InitializeCommandExecute(o);
         }
         private bool SaveCommandCanExecute(object o)
         {

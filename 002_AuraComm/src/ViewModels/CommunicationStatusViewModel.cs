@@ -1,9 +1,12 @@
 using System;
 using System.Windows.Media;
 using Aura.Comm.Models;
+using Aura.Core.Common;
 using Aura.Core.Events;
 using Aura.Core.MVVM;
+using Aura.Core.Services;
 using Microsoft.Practices.Prism.Events;
+using CommonServiceLocator;
 
 namespace Aura.Comm.ViewModels
 {
@@ -38,6 +41,8 @@ namespace Aura.Comm.ViewModels
                 return true;
             };
             ColorAdaptationIcon = isIdle => IsAdaptationRunning = !isIdle;
+            // Created here, after its hooks are set, so its polls run from the start.
+            ServiceLocator.Current.GetInstance<IDiagnosticService>();
         }
 
         public int SignalQuality
@@ -119,6 +124,7 @@ namespace Aura.Comm.ViewModels
             set
             {
                 _isAdaptationRunning = value;
+                AppView.Instance.IsAdaptationStarted = value;
                 OnPropertyChanged(() => IsAdaptationRunning);
             }
         }

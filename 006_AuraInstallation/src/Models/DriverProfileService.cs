@@ -1075,6 +1075,7 @@ namespace Aura.Installation.Models
         public void Clear()
         {
             DriverProfile = new DriverProfile();
+            _changesCollection = null;
             var vehicleInfo = EcuControlService.GetVehicleInfo();
             if (vehicleInfo != null)
             {
@@ -1085,6 +1086,7 @@ namespace Aura.Installation.Models
             // The vehicle fields come from the controller when it reports vehicle info. Version
             // fields are then filled by UpdateProfileInfo.
             UpdateProfileInfo();
+            _eventAggregator.GetEvent<DriverProfileChanged>().Publish(DriverProfile);
         }
 
         /// <summary>

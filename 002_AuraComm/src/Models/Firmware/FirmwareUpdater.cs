@@ -90,6 +90,8 @@ namespace Aura.Comm.Models.Firmware
 				((EcuConnection) bootloaderControl.ControlService.Connection).FirmwareVersion = version;
 
 				bootloaderControl.ExitBootloader();
+				// The identity, cleared when the port was reopened, is read again as on connect.
+				bootloaderControl.ControlService.GetDeviceInfo();
 			}
 			finally
 			{
