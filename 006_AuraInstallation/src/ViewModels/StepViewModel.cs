@@ -888,12 +888,24 @@ namespace Aura.Installation.ViewModels
         public virtual void ParametersWrite()
         {
             // One SetParameters call is made per command byte, carrying all parameters that share
-            // that command.
+            // that command; the 256 map cells (0x1B) go as 16 pages of 16, as EcuChangesViewModel
+            // writes them.
             foreach (var group in this.Model.GroupBy(x => x.Command))
             {
                 if (this.EcuControlService.CanQuery)
                 {
+                    if (group.Key == (byte)EcuCommand.Gasman3Bytes)
+                    {
+                        var cells = group.OrderBy(x => x.Id).ToList();
+                        for (int i = 0; i < 16; i++)
+                        {
+                            this.EcuControlService.SetParameters(group.Key, cells.Skip(16 * i).Take(16).ToList(), (byte)(i + 1));
+                        }
+                    }
+                    else
+                    {
                         this.EcuControlService.SetParameters(group.Key, group.ToArray());
+                    }
                 }
                 DriverProfileService.UpdateProfileParameters(this.Model);
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -614,6 +615,97 @@ namespace Aura.Installation.ViewModels.Steps {
             }
         }
 
+
+        #region Switch-over conditions and petrol addition (0x09), chosen from the lists above
+
+        public decimal ReductorTemp1 {
+            get { return this["p2g_vaporizer_temp_over"].ValueDivided; }
+            set { SetFuelChange("p2g_vaporizer_temp_over", value); }
+        }
+
+        public decimal DiffPressure1 {
+            get { return this["p2g_differential_pressure_over"].ValueDivided; }
+            set { SetFuelChange("p2g_differential_pressure_over", value); }
+        }
+
+        public long Rpm {
+            get { return this["p2g_rpm_over"].Value; }
+            set { SetFuelChange("p2g_rpm_over", value); }
+        }
+
+        public decimal SwitchOverTime {
+            get { return this["Switch_Over_Time"].ValueDivided; }
+            set { SetFuelChange("Switch_Over_Time", value); }
+        }
+
+        public decimal ReductorTemp2 {
+            get { return this["g2p_vaporizer_temp_under"].ValueDivided; }
+            set { SetFuelChange("g2p_vaporizer_temp_under", value); }
+        }
+
+        public decimal DiffPressure2 {
+            get { return this["g2p_differential_pressure_under"].ValueDivided; }
+            set { SetFuelChange("g2p_differential_pressure_under", value); }
+        }
+
+        public decimal ReducerWaitTime {
+            get { return this["Reducer_Wait_Time"].ValueDivided; }
+            set { SetFuelChange("Reducer_Wait_Time", value); }
+        }
+
+        public decimal DiffPressure3 {
+            get { return this["g2p_differential_pressure_over"].ValueDivided; }
+            set { SetFuelChange("g2p_differential_pressure_over", value); }
+        }
+
+        // Stored with +128 so that it holds negative temperatures: 148 is 20, 118 is -10.
+        public decimal LowGasTemp {
+            get { return this["low_gas_temp"].Value - 128; }
+            set { SetFuelChange("low_gas_temp", value, 128); }
+        }
+
+        public long RpmOver {
+            get { return this["g2p2g_rpm_over"].Value; }
+            set { SetFuelChange("g2p2g_rpm_over", value); }
+        }
+
+        public long RpmUnder {
+            get { return this["g2p2g_rpm_under"].Value; }
+            set { SetFuelChange("g2p2g_rpm_under", value); }
+        }
+
+        public decimal EnrichRpm {
+            get { return this["fuel_enrich_rpm_over"].ValueDivided; }
+            set { SetFuelChange("fuel_enrich_rpm_over", value); }
+        }
+
+        public decimal EnrichRpmUnder {
+            get { return this["fuel_enrich_rmp_under"].ValueDivided; }
+            set { SetFuelChange("fuel_enrich_rmp_under", value); }
+        }
+
+        public long EnrichPulse {
+            get { return this["fuel_enrich_pulse_over_ms"].Value; }
+            set { SetFuelChange("fuel_enrich_pulse_over_ms", value); }
+        }
+
+        public decimal EnrichAddition {
+            get { return this["fuel_enrich_addition_time_us"].ValueDivided; }
+            set { SetFuelChange("fuel_enrich_addition_time_us", value); }
+        }
+
+        private void SetFuelChange(string key, decimal value, decimal offset = 0, [CallerMemberName] string property = null) {
+            var parameter = this[key];
+            if (parameter.ValueDivided - offset != value) {
+                OnParameterChanged(parameter.Title, value.ToString(parameter.StringFormat),
+                    (parameter.ValueDivided - offset).ToString(parameter.StringFormat), parameter.Group);
+                parameter.ValueDivided = value + offset;
+                SetProfileParameter(parameter);
+                OnPropertyChanged(property);
+            }
+        }
+
+        #endregion
 
         public long GasTypeId {
             get {
