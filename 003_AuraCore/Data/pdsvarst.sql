@@ -148,14 +148,16 @@ INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES
 -- Columns: Id, Command, "Index", Size, "Key", Value (default), Divider, Minimum, Maximum, Warning,
 --          IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion
 --
--- Ids are given explicitly and stay stable. The code relies on: fuel injectors 9..16 and gas
--- injectors 17..24 of 0x03, and valve_type = 26 (the Parentid of the injector catalogue fields).
--- The rest are grouped by block: 0x05 81, 0x07 91-98, 0x08 26-44, 0x09 45-64, 0x0A 65-77,
--- 0x0F 101-132, 0x10 141-172, 0x12 181-182, 0x18 191, 0x1C 195, 0x1E 197, 0x19 201-216,
--- 0x1A 221-236, 0x1F 241-256, 0x20 261-276, 0x22 281-295, 0x23 301-307, 0xC3 311-318,
--- 0xF3 321-335, 0xF4 341-355, 0xF5 361-375, 0xF7 381-391, 0x0C 401-420, 0x0D 421-452,
--- 0x0E 461-492, 0xC4 511-514, paged 0x1B 1001-1256, 0x13 2001-2256,
--- 0x14 3001-3256, 0x21 4001-4256. Keys repeat only across commands (0x03/0xC3/0xF7 live keys, the
+-- Ids are given explicitly and run from 1 without a gap, in the order of this file: a new profile
+-- file (DriverProfileService) takes the unit's parameters into an empty table, where sqlite-net
+-- numbers them 1, 2, .. and writes these numbers back into the program's parameters. The code
+-- relies on: fuel injectors 9..16 and gas injectors 17..24 of 0x03, and valve_type = 26 (the
+-- Parentid of the injector catalogue fields). By block: 0x03 1-7 and 9-24, 0x05 8, 0x1C 25,
+-- 0x08 26-44, 0x09 45-64, 0x0A 65-77, 0x07 78-85, 0x0F 86-117, 0x10 118-149, 0x12 150-151,
+-- 0x18 152-154, 0x1E 155, 0x19 156-171, 0x1A 172-187, 0x1F 188-203, 0x20 204-219, 0x22 220-234,
+-- 0x23 235-241, 0xC3 242-249, 0xF3 250-264, 0xF4 265-279, 0xF5 280-294, paged 0x1B 295-550,
+-- 0x13 551-806, 0x14 807-1062, 0x21 1063-1318, then 0xF7 1319-1329, 0x0C 1330-1349,
+-- 0x0D 1350-1381, 0x0E 1382-1413, 0xC4 1414-1417. Keys repeat only across commands (0x03/0xC3/0xF7 live keys, the
 -- error keys of 0xF3/0xF4/0xF5); EcuParametersService[key] returns the lowest Id.
 -- ---------------------------------------------------------------------------------------------
 
@@ -168,7 +170,7 @@ INSERT INTO "DataType" ("Command", "FVersion", "SupportedTo") VALUES
 -- Id 9..16 (FuelInjectorViewModel.InjectorNumber = Id - 8), gas injectors Id 17..24 in Index order
 -- (injector button n+1, WorkingModeInfo.IsEnabledValve(Id - 17)). Injector keys contain fuel/gas
 -- (oscillograph ms axis); Maximum 50 as StopInjectorSequence sets it. Minimum/Maximum of the
--- sensors are the oscillograph axis ranges. Id 8 and bytes 14-15 are not used.
+-- sensors are the oscillograph axis ranges. Bytes 14-15 are not used (Id 8 is the row of 0x05).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (1 , 0x03, 0 , 2, 'rpm'     , 0, 0   , 0  , 10000, 0, 0, NULL, NULL, 'title.diagnostic', 'title.rpm'     , 1, NULL, 'N0', NULL, 0),
   (2 , 0x03, 2 , 2, 'presscol', 0, 1000, 0  , 4    , 0, 0, NULL, NULL, 'title.diagnostic', 'title.presscol', 0, NULL, 'N2', NULL, 0),
@@ -197,23 +199,16 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- 0x05 Sensors / LiveData: read by 006 SensorsStepViewModel (payload 0x18, or 0x19 from function
 -- version 4 with the gas tank button) and, as a whole block, by AutoCalibrationStepViewModel.
 -- gastank_level: index 1, u16, Divider 1000, the same definition as the fallback widget that 004
--- DiagnosticBaseViewModel and 006 Configuration/SensorsStep build when the key is missing.
--- Byte 0 is not claimed by any key in the code.
+-- DiagnosticBaseViewModel and 006 Configuration/SensorsStep build when the key is missing; the
+-- sensor's 0..5 V. Byte 0 is not claimed by any key in the code.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (81, 0x05, 1, 2, 'gastank_level', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'title.gastanklevel', 0, 'appbar_gas_tank', 'N2', 'tooltip.gastanklevel', 0);
+  (8, 0x05, 1, 2, 'gastank_level', 0, 1000, 0, 5, 0, 0, NULL, NULL, 'title.diagnostic', 'title.gastanklevel', 0, 'appbar_gas_tank', 'N2', 'tooltip.gastanklevel', 0);
 
--- 0x07 GetSequenceParams: injection sequence, read by 004 DiagnosticBaseViewModel.
--- SwitchInjectorSequenceExecute. Each fuel injector widget is matched to the row whose Title equals
--- the injector's Key, so the Titles are the fuel injector keys of 0x03.
+-- 0x1C WriteManagementStateParameters / MapTableCorrectionControl: correction_control (0 Line,
+-- 1 CLine, 2 LineMap, 3 CLineMap), Data[0] of GetCorrectionControl. 006 CalibrationSelection-
+-- ViewModel, EcuChangesViewModel (command 28).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (91, 0x07, 0 , 2, 'sequence1', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel1', 0, NULL, 'N0', NULL, 0),
-  (92, 0x07, 2 , 2, 'sequence2', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel2', 0, NULL, 'N0', NULL, 0),
-  (93, 0x07, 4 , 2, 'sequence3', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel3', 0, NULL, 'N0', NULL, 0),
-  (94, 0x07, 6 , 2, 'sequence4', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel4', 0, NULL, 'N0', NULL, 0),
-  (95, 0x07, 8 , 2, 'sequence5', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel5', 0, NULL, 'N0', NULL, 0),
-  (96, 0x07, 10, 2, 'sequence6', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel6', 0, NULL, 'N0', NULL, 0),
-  (97, 0x07, 12, 2, 'sequence7', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel7', 0, NULL, 'N0', NULL, 0),
-  (98, 0x07, 14, 2, 'sequence8', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel8', 0, NULL, 'N0', NULL, 0);
+  (25, 0x1C, 0, 1, 'correction_control', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.correction_control', 0, NULL, 'N0', NULL, 0);
 
 -- 0x08 StageOneParameters / ReadParametersA / VmapRead / Read_Cilynders_Type / WVaporizer /
 -- WriteMixerParameters: injection parameters, payload 28 bytes. Read and written by 006
@@ -221,11 +216,14 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- AdaptationViewModel (engine_type), ReportPageModel, EcuChangesViewModel, DriverProfileService
 -- and EcuControlService.GetInjectorModel (valve_type), 004 UpdateInjectorsControls (valve_quantity).
 -- Index 9 is read unsigned: vaporizer_pressure 0.70..2.50 bar with Divider 100 is 70..250.
--- injcheckboxes is byte 27 (GetCommandParameters compares Data[27] & 0x55 with its Maximum).
+-- injcheckboxes is byte 27 (GetCommandParameters compares Data[27] & 0x55 with its Maximum, and
+-- reports a firmware to update when they differ): it defaults to 0x55.
 -- The fields written from the injector catalogue together with valve_type carry Parentid 26
 -- (valve_type's Id): EcuChangesViewModel nests them under the valve_type row.
 -- valve_quantity defaults to 4 (004 DiagnosticBaseViewModel's initial injector count);
--- vaporizer_pressure to 1.00 bar (the value the code gives gas type 0).
+-- vaporizer_pressure to 1.00 bar (the value the code gives gas type 0). GetCommandParameters takes
+-- a one-byte 0 (but engine_type, gas_type) as not supported: extra_influence defaults to 10 %, so
+-- the configuration step offers the influence once an extra impulse is chosen.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (26, 0x08, 0 , 1, 'valve_type'                 , 0  , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.valve_type'                 , 0, NULL, 'N0', NULL, 0),
   (27, 0x08, 1 , 1, 'valve_quantity'             , 4  , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.valve_quantity'             , 0, NULL, 'N0', NULL, 0),
@@ -233,7 +231,7 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (29, 0x08, 3 , 1, 'engine_type'                , 0  , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.engine_type'                , 0, NULL, 'N0', NULL, 0),
   (30, 0x08, 4 , 2, 'valve_min_impuls_time'      , 0  , 10 , 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.valve_min_impuls_time'      , 0, NULL, 'N1', NULL, 0),
   (31, 0x08, 6 , 1, 'extra_impuls'               , 0  , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.extra_impuls'               , 0, NULL, 'N0', NULL, 0),
-  (32, 0x08, 7 , 1, 'extra_influence'            , 0  , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.extra_influence'            , 0, NULL, 'N0', NULL, 0),
+  (32, 0x08, 7 , 1, 'extra_influence'            , 10 , 0  , 0, 0 , 0, 0, NULL, NULL, 'title.injectionstep', 'title.extra_influence'            , 0, NULL, 'N0', NULL, 0),
   (33, 0x08, 8 , 1, 'valve_version'              , 0  , 0  , 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.valve_version'              , 0, NULL, 'N0', NULL, 0),
   (34, 0x08, 9 , 1, 'vaporizer_pressure'         , 100, 100, 0, 0 , 0, 0, NULL, NULL, 'title.pressurestep' , 'label.reductorpressensor'         , 0, NULL, 'N2', NULL, 0),
   (35, 0x08, 10, 2, 'Valve_total_time_ms'        , 0  , 0  , 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.valve_total_time_ms'        , 0, NULL, 'N0', NULL, 0),
@@ -245,7 +243,7 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (41, 0x08, 22, 2, 'Injector_Slope'             , 0  , 100, 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.injector_slope'             , 0, NULL, 'N2', NULL, 0),
   (42, 0x08, 24, 2, 'valve_voltage_influence'    , 0  , 100, 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.valve_voltage_influence'    , 0, NULL, 'N2', NULL, 0),
   (43, 0x08, 26, 1, 'valve_voltage_level'        , 0  , 0  , 0, 0 , 0, 0, 26  , NULL, 'title.injectionstep', 'title.valve_voltage_level'        , 0, NULL, 'N0', NULL, 0),
-  (44, 0x08, 27, 1, 'injcheckboxes'              , 0  , 0  , 0, 85, 0, 0, NULL, NULL, 'title.injectionstep', 'title.injcheckboxes'              , 0, NULL, 'N0', NULL, 0);
+  (44, 0x08, 27, 1, 'injcheckboxes'              , 85 , 0  , 0, 85, 0, 0, NULL, NULL, 'title.injectionstep', 'title.injcheckboxes'              , 0, NULL, 'N0', NULL, 0);
 
 -- 0x09 StageTwoParameters / ReadParametersB / GetErrorParams / WriteInjectorParameters: fuel
 -- change parameters, payload 26 bytes. Read by 004 ValidateChangeMode (P2G_* limits, matched
@@ -281,7 +279,9 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- rpm_sensitivity is OldByte / 10 and defaults to 0x07 / 0.7, RPM_Sensitivity2 the NewByte,
 -- default 0x01 (SensorsStepViewModel fallbacks); RPM_Sensitivity2 exists from function version 5.
 -- The gas levels and the sensor bits default to those of level sensor type 0 (GasLevelSensorType),
--- so the levels fall from HH to LL as SensorsViewModelValidator wants before a write.
+-- so the levels fall from HH to LL as SensorsViewModelValidator wants before a write. signal_wire
+-- defaults to 1: GetCommandParameters takes a one-byte 0 as not supported, and the sensors step
+-- then shows the first wire whatever is chosen, without the automatic sensitivity.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
   (65, 0x0A, 0 , 1, 'level_sensor_type'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.level_sensor_type'     , 0, NULL, 'N0', NULL, 0),
   (66, 0x0A, 1 , 2, 'gas_level_hh'          , 2900, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_hh'          , 0, NULL, 'N2', NULL, 0),
@@ -290,50 +290,63 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (69, 0x0A, 7 , 2, 'gas_level_ml'          , 1400, 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ml'          , 0, NULL, 'N2', NULL, 0),
   (70, 0x0A, 9 , 2, 'gas_level_ll'          , 900 , 1000, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_ll'          , 0, NULL, 'N2', NULL, 0),
   (71, 0x0A, 11, 1, 'gas_level_sensor_param', 1, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gas_level_sensor_param', 0, NULL, 'N0', NULL, 0),
-  (72, 0x0A, 12, 1, 'signal_wire'           , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.signal_wire'           , 0, NULL, 'N0', NULL, 0),
+  (72, 0x0A, 12, 1, 'signal_wire'           , 1, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.signal_wire'           , 0, NULL, 'N0', NULL, 0),
   (73, 0x0A, 13, 1, 'rpm_sensitivity'       , 7, 10  , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.rpm_sensitivity'       , 0, NULL, 'N1', NULL, 0),
   (74, 0x0A, 14, 1, 'rpm_divisor'           , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.rpm_divisor'           , 0, NULL, 'N0', NULL, 0),
   (75, 0x0A, 15, 1, 'lambda_type'           , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.lambda_type'           , 0, NULL, 'N0', NULL, 0),
   (76, 0x0A, 16, 1, 'map_type'              , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.map_type'              , 0, NULL, 'N0', NULL, 0),
   (77, 0x0A, 17, 1, 'RPM_Sensitivity2'      , 1, 0   , 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.rpm_sensitivity2'      , 0, NULL, 'N0', NULL, 5);
 
+-- 0x07 GetSequenceParams: injection sequence, read by 004 DiagnosticBaseViewModel.
+-- SwitchInjectorSequenceExecute. Each fuel injector widget is matched to the row whose Title equals
+-- the injector's Key, so the Titles are the fuel injector keys of 0x03.
+INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
+  (78, 0x07, 0 , 2, 'sequence1', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel1', 0, NULL, 'N0', NULL, 0),
+  (79, 0x07, 2 , 2, 'sequence2', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel2', 0, NULL, 'N0', NULL, 0),
+  (80, 0x07, 4 , 2, 'sequence3', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel3', 0, NULL, 'N0', NULL, 0),
+  (81, 0x07, 6 , 2, 'sequence4', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel4', 0, NULL, 'N0', NULL, 0),
+  (82, 0x07, 8 , 2, 'sequence5', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel5', 0, NULL, 'N0', NULL, 0),
+  (83, 0x07, 10, 2, 'sequence6', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel6', 0, NULL, 'N0', NULL, 0),
+  (84, 0x07, 12, 2, 'sequence7', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel7', 0, NULL, 'N0', NULL, 0),
+  (85, 0x07, 14, 2, 'sequence8', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'fuel8', 0, NULL, 'N0', NULL, 0);
+
 -- 0x0F Vaporizer / ReadParametersTemps / TemperatureSensorList: temperature correction table,
 -- payload 32 bytes. 006 CorrectionViewModel takes the rows in Index order: the first 16 are the
 -- axis in degrees C, the next 16 the correction in % (MapRowCell clamps to -50..50).
 -- ConfigurationViewModel fills Temp1..16 / Tempcorr1..16 from the injector's correction table.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (101, 0x0F, 0 , 1, 'Temp1'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp1'     , 0, NULL, 'N0', NULL, 0),
-  (102, 0x0F, 1 , 1, 'Temp2'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp2'     , 0, NULL, 'N0', NULL, 0),
-  (103, 0x0F, 2 , 1, 'Temp3'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp3'     , 0, NULL, 'N0', NULL, 0),
-  (104, 0x0F, 3 , 1, 'Temp4'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp4'     , 0, NULL, 'N0', NULL, 0),
-  (105, 0x0F, 4 , 1, 'Temp5'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp5'     , 0, NULL, 'N0', NULL, 0),
-  (106, 0x0F, 5 , 1, 'Temp6'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp6'     , 0, NULL, 'N0', NULL, 0),
-  (107, 0x0F, 6 , 1, 'Temp7'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp7'     , 0, NULL, 'N0', NULL, 0),
-  (108, 0x0F, 7 , 1, 'Temp8'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp8'     , 0, NULL, 'N0', NULL, 0),
-  (109, 0x0F, 8 , 1, 'Temp9'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp9'     , 0, NULL, 'N0', NULL, 0),
-  (110, 0x0F, 9 , 1, 'Temp10'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp10'    , 0, NULL, 'N0', NULL, 0),
-  (111, 0x0F, 10, 1, 'Temp11'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp11'    , 0, NULL, 'N0', NULL, 0),
-  (112, 0x0F, 11, 1, 'Temp12'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp12'    , 0, NULL, 'N0', NULL, 0),
-  (113, 0x0F, 12, 1, 'Temp13'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp13'    , 0, NULL, 'N0', NULL, 0),
-  (114, 0x0F, 13, 1, 'Temp14'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp14'    , 0, NULL, 'N0', NULL, 0),
-  (115, 0x0F, 14, 1, 'Temp15'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp15'    , 0, NULL, 'N0', NULL, 0),
-  (116, 0x0F, 15, 1, 'Temp16'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp16'    , 0, NULL, 'N0', NULL, 0),
-  (117, 0x0F, 16, 1, 'Tempcorr1' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr1' , 0, NULL, 'N0', NULL, 0),
-  (118, 0x0F, 17, 1, 'Tempcorr2' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr2' , 0, NULL, 'N0', NULL, 0),
-  (119, 0x0F, 18, 1, 'Tempcorr3' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr3' , 0, NULL, 'N0', NULL, 0),
-  (120, 0x0F, 19, 1, 'Tempcorr4' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr4' , 0, NULL, 'N0', NULL, 0),
-  (121, 0x0F, 20, 1, 'Tempcorr5' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr5' , 0, NULL, 'N0', NULL, 0),
-  (122, 0x0F, 21, 1, 'Tempcorr6' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr6' , 0, NULL, 'N0', NULL, 0),
-  (123, 0x0F, 22, 1, 'Tempcorr7' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr7' , 0, NULL, 'N0', NULL, 0),
-  (124, 0x0F, 23, 1, 'Tempcorr8' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr8' , 0, NULL, 'N0', NULL, 0),
-  (125, 0x0F, 24, 1, 'Tempcorr9' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr9' , 0, NULL, 'N0', NULL, 0),
-  (126, 0x0F, 25, 1, 'Tempcorr10', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr10', 0, NULL, 'N0', NULL, 0),
-  (127, 0x0F, 26, 1, 'Tempcorr11', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr11', 0, NULL, 'N0', NULL, 0),
-  (128, 0x0F, 27, 1, 'Tempcorr12', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr12', 0, NULL, 'N0', NULL, 0),
-  (129, 0x0F, 28, 1, 'Tempcorr13', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr13', 0, NULL, 'N0', NULL, 0),
-  (130, 0x0F, 29, 1, 'Tempcorr14', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr14', 0, NULL, 'N0', NULL, 0),
-  (131, 0x0F, 30, 1, 'Tempcorr15', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr15', 0, NULL, 'N0', NULL, 0),
-  (132, 0x0F, 31, 1, 'Tempcorr16', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr16', 0, NULL, 'N0', NULL, 0);
+  (86 , 0x0F, 0 , 1, 'Temp1'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp1'     , 0, NULL, 'N0', NULL, 0),
+  (87 , 0x0F, 1 , 1, 'Temp2'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp2'     , 0, NULL, 'N0', NULL, 0),
+  (88 , 0x0F, 2 , 1, 'Temp3'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp3'     , 0, NULL, 'N0', NULL, 0),
+  (89 , 0x0F, 3 , 1, 'Temp4'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp4'     , 0, NULL, 'N0', NULL, 0),
+  (90 , 0x0F, 4 , 1, 'Temp5'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp5'     , 0, NULL, 'N0', NULL, 0),
+  (91 , 0x0F, 5 , 1, 'Temp6'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp6'     , 0, NULL, 'N0', NULL, 0),
+  (92 , 0x0F, 6 , 1, 'Temp7'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp7'     , 0, NULL, 'N0', NULL, 0),
+  (93 , 0x0F, 7 , 1, 'Temp8'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp8'     , 0, NULL, 'N0', NULL, 0),
+  (94 , 0x0F, 8 , 1, 'Temp9'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp9'     , 0, NULL, 'N0', NULL, 0),
+  (95 , 0x0F, 9 , 1, 'Temp10'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp10'    , 0, NULL, 'N0', NULL, 0),
+  (96 , 0x0F, 10, 1, 'Temp11'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp11'    , 0, NULL, 'N0', NULL, 0),
+  (97 , 0x0F, 11, 1, 'Temp12'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp12'    , 0, NULL, 'N0', NULL, 0),
+  (98 , 0x0F, 12, 1, 'Temp13'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp13'    , 0, NULL, 'N0', NULL, 0),
+  (99 , 0x0F, 13, 1, 'Temp14'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp14'    , 0, NULL, 'N0', NULL, 0),
+  (100, 0x0F, 14, 1, 'Temp15'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp15'    , 0, NULL, 'N0', NULL, 0),
+  (101, 0x0F, 15, 1, 'Temp16'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.temp16'    , 0, NULL, 'N0', NULL, 0),
+  (102, 0x0F, 16, 1, 'Tempcorr1' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr1' , 0, NULL, 'N0', NULL, 0),
+  (103, 0x0F, 17, 1, 'Tempcorr2' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr2' , 0, NULL, 'N0', NULL, 0),
+  (104, 0x0F, 18, 1, 'Tempcorr3' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr3' , 0, NULL, 'N0', NULL, 0),
+  (105, 0x0F, 19, 1, 'Tempcorr4' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr4' , 0, NULL, 'N0', NULL, 0),
+  (106, 0x0F, 20, 1, 'Tempcorr5' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr5' , 0, NULL, 'N0', NULL, 0),
+  (107, 0x0F, 21, 1, 'Tempcorr6' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr6' , 0, NULL, 'N0', NULL, 0),
+  (108, 0x0F, 22, 1, 'Tempcorr7' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr7' , 0, NULL, 'N0', NULL, 0),
+  (109, 0x0F, 23, 1, 'Tempcorr8' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr8' , 0, NULL, 'N0', NULL, 0),
+  (110, 0x0F, 24, 1, 'Tempcorr9' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr9' , 0, NULL, 'N0', NULL, 0),
+  (111, 0x0F, 25, 1, 'Tempcorr10', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr10', 0, NULL, 'N0', NULL, 0),
+  (112, 0x0F, 26, 1, 'Tempcorr11', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr11', 0, NULL, 'N0', NULL, 0),
+  (113, 0x0F, 27, 1, 'Tempcorr12', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr12', 0, NULL, 'N0', NULL, 0),
+  (114, 0x0F, 28, 1, 'Tempcorr13', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr13', 0, NULL, 'N0', NULL, 0),
+  (115, 0x0F, 29, 1, 'Tempcorr14', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr14', 0, NULL, 'N0', NULL, 0),
+  (116, 0x0F, 30, 1, 'Tempcorr15', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr15', 0, NULL, 'N0', NULL, 0),
+  (117, 0x0F, 31, 1, 'Tempcorr16', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.temperaturestep', 'title.tempcorr16', 0, NULL, 'N0', NULL, 0);
 
 -- 0x10 Temperature / PressureSensorList: pressure correction table, payload 48 bytes. 006
 -- CorrectionViewModel: first 16 rows by Index are the axis in BAR (compared with the reducer
@@ -341,196 +354,196 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- (SupportPressureCalculation, PressureTiltingModel). No key is named by the code: the keys follow
 -- the Temp/Tempcorr pattern of 0x0F.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (141, 0x10, 0 , 2, 'Press1'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press1'     , 0, NULL, 'N2', NULL, 0),
-  (142, 0x10, 2 , 2, 'Press2'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press2'     , 0, NULL, 'N2', NULL, 0),
-  (143, 0x10, 4 , 2, 'Press3'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press3'     , 0, NULL, 'N2', NULL, 0),
-  (144, 0x10, 6 , 2, 'Press4'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press4'     , 0, NULL, 'N2', NULL, 0),
-  (145, 0x10, 8 , 2, 'Press5'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press5'     , 0, NULL, 'N2', NULL, 0),
-  (146, 0x10, 10, 2, 'Press6'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press6'     , 0, NULL, 'N2', NULL, 0),
-  (147, 0x10, 12, 2, 'Press7'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press7'     , 0, NULL, 'N2', NULL, 0),
-  (148, 0x10, 14, 2, 'Press8'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press8'     , 0, NULL, 'N2', NULL, 0),
-  (149, 0x10, 16, 2, 'Press9'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press9'     , 0, NULL, 'N2', NULL, 0),
-  (150, 0x10, 18, 2, 'Press10'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press10'    , 0, NULL, 'N2', NULL, 0),
-  (151, 0x10, 20, 2, 'Press11'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press11'    , 0, NULL, 'N2', NULL, 0),
-  (152, 0x10, 22, 2, 'Press12'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press12'    , 0, NULL, 'N2', NULL, 0),
-  (153, 0x10, 24, 2, 'Press13'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press13'    , 0, NULL, 'N2', NULL, 0),
-  (154, 0x10, 26, 2, 'Press14'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press14'    , 0, NULL, 'N2', NULL, 0),
-  (155, 0x10, 28, 2, 'Press15'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press15'    , 0, NULL, 'N2', NULL, 0),
-  (156, 0x10, 30, 2, 'Press16'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press16'    , 0, NULL, 'N2', NULL, 0),
-  (157, 0x10, 32, 1, 'Presscorr1' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr1' , 0, NULL, 'N0', NULL, 0),
-  (158, 0x10, 33, 1, 'Presscorr2' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr2' , 0, NULL, 'N0', NULL, 0),
-  (159, 0x10, 34, 1, 'Presscorr3' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr3' , 0, NULL, 'N0', NULL, 0),
-  (160, 0x10, 35, 1, 'Presscorr4' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr4' , 0, NULL, 'N0', NULL, 0),
-  (161, 0x10, 36, 1, 'Presscorr5' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr5' , 0, NULL, 'N0', NULL, 0),
-  (162, 0x10, 37, 1, 'Presscorr6' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr6' , 0, NULL, 'N0', NULL, 0),
-  (163, 0x10, 38, 1, 'Presscorr7' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr7' , 0, NULL, 'N0', NULL, 0),
-  (164, 0x10, 39, 1, 'Presscorr8' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr8' , 0, NULL, 'N0', NULL, 0),
-  (165, 0x10, 40, 1, 'Presscorr9' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr9' , 0, NULL, 'N0', NULL, 0),
-  (166, 0x10, 41, 1, 'Presscorr10', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr10', 0, NULL, 'N0', NULL, 0),
-  (167, 0x10, 42, 1, 'Presscorr11', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr11', 0, NULL, 'N0', NULL, 0),
-  (168, 0x10, 43, 1, 'Presscorr12', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr12', 0, NULL, 'N0', NULL, 0),
-  (169, 0x10, 44, 1, 'Presscorr13', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr13', 0, NULL, 'N0', NULL, 0),
-  (170, 0x10, 45, 1, 'Presscorr14', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr14', 0, NULL, 'N0', NULL, 0),
-  (171, 0x10, 46, 1, 'Presscorr15', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr15', 0, NULL, 'N0', NULL, 0),
-  (172, 0x10, 47, 1, 'Presscorr16', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr16', 0, NULL, 'N0', NULL, 0);
+  (118, 0x10, 0 , 2, 'Press1'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press1'     , 0, NULL, 'N2', NULL, 0),
+  (119, 0x10, 2 , 2, 'Press2'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press2'     , 0, NULL, 'N2', NULL, 0),
+  (120, 0x10, 4 , 2, 'Press3'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press3'     , 0, NULL, 'N2', NULL, 0),
+  (121, 0x10, 6 , 2, 'Press4'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press4'     , 0, NULL, 'N2', NULL, 0),
+  (122, 0x10, 8 , 2, 'Press5'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press5'     , 0, NULL, 'N2', NULL, 0),
+  (123, 0x10, 10, 2, 'Press6'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press6'     , 0, NULL, 'N2', NULL, 0),
+  (124, 0x10, 12, 2, 'Press7'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press7'     , 0, NULL, 'N2', NULL, 0),
+  (125, 0x10, 14, 2, 'Press8'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press8'     , 0, NULL, 'N2', NULL, 0),
+  (126, 0x10, 16, 2, 'Press9'     , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press9'     , 0, NULL, 'N2', NULL, 0),
+  (127, 0x10, 18, 2, 'Press10'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press10'    , 0, NULL, 'N2', NULL, 0),
+  (128, 0x10, 20, 2, 'Press11'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press11'    , 0, NULL, 'N2', NULL, 0),
+  (129, 0x10, 22, 2, 'Press12'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press12'    , 0, NULL, 'N2', NULL, 0),
+  (130, 0x10, 24, 2, 'Press13'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press13'    , 0, NULL, 'N2', NULL, 0),
+  (131, 0x10, 26, 2, 'Press14'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press14'    , 0, NULL, 'N2', NULL, 0),
+  (132, 0x10, 28, 2, 'Press15'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press15'    , 0, NULL, 'N2', NULL, 0),
+  (133, 0x10, 30, 2, 'Press16'    , 0, 100, 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.press16'    , 0, NULL, 'N2', NULL, 0),
+  (134, 0x10, 32, 1, 'Presscorr1' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr1' , 0, NULL, 'N0', NULL, 0),
+  (135, 0x10, 33, 1, 'Presscorr2' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr2' , 0, NULL, 'N0', NULL, 0),
+  (136, 0x10, 34, 1, 'Presscorr3' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr3' , 0, NULL, 'N0', NULL, 0),
+  (137, 0x10, 35, 1, 'Presscorr4' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr4' , 0, NULL, 'N0', NULL, 0),
+  (138, 0x10, 36, 1, 'Presscorr5' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr5' , 0, NULL, 'N0', NULL, 0),
+  (139, 0x10, 37, 1, 'Presscorr6' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr6' , 0, NULL, 'N0', NULL, 0),
+  (140, 0x10, 38, 1, 'Presscorr7' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr7' , 0, NULL, 'N0', NULL, 0),
+  (141, 0x10, 39, 1, 'Presscorr8' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr8' , 0, NULL, 'N0', NULL, 0),
+  (142, 0x10, 40, 1, 'Presscorr9' , 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr9' , 0, NULL, 'N0', NULL, 0),
+  (143, 0x10, 41, 1, 'Presscorr10', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr10', 0, NULL, 'N0', NULL, 0),
+  (144, 0x10, 42, 1, 'Presscorr11', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr11', 0, NULL, 'N0', NULL, 0),
+  (145, 0x10, 43, 1, 'Presscorr12', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr12', 0, NULL, 'N0', NULL, 0),
+  (146, 0x10, 44, 1, 'Presscorr13', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr13', 0, NULL, 'N0', NULL, 0),
+  (147, 0x10, 45, 1, 'Presscorr14', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr14', 0, NULL, 'N0', NULL, 0),
+  (148, 0x10, 46, 1, 'Presscorr15', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr15', 0, NULL, 'N0', NULL, 0),
+  (149, 0x10, 47, 1, 'Presscorr16', 0, 0  , 0, 0, 0, 0, NULL, NULL, 'title.pressurestep', 'title.presscorr16', 0, NULL, 'N0', NULL, 0);
 
 -- 0x12 ReadParametersC6 / EepromTimeSettings / WorkingTimes: tank times in seconds, read with
 -- payload [01] by 006 ConfigurationViewModel, SensorsStepViewModel, ReportPageModel.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (181, 0x12, 0, 4, 'GasTankEtalonTime' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gastanketalontime' , 0, NULL, 'N0', NULL, 0),
-  (182, 0x12, 4, 4, 'GasTankCurrentTime', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gastankcurrenttime', 0, NULL, 'N0', NULL, 0);
+  (150, 0x12, 0, 4, 'GasTankEtalonTime' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gastanketalontime' , 0, NULL, 'N0', NULL, 0),
+  (151, 0x12, 4, 4, 'GasTankCurrentTime', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.sensorsstep', 'title.gastankcurrenttime', 0, NULL, 'N0', NULL, 0);
 
 -- 0x18 GetCorrection / GetCorrectionParams: live correction block, read every 300 ms by 002
--- DiagnosticService and listed by 004 DiagnosticBaseViewModel, which leaves out "voltage" (the
--- computed "total" row has Divider 10). "voltage" is the only key the code names.
+-- DiagnosticService and listed by 004 DiagnosticBaseViewModel, which leaves out "voltage" and adds
+-- the computed "total" (Divider 10) of the others: the live temperature and pressure corrections
+-- (the tables of the correction step), % signed, Divider 10. "voltage" is the only key the code names.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (191, 0x18, 0, 2, 'voltage', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'title.voltage', 0, NULL, 'N1', NULL, 0);
-
--- 0x1C WriteManagementStateParameters / MapTableCorrectionControl: correction_control (0 Line,
--- 1 CLine, 2 LineMap, 3 CLineMap), Data[0] of GetCorrectionControl. 006 CalibrationSelection-
--- ViewModel, EcuChangesViewModel (command 28).
-INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (195, 0x1C, 0, 1, 'correction_control', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.correction_control', 0, NULL, 'N0', NULL, 0);
+  (152, 0x18, 0, 2, 'voltage'         , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'title.voltage'         , 0, NULL, 'N1', NULL, 0),
+  (153, 0x18, 2, 2, 'temp_correction' , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'title.temp_correction' , 0, NULL, 'N1', NULL, 0),
+  (154, 0x18, 4, 2, 'press_correction', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.diagnostic', 'title.press_correction', 0, NULL, 'N1', NULL, 0);
 
 -- 0x1E EmergencyMode: 006 EcuChangesViewModel keeps only reducer_temperature of command 30
 -- (+128 offset, read unsigned).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (197, 0x1E, 0, 1, 'reducer_temperature', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_temperature', 0, NULL, 'N0', NULL, 0);
+  (155, 0x1E, 0, 1, 'reducer_temperature', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_temperature', 0, NULL, 'N0', NULL, 0);
 
 -- 0x19 ReadMapColumns / ReadMapColumnsDefault / Gasman1Bytes: map column headers map1..map16,
 -- u8 (read unsigned). 006 ConfigurationViewModel; FuelMapColumnHeader shows 600..9000 rpm in steps
 -- of 100, so Divider 0.01 (raw 7 = 700 rpm). Defaults: ConfigurationViewModel loads them for gas
 -- type 0 (LoadDefaultParameters); the values are the column set the code writes for other gases.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (201, 0x19, 0 , 1, 'map1' , 7 , 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map1' , 0, NULL, 'N0', NULL, 0),
-  (202, 0x19, 1 , 1, 'map2' , 9 , 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map2' , 0, NULL, 'N0', NULL, 0),
-  (203, 0x19, 2 , 1, 'map3' , 12, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map3' , 0, NULL, 'N0', NULL, 0),
-  (204, 0x19, 3 , 1, 'map4' , 15, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map4' , 0, NULL, 'N0', NULL, 0),
-  (205, 0x19, 4 , 1, 'map5' , 16, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map5' , 0, NULL, 'N0', NULL, 0),
-  (206, 0x19, 5 , 1, 'map6' , 17, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map6' , 0, NULL, 'N0', NULL, 0),
-  (207, 0x19, 6 , 1, 'map7' , 18, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map7' , 0, NULL, 'N0', NULL, 0),
-  (208, 0x19, 7 , 1, 'map8' , 19, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map8' , 0, NULL, 'N0', NULL, 0),
-  (209, 0x19, 8 , 1, 'map9' , 20, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map9' , 0, NULL, 'N0', NULL, 0),
-  (210, 0x19, 9 , 1, 'map10', 21, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map10', 0, NULL, 'N0', NULL, 0),
-  (211, 0x19, 10, 1, 'map11', 22, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map11', 0, NULL, 'N0', NULL, 0),
-  (212, 0x19, 11, 1, 'map12', 25, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map12', 0, NULL, 'N0', NULL, 0),
-  (213, 0x19, 12, 1, 'map13', 28, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map13', 0, NULL, 'N0', NULL, 0),
-  (214, 0x19, 13, 1, 'map14', 30, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map14', 0, NULL, 'N0', NULL, 0),
-  (215, 0x19, 14, 1, 'map15', 31, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map15', 0, NULL, 'N0', NULL, 0),
-  (216, 0x19, 15, 1, 'map16', 35, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map16', 0, NULL, 'N0', NULL, 0);
+  (156, 0x19, 0 , 1, 'map1' , 7 , 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map1' , 0, NULL, 'N0', NULL, 0),
+  (157, 0x19, 1 , 1, 'map2' , 9 , 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map2' , 0, NULL, 'N0', NULL, 0),
+  (158, 0x19, 2 , 1, 'map3' , 12, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map3' , 0, NULL, 'N0', NULL, 0),
+  (159, 0x19, 3 , 1, 'map4' , 15, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map4' , 0, NULL, 'N0', NULL, 0),
+  (160, 0x19, 4 , 1, 'map5' , 16, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map5' , 0, NULL, 'N0', NULL, 0),
+  (161, 0x19, 5 , 1, 'map6' , 17, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map6' , 0, NULL, 'N0', NULL, 0),
+  (162, 0x19, 6 , 1, 'map7' , 18, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map7' , 0, NULL, 'N0', NULL, 0),
+  (163, 0x19, 7 , 1, 'map8' , 19, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map8' , 0, NULL, 'N0', NULL, 0),
+  (164, 0x19, 8 , 1, 'map9' , 20, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map9' , 0, NULL, 'N0', NULL, 0),
+  (165, 0x19, 9 , 1, 'map10', 21, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map10', 0, NULL, 'N0', NULL, 0),
+  (166, 0x19, 10, 1, 'map11', 22, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map11', 0, NULL, 'N0', NULL, 0),
+  (167, 0x19, 11, 1, 'map12', 25, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map12', 0, NULL, 'N0', NULL, 0),
+  (168, 0x19, 12, 1, 'map13', 28, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map13', 0, NULL, 'N0', NULL, 0),
+  (169, 0x19, 13, 1, 'map14', 30, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map14', 0, NULL, 'N0', NULL, 0),
+  (170, 0x19, 14, 1, 'map15', 31, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map15', 0, NULL, 'N0', NULL, 0),
+  (171, 0x19, 15, 1, 'map16', 35, 0.01, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map16', 0, NULL, 'N0', NULL, 0);
 
 -- 0x1A ReadMapRows / Gasman2Bytes: map row headers map17..map32, u8 (read unsigned). 006
 -- ConfigurationViewModel; FuelMapRowHeader shows 1.0..25.0 ms in steps of 0.1, so Divider 10.
 -- Defaults: the rows of MapTableRows 1 (1.0..16.0 ms).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (221, 0x1A, 0 , 1, 'map17', 10, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map17', 0, NULL, 'N1', NULL, 0),
-  (222, 0x1A, 1 , 1, 'map18', 20, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map18', 0, NULL, 'N1', NULL, 0),
-  (223, 0x1A, 2 , 1, 'map19', 30, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map19', 0, NULL, 'N1', NULL, 0),
-  (224, 0x1A, 3 , 1, 'map20', 40, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map20', 0, NULL, 'N1', NULL, 0),
-  (225, 0x1A, 4 , 1, 'map21', 50, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map21', 0, NULL, 'N1', NULL, 0),
-  (226, 0x1A, 5 , 1, 'map22', 60, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map22', 0, NULL, 'N1', NULL, 0),
-  (227, 0x1A, 6 , 1, 'map23', 70, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map23', 0, NULL, 'N1', NULL, 0),
-  (228, 0x1A, 7 , 1, 'map24', 80, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map24', 0, NULL, 'N1', NULL, 0),
-  (229, 0x1A, 8 , 1, 'map25', 90, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map25', 0, NULL, 'N1', NULL, 0),
-  (230, 0x1A, 9 , 1, 'map26', 100, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map26', 0, NULL, 'N1', NULL, 0),
-  (231, 0x1A, 10, 1, 'map27', 110, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map27', 0, NULL, 'N1', NULL, 0),
-  (232, 0x1A, 11, 1, 'map28', 120, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map28', 0, NULL, 'N1', NULL, 0),
-  (233, 0x1A, 12, 1, 'map29', 130, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map29', 0, NULL, 'N1', NULL, 0),
-  (234, 0x1A, 13, 1, 'map30', 140, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map30', 0, NULL, 'N1', NULL, 0),
-  (235, 0x1A, 14, 1, 'map31', 150, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map31', 0, NULL, 'N1', NULL, 0),
-  (236, 0x1A, 15, 1, 'map32', 160, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map32', 0, NULL, 'N1', NULL, 0);
+  (172, 0x1A, 0 , 1, 'map17', 10, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map17', 0, NULL, 'N1', NULL, 0),
+  (173, 0x1A, 1 , 1, 'map18', 20, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map18', 0, NULL, 'N1', NULL, 0),
+  (174, 0x1A, 2 , 1, 'map19', 30, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map19', 0, NULL, 'N1', NULL, 0),
+  (175, 0x1A, 3 , 1, 'map20', 40, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map20', 0, NULL, 'N1', NULL, 0),
+  (176, 0x1A, 4 , 1, 'map21', 50, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map21', 0, NULL, 'N1', NULL, 0),
+  (177, 0x1A, 5 , 1, 'map22', 60, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map22', 0, NULL, 'N1', NULL, 0),
+  (178, 0x1A, 6 , 1, 'map23', 70, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map23', 0, NULL, 'N1', NULL, 0),
+  (179, 0x1A, 7 , 1, 'map24', 80, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map24', 0, NULL, 'N1', NULL, 0),
+  (180, 0x1A, 8 , 1, 'map25', 90, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map25', 0, NULL, 'N1', NULL, 0),
+  (181, 0x1A, 9 , 1, 'map26', 100, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map26', 0, NULL, 'N1', NULL, 0),
+  (182, 0x1A, 10, 1, 'map27', 110, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map27', 0, NULL, 'N1', NULL, 0),
+  (183, 0x1A, 11, 1, 'map28', 120, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map28', 0, NULL, 'N1', NULL, 0),
+  (184, 0x1A, 12, 1, 'map29', 130, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map29', 0, NULL, 'N1', NULL, 0),
+  (185, 0x1A, 13, 1, 'map30', 140, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map30', 0, NULL, 'N1', NULL, 0),
+  (186, 0x1A, 14, 1, 'map31', 150, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map31', 0, NULL, 'N1', NULL, 0),
+  (187, 0x1A, 15, 1, 'map32', 160, 10, 0, 0, 0, 0, NULL, NULL, 'title.mapcalibration', 'title.map32', 0, NULL, 'N1', NULL, 0);
 
 -- 0x1F Read_Column_Header / Write_Column_Header: adaptation column headers (RPM, 600..9000,
 -- AdaptMapColumnHeader), 2 bytes. 006 AdaptationViewModel, function version 5. No key is named by
 -- the code: the keys follow the map1..map32 scheme of 0x19/0x1A. Defaults: RPM 800..6800.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (241, 0x1F, 0 , 2, 'adapt_map1' , 800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map1' , 0, NULL, 'N0', NULL, 5),
-  (242, 0x1F, 2 , 2, 'adapt_map2' , 1200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map2' , 0, NULL, 'N0', NULL, 5),
-  (243, 0x1F, 4 , 2, 'adapt_map3' , 1600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map3' , 0, NULL, 'N0', NULL, 5),
-  (244, 0x1F, 6 , 2, 'adapt_map4' , 2000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map4' , 0, NULL, 'N0', NULL, 5),
-  (245, 0x1F, 8 , 2, 'adapt_map5' , 2400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map5' , 0, NULL, 'N0', NULL, 5),
-  (246, 0x1F, 10, 2, 'adapt_map6' , 2800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map6' , 0, NULL, 'N0', NULL, 5),
-  (247, 0x1F, 12, 2, 'adapt_map7' , 3200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map7' , 0, NULL, 'N0', NULL, 5),
-  (248, 0x1F, 14, 2, 'adapt_map8' , 3600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map8' , 0, NULL, 'N0', NULL, 5),
-  (249, 0x1F, 16, 2, 'adapt_map9' , 4000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map9' , 0, NULL, 'N0', NULL, 5),
-  (250, 0x1F, 18, 2, 'adapt_map10', 4400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map10', 0, NULL, 'N0', NULL, 5),
-  (251, 0x1F, 20, 2, 'adapt_map11', 4800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map11', 0, NULL, 'N0', NULL, 5),
-  (252, 0x1F, 22, 2, 'adapt_map12', 5200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map12', 0, NULL, 'N0', NULL, 5),
-  (253, 0x1F, 24, 2, 'adapt_map13', 5600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map13', 0, NULL, 'N0', NULL, 5),
-  (254, 0x1F, 26, 2, 'adapt_map14', 6000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map14', 0, NULL, 'N0', NULL, 5),
-  (255, 0x1F, 28, 2, 'adapt_map15', 6400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map15', 0, NULL, 'N0', NULL, 5),
-  (256, 0x1F, 30, 2, 'adapt_map16', 6800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map16', 0, NULL, 'N0', NULL, 5);
+  (188, 0x1F, 0 , 2, 'adapt_map1' , 800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map1' , 0, NULL, 'N0', NULL, 5),
+  (189, 0x1F, 2 , 2, 'adapt_map2' , 1200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map2' , 0, NULL, 'N0', NULL, 5),
+  (190, 0x1F, 4 , 2, 'adapt_map3' , 1600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map3' , 0, NULL, 'N0', NULL, 5),
+  (191, 0x1F, 6 , 2, 'adapt_map4' , 2000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map4' , 0, NULL, 'N0', NULL, 5),
+  (192, 0x1F, 8 , 2, 'adapt_map5' , 2400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map5' , 0, NULL, 'N0', NULL, 5),
+  (193, 0x1F, 10, 2, 'adapt_map6' , 2800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map6' , 0, NULL, 'N0', NULL, 5),
+  (194, 0x1F, 12, 2, 'adapt_map7' , 3200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map7' , 0, NULL, 'N0', NULL, 5),
+  (195, 0x1F, 14, 2, 'adapt_map8' , 3600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map8' , 0, NULL, 'N0', NULL, 5),
+  (196, 0x1F, 16, 2, 'adapt_map9' , 4000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map9' , 0, NULL, 'N0', NULL, 5),
+  (197, 0x1F, 18, 2, 'adapt_map10', 4400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map10', 0, NULL, 'N0', NULL, 5),
+  (198, 0x1F, 20, 2, 'adapt_map11', 4800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map11', 0, NULL, 'N0', NULL, 5),
+  (199, 0x1F, 22, 2, 'adapt_map12', 5200, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map12', 0, NULL, 'N0', NULL, 5),
+  (200, 0x1F, 24, 2, 'adapt_map13', 5600, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map13', 0, NULL, 'N0', NULL, 5),
+  (201, 0x1F, 26, 2, 'adapt_map14', 6000, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map14', 0, NULL, 'N0', NULL, 5),
+  (202, 0x1F, 28, 2, 'adapt_map15', 6400, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map15', 0, NULL, 'N0', NULL, 5),
+  (203, 0x1F, 30, 2, 'adapt_map16', 6800, 0, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map16', 0, NULL, 'N0', NULL, 5);
 
 -- 0x20 Read_Row_Header / Write_Row_Header: adaptation row headers (BAR, AdaptMapRowHeader), u8
 -- (read unsigned). CalculateRowHraders writes 6, 12, .. 96 (or 12 .. 192), the last header is
 -- capped at 2.5 BAR: Divider 100. Defaults: 0.06..0.96 BAR, the rows CalculateRowHraders writes
 -- for engine types other than 1.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (261, 0x20, 0 , 1, 'adapt_map17', 6, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map17', 0, NULL, 'N2', NULL, 5),
-  (262, 0x20, 1 , 1, 'adapt_map18', 12, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map18', 0, NULL, 'N2', NULL, 5),
-  (263, 0x20, 2 , 1, 'adapt_map19', 18, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map19', 0, NULL, 'N2', NULL, 5),
-  (264, 0x20, 3 , 1, 'adapt_map20', 24, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map20', 0, NULL, 'N2', NULL, 5),
-  (265, 0x20, 4 , 1, 'adapt_map21', 30, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map21', 0, NULL, 'N2', NULL, 5),
-  (266, 0x20, 5 , 1, 'adapt_map22', 36, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map22', 0, NULL, 'N2', NULL, 5),
-  (267, 0x20, 6 , 1, 'adapt_map23', 42, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map23', 0, NULL, 'N2', NULL, 5),
-  (268, 0x20, 7 , 1, 'adapt_map24', 48, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map24', 0, NULL, 'N2', NULL, 5),
-  (269, 0x20, 8 , 1, 'adapt_map25', 54, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map25', 0, NULL, 'N2', NULL, 5),
-  (270, 0x20, 9 , 1, 'adapt_map26', 60, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map26', 0, NULL, 'N2', NULL, 5),
-  (271, 0x20, 10, 1, 'adapt_map27', 66, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map27', 0, NULL, 'N2', NULL, 5),
-  (272, 0x20, 11, 1, 'adapt_map28', 72, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map28', 0, NULL, 'N2', NULL, 5),
-  (273, 0x20, 12, 1, 'adapt_map29', 78, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map29', 0, NULL, 'N2', NULL, 5),
-  (274, 0x20, 13, 1, 'adapt_map30', 84, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map30', 0, NULL, 'N2', NULL, 5),
-  (275, 0x20, 14, 1, 'adapt_map31', 90, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map31', 0, NULL, 'N2', NULL, 5),
-  (276, 0x20, 15, 1, 'adapt_map32', 96, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map32', 0, NULL, 'N2', NULL, 5);
+  (204, 0x20, 0 , 1, 'adapt_map17', 6, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map17', 0, NULL, 'N2', NULL, 5),
+  (205, 0x20, 1 , 1, 'adapt_map18', 12, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map18', 0, NULL, 'N2', NULL, 5),
+  (206, 0x20, 2 , 1, 'adapt_map19', 18, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map19', 0, NULL, 'N2', NULL, 5),
+  (207, 0x20, 3 , 1, 'adapt_map20', 24, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map20', 0, NULL, 'N2', NULL, 5),
+  (208, 0x20, 4 , 1, 'adapt_map21', 30, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map21', 0, NULL, 'N2', NULL, 5),
+  (209, 0x20, 5 , 1, 'adapt_map22', 36, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map22', 0, NULL, 'N2', NULL, 5),
+  (210, 0x20, 6 , 1, 'adapt_map23', 42, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map23', 0, NULL, 'N2', NULL, 5),
+  (211, 0x20, 7 , 1, 'adapt_map24', 48, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map24', 0, NULL, 'N2', NULL, 5),
+  (212, 0x20, 8 , 1, 'adapt_map25', 54, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map25', 0, NULL, 'N2', NULL, 5),
+  (213, 0x20, 9 , 1, 'adapt_map26', 60, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map26', 0, NULL, 'N2', NULL, 5),
+  (214, 0x20, 10, 1, 'adapt_map27', 66, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map27', 0, NULL, 'N2', NULL, 5),
+  (215, 0x20, 11, 1, 'adapt_map28', 72, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map28', 0, NULL, 'N2', NULL, 5),
+  (216, 0x20, 12, 1, 'adapt_map29', 78, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map29', 0, NULL, 'N2', NULL, 5),
+  (217, 0x20, 13, 1, 'adapt_map30', 84, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map30', 0, NULL, 'N2', NULL, 5),
+  (218, 0x20, 14, 1, 'adapt_map31', 90, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map31', 0, NULL, 'N2', NULL, 5),
+  (219, 0x20, 15, 1, 'adapt_map32', 96, 100, 0, 0, 0, 0, NULL, NULL, 'title.mapadaptation', 'title.adapt_map32', 0, NULL, 'N2', NULL, 5);
 
 -- 0x22 ModelMapSettings / Read_Adaptation_Settings: adaptation settings, u8 each (read
 -- unsigned), written whole by 006 ModelMapSettingsViewModel.WriteParameterSuccess; read by
 -- AdaptationViewModel (MMSettingsModel) and FastAdaptGrid (offset_method). Function version 5.
 -- adaptivity_method defaults to 1 and adaptivity_tolerance to 10 (the values AdaptationViewModel
 -- falls back to); the choices of ModelMapSettingsViewModel default to a row of their MM* list.
+-- stability_time is seconds (MMStabilityTimes), Divider 0.001: AdaptationViewModel.StabilityTime
+-- (ValueDivided) is the milliseconds AdaptView waits before it updates the collected points.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (281, 0x22, 0 , 1, 'adaptivity_method'              , 1 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_method'              , 0, NULL, 'N0', NULL, 5),
-  (282, 0x22, 1 , 1, 'adaptivity_tolerance'           , 10, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance'           , 0, NULL, 'N0', NULL, 5),
-  (283, 0x22, 2 , 1, 'adaptivity_tolerance_percentage', 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance_percentage', 0, NULL, 'N0', NULL, 5),
-  (284, 0x22, 3 , 1, 'adaptivity_max_correction'      , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_max_correction'      , 0, NULL, 'N0', NULL, 5),
-  (285, 0x22, 4 , 1, 'offset_method'                  , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.offset_method'                  , 0, NULL, 'N0', NULL, 5),
-  (286, 0x22, 5 , 1, 'stability_time'                 , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.stability_time'                 , 0, NULL, 'N0', NULL, 5),
-  (287, 0x22, 6 , 1, 'min_red_temp'                   , 30, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_red_temp'                   , 0, NULL, 'N0', NULL, 5),
-  (288, 0x22, 7 , 1, 'collect_delay_time'             , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_delay_time'             , 0, NULL, 'N0', NULL, 5),
-  (289, 0x22, 8 , 1, 'collect_avg_acc'                , 4 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_avg_acc'                , 0, NULL, 'N0', NULL, 5),
-  (290, 0x22, 9 , 1, 'min_rpm'                        , 8 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_rpm'                        , 0, NULL, 'N0', NULL, 5),
-  (291, 0x22, 10, 1, 'max_rpm'                        , 40, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.max_rpm'                        , 0, NULL, 'N0', NULL, 5),
-  (292, 0x22, 11, 1, 'petrol_map_auto_lock'           , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock'           , 0, NULL, 'N0', NULL, 5),
-  (293, 0x22, 12, 1, 'petrol_map_auto_lock_counter'   , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock_counter'   , 0, NULL, 'N0', NULL, 5),
-  (294, 0x22, 13, 1, 'adaptation_type'                , 0 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_type'                , 0, NULL, 'N0', NULL, 5),
-  (295, 0x22, 14, 1, 'adaptation_time'                , 2 , 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_time'                , 0, NULL, 'N0', NULL, 5);
+  (220, 0x22, 0 , 1, 'adaptivity_method'              , 1 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_method'              , 0, NULL, 'N0', NULL, 5),
+  (221, 0x22, 1 , 1, 'adaptivity_tolerance'           , 10, 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance'           , 0, NULL, 'N0', NULL, 5),
+  (222, 0x22, 2 , 1, 'adaptivity_tolerance_percentage', 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_tolerance_percentage', 0, NULL, 'N0', NULL, 5),
+  (223, 0x22, 3 , 1, 'adaptivity_max_correction'      , 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptivity_max_correction'      , 0, NULL, 'N0', NULL, 5),
+  (224, 0x22, 4 , 1, 'offset_method'                  , 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.offset_method'                  , 0, NULL, 'N0', NULL, 5),
+  (225, 0x22, 5 , 1, 'stability_time'                 , 2 , 0.001, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.stability_time'                 , 0, NULL, 'N0', NULL, 5),
+  (226, 0x22, 6 , 1, 'min_red_temp'                   , 30, 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_red_temp'                   , 0, NULL, 'N0', NULL, 5),
+  (227, 0x22, 7 , 1, 'collect_delay_time'             , 2 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_delay_time'             , 0, NULL, 'N0', NULL, 5),
+  (228, 0x22, 8 , 1, 'collect_avg_acc'                , 4 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_avg_acc'                , 0, NULL, 'N0', NULL, 5),
+  (229, 0x22, 9 , 1, 'min_rpm'                        , 8 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.min_rpm'                        , 0, NULL, 'N0', NULL, 5),
+  (230, 0x22, 10, 1, 'max_rpm'                        , 40, 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.max_rpm'                        , 0, NULL, 'N0', NULL, 5),
+  (231, 0x22, 11, 1, 'petrol_map_auto_lock'           , 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock'           , 0, NULL, 'N0', NULL, 5),
+  (232, 0x22, 12, 1, 'petrol_map_auto_lock_counter'   , 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.petrol_map_auto_lock_counter'   , 0, NULL, 'N0', NULL, 5),
+  (233, 0x22, 13, 1, 'adaptation_type'                , 0 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_type'                , 0, NULL, 'N0', NULL, 5),
+  (234, 0x22, 14, 1, 'adaptation_time'                , 2 , 0    , 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_time'                , 0, NULL, 'N0', NULL, 5);
 
 -- 0x23 ModelMapStatus / Read_Adaptation_Progress / Write_Adaptation_Settings: adaptation status,
 -- payload 25 bytes; also the reply of SetAdaptationProgress/StopAdaptation. 006
 -- ModelMapSettingsViewModel, AdaptationViewModel, 002 EcuControlService.SetAdaptationProgress
 -- (adaptation_progress_status, u8 read unsigned). The times are seconds and reach 950000 (the
--- "always" limit of ModelMapSettingsViewModel), so 4 bytes. Function version 5.
+-- "always" limit of ModelMapSettingsViewModel), so 4 bytes. Function version 5. The status
+-- defaults to 1, WaitingCommand: the adaptation is stopped and Start starts it.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (301, 0x23, 0 , 1, 'adaptation_progress_status', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_progress_status', 0, NULL, 'N0', NULL, 5),
-  (302, 0x23, 1 , 4, 'time_on_petrol'            , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.time_on_petrol'            , 0, NULL, 'N0', NULL, 5),
-  (303, 0x23, 5 , 4, 'time_on_gas'               , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.time_on_gas'               , 0, NULL, 'N0', NULL, 5),
-  (304, 0x23, 9 , 4, 'collect_time_on_petrol'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_time_on_petrol'    , 0, NULL, 'N0', NULL, 5),
-  (305, 0x23, 13, 4, 'collect_time_on_gas'       , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_time_on_gas'       , 0, NULL, 'N0', NULL, 5),
-  (306, 0x23, 17, 4, 'map_collect_petrol_time'   , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.map_collect_petrol_time'   , 0, NULL, 'N0', NULL, 5),
-  (307, 0x23, 21, 4, 'map_collect_gas_time'      , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.map_collect_gas_time'      , 0, NULL, 'N0', NULL, 5);
+  (235, 0x23, 0 , 1, 'adaptation_progress_status', 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.adaptation_progress_status', 0, NULL, 'N0', NULL, 5),
+  (236, 0x23, 1 , 4, 'time_on_petrol'            , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.time_on_petrol'            , 0, NULL, 'N0', NULL, 5),
+  (237, 0x23, 5 , 4, 'time_on_gas'               , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.time_on_gas'               , 0, NULL, 'N0', NULL, 5),
+  (238, 0x23, 9 , 4, 'collect_time_on_petrol'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_time_on_petrol'    , 0, NULL, 'N0', NULL, 5),
+  (239, 0x23, 13, 4, 'collect_time_on_gas'       , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.collect_time_on_gas'       , 0, NULL, 'N0', NULL, 5),
+  (240, 0x23, 17, 4, 'map_collect_petrol_time'   , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.map_collect_petrol_time'   , 0, NULL, 'N0', NULL, 5),
+  (241, 0x23, 21, 4, 'map_collect_gas_time'      , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.modelmapsettings', 'title.map_collect_gas_time'      , 0, NULL, 'N0', NULL, 5);
 
 -- 0xC3 AutoCalibrationResult / AirConsumption: auto calibration result, payload 16 bytes. 002
 -- AutoCalibrationService.GetCalibrationResult, 006 ReportPageModel, CalibrationResultsViewModel,
 -- CorrectionViewModel (pressvap - presscol). Same scaling as the live keys of 0x03.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (311, 0xC3, 0 , 2, 'fuelavg' , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.fuelavg' , 0, NULL, 'N2', NULL, 0),
-  (312, 0xC3, 2 , 2, 'gasavg'  , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.gasavg'  , 0, NULL, 'N2', NULL, 0),
-  (313, 0xC3, 4 , 2, 'rpm'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
-  (314, 0xC3, 6 , 2, 'presscol', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
-  (315, 0xC3, 8 , 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
-  (316, 0xC3, 10, 2, 'volt'    , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.volt'    , 0, NULL, 'N2', NULL, 0),
-  (317, 0xC3, 12, 2, 'tempvap' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempvap' , 0, NULL, 'N0', NULL, 0),
-  (318, 0xC3, 14, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
+  (242, 0xC3, 0 , 2, 'fuelavg' , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.fuelavg' , 0, NULL, 'N2', NULL, 0),
+  (243, 0xC3, 2 , 2, 'gasavg'  , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.gasavg'  , 0, NULL, 'N2', NULL, 0),
+  (244, 0xC3, 4 , 2, 'rpm'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
+  (245, 0xC3, 6 , 2, 'presscol', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
+  (246, 0xC3, 8 , 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
+  (247, 0xC3, 10, 2, 'volt'    , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.volt'    , 0, NULL, 'N2', NULL, 0),
+  (248, 0xC3, 12, 2, 'tempvap' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempvap' , 0, NULL, 'N0', NULL, 0),
+  (249, 0xC3, 14, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
 
 -- 0xF3 ErrorStatus / GetErrorsStatus, 0xF4 CounterStatus, 0xF5 Activate: one byte per
 -- DiagnosticError key (003 Models/DiagnosticError.cs), at Index = code - 1, payload 15 bytes each.
@@ -540,55 +553,55 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- not, because a 0x00 code byte is skipped and no code looks that key up. Defaults: status 2
 -- (ErrorStatus.enstatusok), counter 0, action 1 (ActionStatus.enActionNoAction).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (321, 0xF3, 0 , 1, 'gasleakage'         , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
-  (322, 0xF3, 1 , 1, 'eeprom'             , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
-  (323, 0xF3, 2 , 1, 'mapconnection'      , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
-  (324, 0xF3, 3 , 1, 'pultconnection'     , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
-  (325, 0xF3, 4 , 1, 'lowreducerpressure' , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
-  (326, 0xF3, 5 , 1, 'lowreducertemp'     , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
-  (327, 0xF3, 6 , 1, 'rpmover'            , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
-  (328, 0xF3, 7 , 1, 'badconditions2gas'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
-  (329, 0xF3, 8 , 1, 'gasoffpermanently'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
-  (330, 0xF3, 9 , 1, 'lowvoltage'         , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
-  (331, 0xF3, 10, 1, 'highreducerpressure', 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
-  (332, 0xF3, 11, 1, 'servicetimesoon'    , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
-  (333, 0xF3, 12, 1, 'lowgastemperature'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
-  (334, 0xF3, 13, 1, 'servicetime'        , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
-  (335, 0xF3, 14, 1, 'UnknownError'       , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
+  (250, 0xF3, 0 , 1, 'gasleakage'         , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
+  (251, 0xF3, 1 , 1, 'eeprom'             , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
+  (252, 0xF3, 2 , 1, 'mapconnection'      , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
+  (253, 0xF3, 3 , 1, 'pultconnection'     , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
+  (254, 0xF3, 4 , 1, 'lowreducerpressure' , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
+  (255, 0xF3, 5 , 1, 'lowreducertemp'     , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
+  (256, 0xF3, 6 , 1, 'rpmover'            , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
+  (257, 0xF3, 7 , 1, 'badconditions2gas'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
+  (258, 0xF3, 8 , 1, 'gasoffpermanently'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
+  (259, 0xF3, 9 , 1, 'lowvoltage'         , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
+  (260, 0xF3, 10, 1, 'highreducerpressure', 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
+  (261, 0xF3, 11, 1, 'servicetimesoon'    , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
+  (262, 0xF3, 12, 1, 'lowgastemperature'  , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
+  (263, 0xF3, 13, 1, 'servicetime'        , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
+  (264, 0xF3, 14, 1, 'UnknownError'       , 2, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
 
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (341, 0xF4, 0 , 1, 'gasleakage'         , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
-  (342, 0xF4, 1 , 1, 'eeprom'             , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
-  (343, 0xF4, 2 , 1, 'mapconnection'      , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
-  (344, 0xF4, 3 , 1, 'pultconnection'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
-  (345, 0xF4, 4 , 1, 'lowreducerpressure' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
-  (346, 0xF4, 5 , 1, 'lowreducertemp'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
-  (347, 0xF4, 6 , 1, 'rpmover'            , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
-  (348, 0xF4, 7 , 1, 'badconditions2gas'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
-  (349, 0xF4, 8 , 1, 'gasoffpermanently'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
-  (350, 0xF4, 9 , 1, 'lowvoltage'         , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
-  (351, 0xF4, 10, 1, 'highreducerpressure', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
-  (352, 0xF4, 11, 1, 'servicetimesoon'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
-  (353, 0xF4, 12, 1, 'lowgastemperature'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
-  (354, 0xF4, 13, 1, 'servicetime'        , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
-  (355, 0xF4, 14, 1, 'UnknownError'       , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
+  (265, 0xF4, 0 , 1, 'gasleakage'         , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
+  (266, 0xF4, 1 , 1, 'eeprom'             , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
+  (267, 0xF4, 2 , 1, 'mapconnection'      , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
+  (268, 0xF4, 3 , 1, 'pultconnection'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
+  (269, 0xF4, 4 , 1, 'lowreducerpressure' , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
+  (270, 0xF4, 5 , 1, 'lowreducertemp'     , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
+  (271, 0xF4, 6 , 1, 'rpmover'            , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
+  (272, 0xF4, 7 , 1, 'badconditions2gas'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
+  (273, 0xF4, 8 , 1, 'gasoffpermanently'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
+  (274, 0xF4, 9 , 1, 'lowvoltage'         , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
+  (275, 0xF4, 10, 1, 'highreducerpressure', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
+  (276, 0xF4, 11, 1, 'servicetimesoon'    , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
+  (277, 0xF4, 12, 1, 'lowgastemperature'  , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
+  (278, 0xF4, 13, 1, 'servicetime'        , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
+  (279, 0xF4, 14, 1, 'UnknownError'       , 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
 
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (361, 0xF5, 0 , 1, 'gasleakage'         , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
-  (362, 0xF5, 1 , 1, 'eeprom'             , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
-  (363, 0xF5, 2 , 1, 'mapconnection'      , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
-  (364, 0xF5, 3 , 1, 'pultconnection'     , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
-  (365, 0xF5, 4 , 1, 'lowreducerpressure' , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
-  (366, 0xF5, 5 , 1, 'lowreducertemp'     , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
-  (367, 0xF5, 6 , 1, 'rpmover'            , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
-  (368, 0xF5, 7 , 1, 'badconditions2gas'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
-  (369, 0xF5, 8 , 1, 'gasoffpermanently'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
-  (370, 0xF5, 9 , 1, 'lowvoltage'         , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
-  (371, 0xF5, 10, 1, 'highreducerpressure', 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
-  (372, 0xF5, 11, 1, 'servicetimesoon'    , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
-  (373, 0xF5, 12, 1, 'lowgastemperature'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
-  (374, 0xF5, 13, 1, 'servicetime'        , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
-  (375, 0xF5, 14, 1, 'UnknownError'       , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
+  (280, 0xF5, 0 , 1, 'gasleakage'         , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasleakage'         , 0, NULL, 'N0', NULL, 0),
+  (281, 0xF5, 1 , 1, 'eeprom'             , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.eeprom'             , 0, NULL, 'N0', NULL, 0),
+  (282, 0xF5, 2 , 1, 'mapconnection'      , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.mapconnection'      , 0, NULL, 'N0', NULL, 0),
+  (283, 0xF5, 3 , 1, 'pultconnection'     , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pultconnection'     , 0, NULL, 'N0', NULL, 0),
+  (284, 0xF5, 4 , 1, 'lowreducerpressure' , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducerpressure' , 0, NULL, 'N0', NULL, 0),
+  (285, 0xF5, 5 , 1, 'lowreducertemp'     , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowreducertemp'     , 0, NULL, 'N0', NULL, 0),
+  (286, 0xF5, 6 , 1, 'rpmover'            , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpmover'            , 0, NULL, 'N0', NULL, 0),
+  (287, 0xF5, 7 , 1, 'badconditions2gas'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.badconditions2gas'  , 0, NULL, 'N0', NULL, 0),
+  (288, 0xF5, 8 , 1, 'gasoffpermanently'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gasoffpermanently'  , 0, NULL, 'N0', NULL, 0),
+  (289, 0xF5, 9 , 1, 'lowvoltage'         , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowvoltage'         , 0, NULL, 'N0', NULL, 0),
+  (290, 0xF5, 10, 1, 'highreducerpressure', 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.highreducerpressure', 0, NULL, 'N0', NULL, 0),
+  (291, 0xF5, 11, 1, 'servicetimesoon'    , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetimesoon'    , 0, NULL, 'N0', NULL, 0),
+  (292, 0xF5, 12, 1, 'lowgastemperature'  , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lowgastemperature'  , 0, NULL, 'N0', NULL, 0),
+  (293, 0xF5, 13, 1, 'servicetime'        , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.servicetime'        , 0, NULL, 'N0', NULL, 0),
+  (294, 0xF5, 14, 1, 'UnknownError'       , 1, 0, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.unknownerror'       , 0, NULL, 'N0', NULL, 0);
 
 -- 0x1B ReadMapCells / ReadFastMap / Gasman3Bytes / Andronic_Params: the 16 x 16 map cells
 -- map42..map297 (ConfigurationViewModel: table column CellN -> "map{41 + N}"), -50..50, 1 byte.
@@ -596,7 +609,7 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- EcuChangesViewModel, GetCurrentSettings); Index relative to the page, page payload 16 bytes.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 255)
-SELECT 1001 + n, 0x1B, n % 16, 1, 'map' || (42 + n), 0, 0, 0, 0, 0,
+SELECT 295 + n, 0x1B, n % 16, 1, 'map' || (42 + n), 0, 0, 0, 0, 0,
        0, NULL, NULL, 'title.mapcalibration', 'title.map' || (42 + n), 0, NULL, 'N0', NULL, 0
 FROM cell;
 
@@ -607,7 +620,7 @@ FROM cell;
 -- Function version 5.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 255)
-SELECT 2001 + n, 0x13, (n % 16) * 2, 2, 'adapt_petrol_map' || (42 + n), 0, 0, 0, 0, 0,
+SELECT 551 + n, 0x13, (n % 16) * 2, 2, 'adapt_petrol_map' || (42 + n), 0, 0, 0, 0, 0,
        0, NULL, NULL, 'title.mapadaptation', 'title.adapt_petrol_map' || (42 + n), 0, NULL, 'N0', NULL, 5
 FROM cell;
 
@@ -615,7 +628,7 @@ FROM cell;
 -- as 0x13 (2 bytes, paged by row). Function version 5.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 255)
-SELECT 3001 + n, 0x14, (n % 16) * 2, 2, 'adapt_gas_map' || (42 + n), 0, 0, 0, 0, 0,
+SELECT 807 + n, 0x14, (n % 16) * 2, 2, 'adapt_gas_map' || (42 + n), 0, 0, 0, 0, 0,
        0, NULL, NULL, 'title.mapadaptation', 'title.adapt_gas_map' || (42 + n), 0, NULL, 'N0', NULL, 5
 FROM cell;
 
@@ -625,7 +638,7 @@ FROM cell;
 -- filled). Paged by row, payload [row 1..16]; row payload 16 bytes. Function version 5.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE cell(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM cell WHERE n < 255)
-SELECT 4001 + n, 0x21, n % 16, 1, 'adapt_correction_map' || (42 + n), 51, 0, 0, 0, 0,
+SELECT 1063 + n, 0x21, n % 16, 1, 'adapt_correction_map' || (42 + n), 51, 0, 0, 0, 0,
        0, NULL, NULL, 'title.mapadaptation', 'title.adapt_correction_map' || (42 + n), 0, NULL, 'N0', NULL, 5
 FROM cell;
 
@@ -1421,17 +1434,17 @@ INSERT INTO "RpmSensitivityTable" (Id, Value, OldByte, NewByte, FwVersion, IsAct
 -- no frame. EcuResponse.GetValue reads 0xF7 unsigned except the 2-byte values at 0x0B, 0x0D and
 -- 0x0F: the two temperatures and the voltage correction (0x18). Keys and scaling as the live rows.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (381, 0xF7, 0 , 1, 'error_code', 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.code'    , 0, NULL, 'N0', NULL, 0),
-  (382, 0xF7, 1 , 2, 'rpm'       , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
-  (383, 0xF7, 3 , 2, 'presscol'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
-  (384, 0xF7, 5 , 2, 'pressvap'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
-  (385, 0xF7, 7 , 2, 'volt'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.volt'    , 0, NULL, 'N2', NULL, 0),
-  (386, 0xF7, 9 , 2, 'lambda'    , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lambda'  , 0, NULL, 'N2', NULL, 0),
-  (387, 0xF7, 11, 2, 'tempgas'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0),
-  (388, 0xF7, 13, 2, 'tempvap'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempvap' , 0, NULL, 'N0', NULL, 0),
-  (389, 0xF7, 15, 2, 'voltage'   , 0, 10  , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.voltage' , 0, NULL, 'N1', NULL, 0),
-  (390, 0xF7, 17, 2, 'gas1'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gas1'    , 0, NULL, 'N2', NULL, 0),
-  (391, 0xF7, 19, 2, 'fuel1'     , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.fuel1'   , 0, NULL, 'N2', NULL, 0);
+  (1319, 0xF7, 0 , 1, 'error_code', 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.code'    , 0, NULL, 'N0', NULL, 0),
+  (1320, 0xF7, 1 , 2, 'rpm'       , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
+  (1321, 0xF7, 3 , 2, 'presscol'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
+  (1322, 0xF7, 5 , 2, 'pressvap'  , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
+  (1323, 0xF7, 7 , 2, 'volt'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.volt'    , 0, NULL, 'N2', NULL, 0),
+  (1324, 0xF7, 9 , 2, 'lambda'    , 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.lambda'  , 0, NULL, 'N2', NULL, 0),
+  (1325, 0xF7, 11, 2, 'tempgas'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0),
+  (1326, 0xF7, 13, 2, 'tempvap'   , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.tempvap' , 0, NULL, 'N0', NULL, 0),
+  (1327, 0xF7, 15, 2, 'voltage'   , 0, 10  , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.voltage' , 0, NULL, 'N1', NULL, 0),
+  (1328, 0xF7, 17, 2, 'gas1'      , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.gas1'    , 0, NULL, 'N2', NULL, 0),
+  (1329, 0xF7, 19, 2, 'fuel1'     , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.fuel1'   , 0, NULL, 'N2', NULL, 0);
 
 -- ---------------------------------------------------------------------------------------------
 -- Calibration half of the installation wizard (issue 8): the line, the collected points, the
@@ -1443,26 +1456,26 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- sits at X 0, the last at the X range (10..25, LineControlViewModel); Y rises (absolute mode) and
 -- is at least 0.4. Default: gas time = petrol time.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (401, 0x0C, 0 , 2, 'curve_x1' , 0   , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x1' , 0, NULL, 'N2', NULL, 0),
-  (402, 0x0C, 2 , 2, 'curve_y1' , 40  , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y1' , 0, NULL, 'N2', NULL, 0),
-  (403, 0x0C, 4 , 2, 'curve_x2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x2' , 0, NULL, 'N2', NULL, 0),
-  (404, 0x0C, 6 , 2, 'curve_y2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y2' , 0, NULL, 'N2', NULL, 0),
-  (405, 0x0C, 8 , 2, 'curve_x3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x3' , 0, NULL, 'N2', NULL, 0),
-  (406, 0x0C, 10, 2, 'curve_y3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y3' , 0, NULL, 'N2', NULL, 0),
-  (407, 0x0C, 12, 2, 'curve_x4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x4' , 0, NULL, 'N2', NULL, 0),
-  (408, 0x0C, 14, 2, 'curve_y4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y4' , 0, NULL, 'N2', NULL, 0),
-  (409, 0x0C, 16, 2, 'curve_x5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x5' , 0, NULL, 'N2', NULL, 0),
-  (410, 0x0C, 18, 2, 'curve_y5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y5' , 0, NULL, 'N2', NULL, 0),
-  (411, 0x0C, 20, 2, 'curve_x6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x6' , 0, NULL, 'N2', NULL, 0),
-  (412, 0x0C, 22, 2, 'curve_y6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y6' , 0, NULL, 'N2', NULL, 0),
-  (413, 0x0C, 24, 2, 'curve_x7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x7' , 0, NULL, 'N2', NULL, 0),
-  (414, 0x0C, 26, 2, 'curve_y7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y7' , 0, NULL, 'N2', NULL, 0),
-  (415, 0x0C, 28, 2, 'curve_x8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x8' , 0, NULL, 'N2', NULL, 0),
-  (416, 0x0C, 30, 2, 'curve_y8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y8' , 0, NULL, 'N2', NULL, 0),
-  (417, 0x0C, 32, 2, 'curve_x9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x9' , 0, NULL, 'N2', NULL, 0),
-  (418, 0x0C, 34, 2, 'curve_y9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y9' , 0, NULL, 'N2', NULL, 0),
-  (419, 0x0C, 36, 2, 'curve_x10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x10', 0, NULL, 'N2', NULL, 0),
-  (420, 0x0C, 38, 2, 'curve_y10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y10', 0, NULL, 'N2', NULL, 0);
+  (1330, 0x0C, 0 , 2, 'curve_x1' , 0   , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x1' , 0, NULL, 'N2', NULL, 0),
+  (1331, 0x0C, 2 , 2, 'curve_y1' , 40  , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y1' , 0, NULL, 'N2', NULL, 0),
+  (1332, 0x0C, 4 , 2, 'curve_x2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x2' , 0, NULL, 'N2', NULL, 0),
+  (1333, 0x0C, 6 , 2, 'curve_y2' , 200 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y2' , 0, NULL, 'N2', NULL, 0),
+  (1334, 0x0C, 8 , 2, 'curve_x3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x3' , 0, NULL, 'N2', NULL, 0),
+  (1335, 0x0C, 10, 2, 'curve_y3' , 400 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y3' , 0, NULL, 'N2', NULL, 0),
+  (1336, 0x0C, 12, 2, 'curve_x4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x4' , 0, NULL, 'N2', NULL, 0),
+  (1337, 0x0C, 14, 2, 'curve_y4' , 600 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y4' , 0, NULL, 'N2', NULL, 0),
+  (1338, 0x0C, 16, 2, 'curve_x5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x5' , 0, NULL, 'N2', NULL, 0),
+  (1339, 0x0C, 18, 2, 'curve_y5' , 800 , 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y5' , 0, NULL, 'N2', NULL, 0),
+  (1340, 0x0C, 20, 2, 'curve_x6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x6' , 0, NULL, 'N2', NULL, 0),
+  (1341, 0x0C, 22, 2, 'curve_y6' , 1000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y6' , 0, NULL, 'N2', NULL, 0),
+  (1342, 0x0C, 24, 2, 'curve_x7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x7' , 0, NULL, 'N2', NULL, 0),
+  (1343, 0x0C, 26, 2, 'curve_y7' , 1200, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y7' , 0, NULL, 'N2', NULL, 0),
+  (1344, 0x0C, 28, 2, 'curve_x8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x8' , 0, NULL, 'N2', NULL, 0),
+  (1345, 0x0C, 30, 2, 'curve_y8' , 1400, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y8' , 0, NULL, 'N2', NULL, 0),
+  (1346, 0x0C, 32, 2, 'curve_x9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x9' , 0, NULL, 'N2', NULL, 0),
+  (1347, 0x0C, 34, 2, 'curve_y9' , 1600, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y9' , 0, NULL, 'N2', NULL, 0),
+  (1348, 0x0C, 36, 2, 'curve_x10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_x10', 0, NULL, 'N2', NULL, 0),
+  (1349, 0x0C, 38, 2, 'curve_y10', 2000, 100, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy', 'title.curve_y10', 0, NULL, 'N2', NULL, 0);
 
 -- 0x0D PetrolPoints / 0x0E PetrolPointsGas: the points the unit collected on petrol and on gas,
 -- sixteen each: the injection time (ms, Divider 100) and the manifold pressure it was taken at (BAR,
@@ -1471,13 +1484,13 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- removes pair lines by "point" in their key.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE point(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM point WHERE n < 31)
-SELECT 421 + n, 0x0D, n * 2, 2, CASE n % 2 WHEN 0 THEN 'petrolpoint_time' ELSE 'petrolpoint_press' END || (n / 2 + 1), 0,
+SELECT 1350 + n, 0x0D, n * 2, 2, CASE n % 2 WHEN 0 THEN 'petrolpoint_time' ELSE 'petrolpoint_press' END || (n / 2 + 1), 0,
        CASE n % 2 WHEN 0 THEN 100 ELSE 1000 END, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy',
        CASE n % 2 WHEN 0 THEN 'title.petrolpoint_time' ELSE 'title.petrolpoint_press' END || (n / 2 + 1), 0, NULL, 'N2', NULL, 0
 FROM point;
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion)
 WITH RECURSIVE point(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM point WHERE n < 31)
-SELECT 461 + n, 0x0E, n * 2, 2, CASE n % 2 WHEN 0 THEN 'gaspoint_time' ELSE 'gaspoint_press' END || (n / 2 + 1), 0,
+SELECT 1382 + n, 0x0E, n * 2, 2, CASE n % 2 WHEN 0 THEN 'gaspoint_time' ELSE 'gaspoint_press' END || (n / 2 + 1), 0,
        CASE n % 2 WHEN 0 THEN 100 ELSE 1000 END, 0, 0, 0, 0, NULL, NULL, 'title.calibrationstrategy',
        CASE n % 2 WHEN 0 THEN 'title.gaspoint_time' ELSE 'title.gaspoint_press' END || (n / 2 + 1), 0, NULL, 'N2', NULL, 0
 FROM point;
@@ -1486,15 +1499,16 @@ FROM point;
 -- profile with the 0xC3 result (AutoCalibrationStepViewModel). Same keys and scaling as the live
 -- rows of 0x03.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (511, 0xC4, 0, 2, 'rpm'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
-  (512, 0xC4, 2, 2, 'presscol', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
-  (513, 0xC4, 4, 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
-  (514, 0xC4, 6, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
+  (1414, 0xC4, 0, 2, 'rpm'     , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.rpm'     , 0, NULL, 'N0', NULL, 0),
+  (1415, 0xC4, 2, 2, 'presscol', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.presscol', 0, NULL, 'N2', NULL, 0),
+  (1416, 0xC4, 4, 2, 'pressvap', 0, 1000, 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.pressvap', 0, NULL, 'N2', NULL, 0),
+  (1417, 0xC4, 6, 2, 'tempgas' , 0, 0   , 0, 0, 0, 0, NULL, NULL, 'title.autocalibrationstep', 'title.tempgas' , 0, NULL, 'N0', NULL, 0);
 
 
 -- Auto calibration (002 CalibrationTypesService): the methods offered (id = the method byte of
--- 0xC0), their steps (id = the process id of a 0xC2 status), the temporary texts and the stop
--- reasons (id = the reason byte of 0xC1; 0xFE is a finished run; parameterkey marks the gauges).
+-- 0xC0), their steps (id = the process id of a 0xC2 status), the temporary texts (id = the text id
+-- of a 0xC2 status: the stand-in sends a step's text under the step's id) and the stop reasons
+-- (id = the reason byte of 0xC1; 0xFE is a finished run; parameterkey marks the gauges).
 CREATE TABLE "CalibrationMethod" (
 "id" integer primary key autoincrement not null ,
 "title" varchar ,
@@ -1529,8 +1543,9 @@ INSERT INTO "CalibrationStep" (id, title, calibrationmethodid) VALUES
   (17, 'Setting the line', 2), (18, 'Back to petrol', 2);
 
 INSERT INTO "CalibrationTempText" (id, title, timing) VALUES
-  (1, 'Keep the engine at idle', 3000),
-  (2, 'Raise the engine speed', 3000);
+  (2, 'Keep the engine at idle', 3000), (4, 'Keep the engine at idle', 3000),
+  (12, 'Keep the engine at idle', 3000), (13, 'Raise the engine speed', 3000),
+  (15, 'Keep the engine at idle', 3000), (16, 'Raise the engine speed', 3000);
 
 INSERT INTO "CalibrationStopReason" (id, title, parameterkey) VALUES
   (1, 'Stopped by the user', NULL),

@@ -3,7 +3,8 @@
 // second, collects the injection time at the operating point into the petrol (0x13) or gas (0x14)
 // map: the cell of the adaptation column header (0x1F, RPM) and row header (0x20, BAR) nearest to
 // the live rpm and manifold pressure; a cell holds the time in microseconds with the number of
-// readings (up to 7) in its low 3 bits.
+// readings (up to 7) in its low 3 bits. Whenever the engine runs, the line calibration's points
+// (0x0D petrol, 0x0E gas) are collected once a second as well.
 using System;
 using System.Linq;
 
@@ -92,6 +93,34 @@ namespace EcuStandIn
             var count = Math.Min((page.Get(cell) & 7) + 1, 7);
             var microseconds = (long)Math.Round(time * 1000);
             page.Set(cell, (microseconds & ~7L) | count);
+        }
+
+        /// <summary>
+        /// Once a second while the engine runs: injector 1's time and the manifold pressure into
+        /// the petrol (0x0D, petrol mode) or gas (0x0E, gas mode) point of the pressure's band (16
+        /// bands over the presscol range), so the n-th petrol and gas points are taken at one load.
+        /// </summary>
+        private void CollectLinePoint()
+        {
+            var isGas = IsGasMode(_currentMode);
+            var live = _table.Block(0x03);
+            var points = _table.Block(isGas ? (byte)0x0E : (byte)0x0D);
+            var press = live?.Find("presscol");
+            if (InLoader || press == null || points == null || press.Maximum <= press.Minimum)
+            {
+                return;
+            }
+
+            RefreshLive(live);
+            var time = Value(live, isGas ? "gas1" : "fuel1");
+            var pressure = Value(live, "presscol");
+            var slots = points.Rows.Count / 2;
+            var slot = Math.Max(0, Math.Min(slots - 1, (int)(slots * (pressure - press.Minimum) / (press.Maximum - press.Minimum))));
+            if (Value(live, "rpm") > 0 && time > 0 && slots > 0)
+            {
+                points.Set(points.Rows[2 * slot], Raw(points.Rows[2 * slot], time));
+                points.Set(points.Rows[2 * slot + 1], Raw(points.Rows[2 * slot + 1], pressure));
+            }
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace EcuStandIn
         /// </summary>
         private long LiveValue(byte command, ParameterRow row, double seconds)
         {
-            var wave = 0.5 + 0.5 * Math.Sin(2 * Math.PI * seconds / (10 + row.Id % 7 * 4) + row.Id);
+            var wave = Wave(row, seconds);
             if (command == 0x03 && row.Id >= 9 && row.Id <= 24)
             {
                 var isGas = row.Id >= 17;
@@ -44,16 +44,7 @@ namespace EcuStandIn
                 var isOn = isGas
                     ? IsGasMode(_currentMode) && ((_valves >> (injector - 1)) & 1) == 1
                     : _currentMode == Petrol;
-                if (!isOn)
-                {
-                    return 0;
-                }
-
-                var timing = row.Maximum > row.Minimum
-                    ? Raw(row, row.Minimum + (row.Maximum - row.Minimum) * (0.3 + 0.4 * wave))
-                    : Raw(row, 2.5 + 2 * wave);
-                // An odd raw value marks enrichment / extra injection in the program: keep it even.
-                return Math.Max(2, timing & ~1L);
+                return isOn ? InjectorTime(row, wave) : 0;
             }
 
             if (string.Equals(row.Key, "rpm", StringComparison.OrdinalIgnoreCase))
@@ -74,6 +65,23 @@ namespace EcuStandIn
             }
 
             return row.Value;
+        }
+
+        private static double Wave(ParameterRow row, double seconds)
+        {
+            return 0.5 + 0.5 * Math.Sin(2 * Math.PI * seconds / (10 + row.Id % 7 * 4) + row.Id);
+        }
+
+        /// <summary>
+        /// The time of a running injector (raw).
+        /// </summary>
+        private static long InjectorTime(ParameterRow row, double wave)
+        {
+            var timing = row.Maximum > row.Minimum
+                ? Raw(row, row.Minimum + (row.Maximum - row.Minimum) * (0.3 + 0.4 * wave))
+                : Raw(row, 2.5 + 2 * wave);
+            // An odd raw value marks enrichment / extra injection in the program: keep it even.
+            return Math.Max(2, timing & ~1L);
         }
 
         private static long Raw(ParameterRow row, double value)
@@ -102,7 +110,8 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// While running: [step, process id u16, temporary text id u16], about one step per second.
+        /// While running: [step, process id u16, temporary text id u16], about one step per second;
+        /// the text is the step's row of table CalibrationTempText (same id), else 0.
         /// At the end, or when not running: a reply of type 0xC1 with the stop reason (FE = done).
         /// </summary>
         private Frame CalibrationStatus(byte[] payload)
@@ -118,7 +127,8 @@ namespace EcuStandIn
                 if (step < _calibrationSteps.Length)
                 {
                     var process = _calibrationSteps[step];
-                    return Reply(0xC2, (byte)step, (byte)(process >> 8), (byte)process, 0, 0);
+                    var text = _table.CalibrationTextIds.Contains(process) ? process : 0;
+                    return Reply(0xC2, (byte)step, (byte)(process >> 8), (byte)process, (byte)(text >> 8), (byte)text);
                 }
 
                 FinishCalibration();
@@ -149,7 +159,8 @@ namespace EcuStandIn
 
         /// <summary>
         /// The result blocks (rows of 0xC3 and 0xC4) take the live values of the 0x03 rows with the
-        /// same keys.
+        /// same keys; fuelavg / gasavg (0xC3) the mean time of the fuel / gas injectors (Id 9..16 /
+        /// 17..24) as they run, the run having measured on petrol and on gas.
         /// </summary>
         private void FinishCalibration()
         {
@@ -159,6 +170,8 @@ namespace EcuStandIn
             if (live != null)
             {
                 RefreshLive(live);
+                SetInjectorAverage(live, "fuelavg", 9);
+                SetInjectorAverage(live, "gasavg", 17);
             }
 
             foreach (var result in new[] { _table.Block(0xC3), _table.Block(0xC4) }.Where(x => x != null && live != null))
@@ -174,6 +187,21 @@ namespace EcuStandIn
             }
 
             _log("calibration finished");
+        }
+
+        /// <summary>
+        /// The 0xC3 row of the key takes the mean time of the eight injectors from Id firstId on.
+        /// </summary>
+        private void SetInjectorAverage(ParameterBlock live, string key, int firstId)
+        {
+            var result = _table.Block(0xC3);
+            var row = result?.Find(key);
+            var injectors = live.Rows.Where(x => x.Id >= firstId && x.Id < firstId + 8).ToList();
+            if (row != null && injectors.Count > 0)
+            {
+                var seconds = (DateTime.Now - _start).TotalSeconds;
+                result.Set(row, (long)injectors.Average(x => InjectorTime(x, Wave(x, seconds))));
+            }
         }
     }
 }

@@ -91,7 +91,7 @@ namespace EcuStandIn
 
         /// <summary>
         /// Time-driven state: the mode follows the set mode, the tank time counts on gas, a running
-        /// adaptation collects points.
+        /// adaptation collects points, a running engine the line's points.
         /// </summary>
         public void Tick()
         {
@@ -111,6 +111,7 @@ namespace EcuStandIn
                 }
 
                 AdvanceAdaptation();
+                CollectLinePoint();
             }
         }
 
@@ -611,7 +612,8 @@ namespace EcuStandIn
 
         /// <summary>
         /// A parameter read of any other command: the block image (page n of a paged command),
-        /// and a write that stores the values.
+        /// and a write that stores the values. One payload byte is a read (e.g. [18] of 0x05)
+        /// unless the block's write is one byte (0x1E).
         /// </summary>
         private Frame Block(byte command, byte[] payload)
         {
@@ -626,7 +628,7 @@ namespace EcuStandIn
             }
 
             var block = _table.Block(command);
-            if (payload.Length <= 1)
+            if (payload.Length == 0 || (payload.Length == 1 && block.WriteLength > 1))
             {
                 if (LiveCommands.Contains(command))
                 {

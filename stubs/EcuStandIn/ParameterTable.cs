@@ -163,7 +163,8 @@ namespace EcuStandIn
             using (var connection = new SQLiteConnection(databasePath, SQLiteOpenFlags.ReadOnly))
             {
                 rows = connection.Table<ParameterRow>().ToList();
-                CalibrationSteps = ReadCalibrationSteps(connection);
+                CalibrationSteps = ReadOptional(() => connection.Query<CalibrationStepRow>("select id, calibrationmethodid from CalibrationStep order by id"));
+                CalibrationTextIds = ReadOptional(() => connection.QueryScalars<int>("select id from CalibrationTempText"));
             }
 
             var usable = rows.Where(x => x.Command >= 0 && x.Command <= 255 && x.Index >= 0 && x.Size > 0);
@@ -193,6 +194,12 @@ namespace EcuStandIn
         /// Rows of table CalibrationStep (empty when the table is missing).
         /// </summary>
         public IList<CalibrationStepRow> CalibrationSteps { get; }
+
+        /// <summary>
+        /// Ids of table CalibrationTempText (empty when the table is missing): a step's text has
+        /// the step's id.
+        /// </summary>
+        public IList<int> CalibrationTextIds { get; }
 
         public IEnumerable<byte> Commands => _blocks.Keys.OrderBy(x => x);
 
@@ -227,15 +234,15 @@ namespace EcuStandIn
             }
         }
 
-        private static IList<CalibrationStepRow> ReadCalibrationSteps(SQLiteConnection connection)
+        private static IList<T> ReadOptional<T>(Func<IList<T>> query)
         {
             try
             {
-                return connection.Query<CalibrationStepRow>("select id, calibrationmethodid from CalibrationStep order by id");
+                return query();
             }
             catch (SQLiteException)
             {
-                return new List<CalibrationStepRow>();
+                return new List<T>();
             }
         }
     }

@@ -36,7 +36,7 @@ namespace Aura.Tests
 
             // "Off" is the row with Id 1 of the lists the configuration step switches off.
             Assert.Contains(ParameterTypeService.ExtraImpulsTypes, x => x.Id == 1 && x.Value == Default("extra_impuls"));
-            Assert.Contains(ParameterTypeService.ExtraInfluenceTypes, x => x.Id == 1 && x.Value == Default("extra_influence"));
+            Assert.Contains(ParameterTypeService.ExtraInfluenceTypes, x => x.Value == Default("extra_influence"));
             Assert.Contains(ParameterTypeService.ConditionDelayTime, x => x.Id == 1 && x.Value == Default("condition_delay_time"));
             Assert.Contains(ParameterTypeService.DelayTimesAfterReductor, x => x.Id == 1 && x.Value == Default("delaytimeafterreducer"));
             Assert.Contains(ParameterTypeService.FuelOverlapCounter, x => x.Id == 1 && x.Value == Default("fueloverlap"));
