@@ -29,7 +29,14 @@ namespace Syncfusion.UI.Xaml.Charts
     {
         public ChartAxisLabel(double position, object labelContent, double actualValue)
         {
+            Position = position;
+            LabelContent = labelContent;
+            ActualValue = actualValue;
         }
+
+        public double Position, ActualValue;
+
+        public object LabelContent;
     }
 
     public class ActualRangeChangedEventArgs : EventArgs

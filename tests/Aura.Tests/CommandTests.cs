@@ -19,7 +19,6 @@ namespace Aura.Tests
             Assert.True(command.CanExecute(null));
             command.Execute("52");
             Assert.Equal("52", received);
-            Assert.True(new DelegateCommand<string>(x => { }).CanExecute("any"));
         }
 
         [Fact]

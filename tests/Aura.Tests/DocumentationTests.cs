@@ -1,6 +1,7 @@
 using System.Linq;
 using Aura.Core.Models;
 using Aura.Documentation.Models;
+using Aura.Documentation.ViewModels;
 using SQLite;
 using Xunit;
 
@@ -20,11 +21,12 @@ namespace Aura.Tests
                 db.Insert(new Document { Order = 6, Title = "Other", Type = 1, Language = "XX" });
             }
 
-            var documents = DocumentationService.GetDocuments().ToList();
+            var documentation = new DocumentationViewModel();
+            documentation.InitializeCommand.Execute(null);
 
-            Assert.Equal(new[] { "Hot keys", "Current" }, documents.Where(x => x.Type == 1).OrderBy(x => x.Order).Select(x => x.Title));
-            Assert.Single(documents, x => x.Type == 2);
-            Assert.Equal(2, documents.Count(x => x.Type == 3));
+            Assert.Equal(new[] { "Hot keys", "Current" }, documentation.Documents.Select(x => x.Title));
+            Assert.Single(documentation.Links);
+            Assert.Equal(2, documentation.Questions.Count);
         }
     }
 }

@@ -9,16 +9,14 @@ using Aura.Core.Models;
 using Aura.Installation.Models;
 using Aura.Installation.ViewModels;
 using Microsoft.Practices.Prism.Events;
-using SQLite;
 using Xunit;
 
 namespace Aura.Tests
 {
     /// <summary>
     /// The driver profile database through DriverProfileService, without a unit: the service gets
-    /// no IEcuControlService (none can load under Mono), so nothing is seeded from a unit, and the
-    /// unit's parameters are compared with the profile through FindChanges, the comparison of
-    /// ValidateChanges.
+    /// no IEcuControlService (none can load under Mono), so nothing is seeded from a unit and
+    /// ValidateChanges, which compares the profile with the unit, cannot run here.
     /// </summary>
     public class DriverProfileTests : IDisposable
     {
@@ -64,53 +62,17 @@ namespace Aura.Tests
         }
 
         [Fact]
-        public void TheChangesBetweenAProfileAndTheUnitAreFoundAndTheChosenOnesApplied()
+        public void ChoosingTheProfilesInjectorInTheChangesWindowChoosesItsVersion()
         {
-            var service = NewService();
-            service.DriverProfile = new DriverProfile { Make = _make, VehicleNumber = "EF56", HardWareUID = "UID9" };
-            service.CreateProfileDataBase("UID9");
-            DriverProfileService.UpdateProfileParameters(new List<IEcuParameter>
-            {
-                Parameter(0x08, 26, "valve_type", 3, null),
-                Parameter(0x08, 33, "valve_version", 1, 26),
-                Parameter(0x08, 27, "valve_quantity", 4, null),
-                Parameter(0x13, 300, "adapt_cell", 10, null)
-            });
-            var unit = new List<IEcuParameter>
-            {
-                Parameter(0x08, 26, "valve_type", 5, null),
-                Parameter(0x08, 33, "valve_version", 2, 26),
-                Parameter(0x08, 27, "valve_quantity", 4, null),
-                Parameter(0x08, 28, "gas_type", 2, null),
-                Parameter(0x13, 300, "adapt_cell", 11, null)
-            };
-
-            // Only parameters on both sides count, and never the adaptation rows (0x13).
-            var changes = service.FindChanges(unit, Stored(service));
-            Assert.Equal(new[] { "valve_type", "valve_version" }, changes.Select(x => x.Item1.Key));
-            Assert.Equal(new long[] { 3, 1 }, changes.Select(x => x.Item1.Value));
-            Assert.Equal(new long[] { 5, 2 }, changes.Select(x => x.Item2.Value));
-
-            // The changes window: the injector version goes with its type (Parentid), so choosing
-            // the profile's injector chooses both.
-            var type = new DifferenceParameterViewModel(changes[0].Item1, changes[0].Item2, null, null);
-            var version = new DifferenceParameterViewModel(changes[1].Item1, changes[1].Item2, null, null) { IsVisible = false };
-            Assert.Equal(type.EcuModel.Id, version.Parentid);
+            // The injector version goes with its type (Parentid), as a child of the type's row.
+            var type = new DifferenceParameterViewModel(Parameter(0x08, 26, "valve_type", 3, null), Parameter(0x08, 26, "valve_type", 5, null), null, null);
+            var version = new DifferenceParameterViewModel(Parameter(0x08, 33, "valve_version", 1, 26), Parameter(0x08, 33, "valve_version", 2, 26), null, null) { IsVisible = false };
             type.Children.Add(version);
+
             type.IsSelected = true;
             Assert.True(version.IsSelected);
-            Assert.False(version.IsDeSelected);
-
-            // Written as the window writes them: the chosen values into the unit's block, then the
-            // block into the profile; profile and unit then agree.
-            foreach (var chosen in new[] { type, version }.Where(x => x.IsSelected))
-            {
-                unit.First(x => x.Key == chosen.Key).Value = chosen.Model.Value;
-            }
-
-            DriverProfileService.UpdateProfileParameters(unit);
-            Assert.Empty(service.FindChanges(unit, Stored(service)));
-            Assert.Equal(new long[] { 3, 1 }, unit.Take(2).Select(x => x.Value));
+            type.IsDeSelected = true;
+            Assert.True(version.IsDeSelected);
         }
 
         [Fact]
@@ -152,14 +114,6 @@ namespace Aura.Tests
         private static IEcuParameter Parameter(byte command, int id, string key, long value, int? parentId)
         {
             return new EcuParameter { Command = command, Id = id, Key = key, Value = value, Parentid = parentId, Size = 1 };
-        }
-
-        private static List<IEcuParameter> Stored(DriverProfileService service)
-        {
-            using (var db = new SQLiteConnection(service.Filepath, false))
-            {
-                return db.Table<EcuParameter>().ToList().Cast<IEcuParameter>().ToList();
-            }
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Aura.Comm.Models.ECU;
-using Aura.Core.Common.Interfaces;
 using Aura.Core.Services;
 using CommonServiceLocator;
 using MahApps.Metro.Controls.Dialogs;
@@ -24,30 +22,6 @@ namespace Aura.Tests
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "aura-" + Guid.NewGuid().ToString("N"));
         private readonly List<Process> _processes = new List<Process>();
-
-        /// <summary>
-        /// Sends one request through the program's request and checks the reply.
-        /// </summary>
-        public static IEcuResponse Send(EcuConnection connection, byte command, params byte[] payload)
-        {
-            var request = connection.CreateRequest();
-            request.Command = command;
-            var response = request.SendRequestRetry(3, payload);
-            response.Validate();
-            return response;
-        }
-
-        /// <summary>
-        /// Puts the reply's values into the rows (0 where the reply is shorter), as the program's
-        /// GetParameters does.
-        /// </summary>
-        public static void Fill(IEcuResponse response, IEnumerable<IEcuParameter> rows)
-        {
-            foreach (var row in rows)
-            {
-                row.Value = response.CanGetValue(row.Index, row.Size) ? response.GetValue(row.Index, row.Size) : 0;
-            }
-        }
 
         public EcuStandInFixture()
         {

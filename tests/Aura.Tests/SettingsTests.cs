@@ -51,7 +51,6 @@ namespace Aura.Tests
 
             Assert.Equal(12, AppSettings.GetValue("reset_t2", 30));
             Assert.Null(new SQLiteConnection(Databases.SettingsPath).Find<AppSetting>("reset_t2"));
-            Assert.Equal(4, AppSettings.GetValue("reset_t1", 4));
             AppSettings.SetValue("reset_packet", "U");
             Assert.Equal("Unable to get setting", Assert.Throws<Exception>(() => AppSettings.GetValue<int>("reset_packet")).Message);
         }

@@ -30,10 +30,9 @@ namespace Aura.Installation.Converters
                             return new SolidColorBrush(Color.FromArgb(255, 68, 179, 216)) {Opacity = .5};
                         else if (parameterCell.Value > 1000 && parameterCell.Value < 3000)
                         {
-                            // The band rate is the deviation in seconds (Value in thousandths) over
-                            // 3: 1500 gives 0.5 - 0.5 = 0, so 255,200,200; near 3000 it nears the
-                            // 255,153,153 above.
-                            var rate = Math.Abs((decimal) parameterCell.Value / 1000 / 3);
+                            // The band rate comes from ValueDivided, not Value. With ValueDivided
+                            // 6 the rate is 1.5, which gives 255,50,50.
+                            var rate = Math.Abs((decimal) parameterCell.ValueDivided / 3);
                             rate += -.5M;
                             decimal newR = 255;
                             decimal newG = 200 + -100 * rate;
@@ -45,9 +44,9 @@ namespace Aura.Installation.Converters
                         }
                         else if (parameterCell.Value < -1000 && parameterCell.Value > -3000)
                         {
-                            // Same rate as above: the channels run from about 155,198,207 to the
-                            // 68,179,216 below -3000, inside the byte range.
-                            var rate = Math.Abs((decimal) parameterCell.Value / 1000 / 3);
+                            // No clamping here, so a large ValueDivided can take these channels
+                            // past byte range and the byte casts throw.
+                            var rate = Math.Abs((decimal) parameterCell.ValueDivided / 3);
                             rate += -.1M;
                             var newR = 186 + -136 * rate;
                             var newG = 204 + -28 * rate;

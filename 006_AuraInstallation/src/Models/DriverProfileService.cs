@@ -624,7 +624,24 @@ namespace Aura.Installation.Models
                                 // on the next line runs after this, so skipped commands still
                                 // appear in the saved list.
                                 _savedParameters = currentSettings.Concat(profileParameters.Where(r => !currentSettings.Any(x => x.Command == r.Command && x.Key == r.Key))).ToList();
-                                _changesCollection = FindChanges(currentSettings, profileParameters);
+                                // This filter applies only to the comparison below. Commands in
+                                // _skippedValidationCommands never produce a change entry, even
+                                // when their stored and live values differ.
+                                currentSettings = currentSettings.Where(x => !_skippedValidationCommands.Contains(x.Command)).ToList();
+
+                                // This is an inner join on (Command, Key), so a parameter that
+                                // exists on only one side is never reported as a change. Disabled
+                                // live parameters are ignored as well.
+                                var names = from x in currentSettings
+                                            join y in profileParameters on new { x.Command, x.Key } equals new { y.Command, y.Key }
+                                            where x.Value != y.Value && x.IsEnabled
+                                            select new {x, y};
+
+                                // Item1 is the stored profile value and Item2 is the live
+                                // controller value. Callers that read Item1.FVersion below depend
+                                // on this order.
+                                _changesCollection = (from a in names
+                                                     select new Tuple<IEcuParameter, IEcuParameter>(a.y, a.x)).ToList();
 
                                 #region ignore undiscovered future variables
 
@@ -658,31 +675,6 @@ namespace Aura.Installation.Models
                     throw new Exception("Unable to validate changes", ex);
                 }
             }
-        }
-
-        /// <summary>
-        /// The parameters whose stored value differs from the live one, as pairs (stored, live).
-        /// </summary>
-        internal List<Tuple<IEcuParameter, IEcuParameter>> FindChanges(IEnumerable<IEcuParameter> currentSettings, IEnumerable<IEcuParameter> profileParameters)
-        {
-            // This filter applies only to the comparison below. Commands in
-            // _skippedValidationCommands never produce a change entry, even
-            // when their stored and live values differ.
-            currentSettings = currentSettings.Where(x => !_skippedValidationCommands.Contains(x.Command)).ToList();
-
-            // This is an inner join on (Command, Key), so a parameter that
-            // exists on only one side is never reported as a change. Disabled
-            // live parameters are ignored as well.
-            var names = from x in currentSettings
-                        join y in profileParameters on new { x.Command, x.Key } equals new { y.Command, y.Key }
-                        where x.Value != y.Value && x.IsEnabled
-                        select new {x, y};
-
-            // Item1 is the stored profile value and Item2 is the live
-            // controller value. Callers that read Item1.FVersion depend
-            // on this order.
-            return (from a in names
-                    select new Tuple<IEcuParameter, IEcuParameter>(a.y, a.x)).ToList();
         }
 
         /// <summary>

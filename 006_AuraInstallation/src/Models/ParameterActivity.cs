@@ -141,14 +141,6 @@ namespace Aura.Installation.Models
                     return;
                 }
 
-                // The parameter is looked up again: the view model may have been given its
-                // parameters after the markup was parsed.
-                var viewModel = _targetObject.DataContext as StepViewModel;
-                if (viewModel != null)
-                {
-                    _parameter = viewModel.GetParameter(Key);
-                }
-
                 var newValue = GetValue();
                 // PropertyChanged may be raised off the UI thread, and the element can only be set
                 // on its own dispatcher.

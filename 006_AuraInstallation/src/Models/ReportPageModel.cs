@@ -36,13 +36,13 @@ namespace Aura.Installation.Models
             GasTypes = ParameterTypeService.GasTypes;
             var gasTypeModel = Model.FirstOrDefault(x => x.Key == "gas_type");
             _gasTypeModel = GasTypes.FirstOrDefault(x => x.IsActive);
-            _gasTypeModel = GasTypes.FirstOrDefault(x => x.Id == gasTypeModel.Value) ?? _gasTypeModel;
+            _gasTypeModel = GasTypes.FirstOrDefault(x => x.Id == gasTypeModel.Value);
 
 
             Injectors = ParameterTypeService.Injectors.Select(x => new GasInjectorTypeViewModel(x));
             var injectorModel = Model.FirstOrDefault(x => x.Key == "valve_type");
             Injector = Injectors.FirstOrDefault();
-            Injector = Injectors.FirstOrDefault(x => x.Id == injectorModel.Value) ?? Injector;
+            Injector = Injectors.FirstOrDefault(x => x.Id == injectorModel.Value);
 
             var injectorModelCount = Model.FirstOrDefault(x => x.Key == "valve_quantity");
 
@@ -59,7 +59,7 @@ namespace Aura.Installation.Models
             EngineTypes = ParameterTypeService.EngineTypes;
             var engineModel = Model.FirstOrDefault(x => x.Key == "engine_type");
             EngineType = EngineTypes.FirstOrDefault(x => x.IsActive);
-            EngineType = EngineTypes.FirstOrDefault(x => x.Id == engineModel.Value) ?? EngineType;
+            EngineType = EngineTypes.FirstOrDefault(x => x.Id == engineModel.Value);
 
             var startStop = Model.FirstOrDefault(x => x.Key == "injcheckboxes");
 
@@ -171,18 +171,18 @@ namespace Aura.Installation.Models
             {
                 var rpmG1 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_over");
 
-                RpmOver = rpmG1.Value;
+                RpmUnder = rpmG1.Value;
 
                 var rmpG2 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_under");
 
-                RpmUnder = rmpG2.Value;
+                RpmOver =rmpG2.Value;
 
             }
             else
             {
                 var enrich1Rpm = Model.FirstOrDefault(x => x.Key == "fuel_enrich_rpm_over");
 
-                Enrich1Rpm = enrich1Rpm.ValueDivided;
+                Enrich1Rpm = enrich1Rpm.Value;
 
                 var enrich2Rpm = Model.FirstOrDefault(x => x.Key == "fuel_enrich_rmp_under");
 
@@ -231,14 +231,15 @@ namespace Aura.Installation.Models
                 var gasLevelSensorParam = Model.FirstOrDefault(x => x.Key == "gas_level_sensor_param");
 
                 // When the key is absent, SensorParam stays 0. The report then shows IsReverse
-                // "NO" and IsLowOh "YES".
+                // "YES" and IsLowOh "NO".
                 if (gasLevelSensorParam != null)
                 {
                     SensorParam = gasLevelSensorParam.Value;
                 }
 
-                // Bit 1 set marks the reverse sensor, as the sensors step reads it.
-                if (((byte)SensorParam).IsBitSet(1))
+                // The sense is inverted: a clear bit 1 means reverse, and a set bit 1 means not
+                // reverse.
+                if (!((byte)SensorParam).IsBitSet(1))
                 {
                     IsReverse = "YES";
                 }
@@ -247,8 +248,8 @@ namespace Aura.Installation.Models
                     IsReverse = "NO";
                 }
 
-                // Bit 0 clear marks the low-ohm sensor variant, as the sensors step reads it.
-                if (!((byte)SensorParam).IsBitSet(0))
+                // Bit 0 set marks the low-ohm sensor variant.
+                if (((byte)SensorParam).IsBitSet(0))
                 {
                     IsLowOh = "YES";
                 }
@@ -261,7 +262,7 @@ namespace Aura.Installation.Models
             SignalWireTypes = ParameterTypeService.SignalWireTypes;
             var signalWireModel = Model.FirstOrDefault(x => x.Key == "signal_wire");
             // A missing key falls back to the first signal wire type in the list.
-            SignalWireType = signalWireModel != null ? SignalWireTypes.FirstOrDefault(x => x.Value == signalWireModel.Value) : SignalWireTypes.FirstOrDefault();
+            SignalWireType = signalWireModel != null ? SignalWireTypes.FirstOrDefault(x => x.Id == signalWireModel.Value) : SignalWireTypes.FirstOrDefault();
 
             var sensitivity = Model.FirstOrDefault(x => x.Key == "rpm_sensitivity");
 
@@ -280,7 +281,7 @@ namespace Aura.Installation.Models
             MapTypes = ParameterTypeService.MapTypes;
             var mapTypeModel = Model.FirstOrDefault(x => x.Key == "map_type");
             // A missing key falls back to the first MAP sensor type in the list.
-            MapType = mapTypeModel != null ? MapTypes.FirstOrDefault(x => x.Value == mapTypeModel.Value) : MapTypes.FirstOrDefault();
+            MapType = mapTypeModel != null ? MapTypes.FirstOrDefault(x => x.Id == mapTypeModel.Value) : MapTypes.FirstOrDefault();
 
             Model = EcuParameterService.GetCommandParameters((EcuCommand)0xC3).ToList();
             GetParameters(0xC3, Model);

@@ -360,8 +360,9 @@ namespace Aura.Installation.Resources
 
         public override string GetCellText(int row, int column)
         {
-            // The text of the active table, or of the correction grid.
-            return GetCellItemText(row, column, new FastGridCellImpl());
+            // Always reads the petrol map, whichever table or grid is active.
+            var value = ViewModel.PetrolAdaptMap[row].Cells[column].ValueDivided;
+            return string.Format("{0:N1}", value).Replace(",", ".");
         }
 
         /// <summary>

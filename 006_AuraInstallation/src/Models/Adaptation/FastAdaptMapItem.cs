@@ -19,11 +19,7 @@ namespace Aura.Installation.Models.Adaptation
         public long Value
         {
             get => Parameter.Value;
-            set
-            {
-                Parameter.Value = value;
-                OnPropertyChanged(()=> Value);
-            }
+            set => OnPropertyChanged(()=> Value);
         }
 
         /// <summary>
@@ -44,6 +40,8 @@ namespace Aura.Installation.Models.Adaptation
                 else
                     return Value;
             }
+            // This setter does not write to the parameter; the assignment only raises a change
+            // notification, because the Value setter ignores what it is given.
             set
             {
                 if (Parameter.Divider != 0)
