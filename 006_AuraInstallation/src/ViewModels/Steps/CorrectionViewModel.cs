@@ -541,15 +541,31 @@ namespace Aura.Installation.ViewModels.Steps
 
         private void ResetTiltTempCommandExecute(object obj)
         {
+            CanSaveParamtersImidiatly = false;
             try
             {
+                // SetTemperaturesTable fills the model directly; its corrections go in again
+                // through the cells, which record each change as the map's reset does.
+                var cells = TemperatureMap[1].Cells;
+                var oldValues = cells.Select(x => x.Value).ToList();
                 SetTemperaturesTable();
+                for (var i = 0; i < cells.Count; i++)
+                {
+                    var value = cells[i].Value;
+                    cells[i].Model.ValueDivided = oldValues[i];
+                    cells[i].Value = value;
+                }
             }
 
             catch (Exception ex)
             {
                 LogService.WriteErrorLog(ex);
             }
+            CanSaveParamtersImidiatly = true;
+
+            // Written once, not cell by cell (offline kept in the profile, the axis too).
+            if (!EcuControlService.CanQuery) SetProfileParameters();
+            else if (AutoSave) WriteParametersCommand.Execute(null);
         }
 
         private void SetTemperaturesTable()
@@ -1018,7 +1034,11 @@ namespace Aura.Installation.ViewModels.Steps
                             }
                         }
                     }
-                    CancelParametersImidiatly();
+                    // The written table is the new baseline; cleared first, so Refresh does not
+                    // write again.
+                    SaveParametersImmidiately = false;
+                    BeginEdit();
+                    Refresh();
 
                     // WVaporizer is re-read into a fresh list and only vaporizer_pressure is
                     // replaced, so the other values of that command go back to the ECU as it

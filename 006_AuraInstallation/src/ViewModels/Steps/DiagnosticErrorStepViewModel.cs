@@ -204,9 +204,12 @@ namespace Aura.Installation.ViewModels.Steps
             EcuControlService.SetParameters((byte)EcuCommand.DiagnosticCodeAction, Actions.ToList());
         }
 
+        /// <summary>
+        /// The actions are read again, so the list shows what the unit keeps.
+        /// </summary>
         protected override void ParametersWritten()
         {
-            TakeActions();
+            InitErrorModel();
         }
 
         protected override void ParametersCancelled()
