@@ -9,6 +9,7 @@ using Aura.Core.Models;
 using Aura.Installation.Models;
 using Aura.Installation.ViewModels;
 using Microsoft.Practices.Prism.Events;
+using SQLite;
 using Xunit;
 
 namespace Aura.Tests
@@ -84,6 +85,30 @@ namespace Aura.Tests
             Assert.Empty(CarMakeService.GetModels("audi"));
         }
 
+        [Fact]
+        public void AProfileSavedFromTheUnitsParametersKeepsTheirIdsAndParentLinks()
+        {
+            // The program's parameters (EcuParametersService) into a new profile, as
+            // CreateProfileDataBase saves GetCurrentSettings: sqlite-net writes the row numbers
+            // back into their Id.
+            var unit = new EcuParametersService().ToList();
+            var ids = unit.Select(x => x.Id).ToList();
+            var service = NewService();
+            service.DriverProfile = new DriverProfile { Make = _make, VehicleNumber = "GH78", HardWareUID = "UID7" };
+            service.CreateProfileDataBase("UID7");
+            DriverProfileService.UpdateProfileParameters(unit);
+
+            Assert.Equal(ids, unit.Select(x => x.Id));
+            Assert.Equal(ids, Stored(service).Select(x => x.Id));
+
+            // EcuChangesViewModel nests Parentid 26 under valve_type; DiagnosticBaseViewModel takes
+            // gas injector n + 1 as Id 17 + n.
+            var valveType = unit.Single(x => x.Key == "valve_type");
+            Assert.Equal(26, valveType.Id);
+            Assert.All(unit.Where(x => x.Parentid != null), x => Assert.Same(valveType, unit.Single(y => y.Id == x.Parentid)));
+            Assert.Equal(Enumerable.Range(1, 8).Select(x => "gas" + x), unit.Where(x => x.Command == 0x03 && x.Id >= 17 && x.Id <= 24).Select(x => x.Key));
+        }
+
         public void Dispose()
         {
             if (Directory.Exists(Folder))
@@ -116,6 +141,14 @@ namespace Aura.Tests
             return new EcuParameter { Command = command, Id = id, Key = key, Value = value, Parentid = parentId, Size = 1 };
         }
 
+        private static List<IEcuParameter> Stored(DriverProfileService service)
+        {
+            using (var db = new SQLiteConnection(service.Filepath, false))
+            {
+                return db.Table<EcuParameter>().ToList().Cast<IEcuParameter>().ToList();
+            }
+        }
+
         /// <summary>
         /// Logs nothing (the service logs, for one, that the tests' folder has no driver.tdp).
         /// </summary>
@@ -128,30 +161,6 @@ namespace Aura.Tests
             public void WriteLine(string text)
             {
             }
-        }
-
-        [Fact]
-        public void AProfileSavedFromTheUnitsParametersKeepsTheirIdsAndParentLinks()
-        {
-            // The program's parameters (EcuParametersService) into a new profile, as
-            // CreateProfileDataBase saves GetCurrentSettings: sqlite-net writes the row numbers
-            // back into their Id.
-            var unit = new EcuParametersService().ToList();
-            var ids = unit.Select(x => x.Id).ToList();
-            var service = NewService();
-            service.DriverProfile = new DriverProfile { Make = _make, VehicleNumber = "GH78", HardWareUID = "UID7" };
-            service.CreateProfileDataBase("UID7");
-            DriverProfileService.UpdateProfileParameters(unit);
-
-            Assert.Equal(ids, unit.Select(x => x.Id));
-            Assert.Equal(ids, Stored(service).Select(x => x.Id));
-
-            // EcuChangesViewModel nests Parentid 26 under valve_type; DiagnosticBaseViewModel takes
-            // gas injector n + 1 as Id 17 + n.
-            var valveType = unit.Single(x => x.Key == "valve_type");
-            Assert.Equal(26, valveType.Id);
-            Assert.All(unit.Where(x => x.Parentid != null), x => Assert.Same(valveType, unit.Single(y => y.Id == x.Parentid)));
-            Assert.Equal(Enumerable.Range(1, 8).Select(x => "gas" + x), unit.Where(x => x.Command == 0x03 && x.Id >= 17 && x.Id <= 24).Select(x => x.Key));
         }
     }
 }
