@@ -251,26 +251,26 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- EcuChangesViewModel. Dividers follow the value lists of 006 FuelChangeVmParameter.
 -- low_gas_temp carries +128 (ReportPageModel, EcuChangesViewModel): 98..138, so 2 bytes.
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (45, 0x09, 0 , 1, 'p2g_vaporizer_temp_over'        , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_vaporizer_temp_over'        , 0, NULL, 'N0', NULL, 0),
-  (46, 0x09, 1 , 1, 'p2g_differential_pressure_over' , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_differential_pressure_over' , 0, NULL, 'N1', NULL, 0),
-  (47, 0x09, 2 , 2, 'p2g_rpm_over'                   , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_rpm_over'                   , 0, NULL, 'N0', NULL, 0),
-  (48, 0x09, 4 , 1, 'condition_delay_time'           , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.condition_delay_time'           , 0, NULL, 'N0', NULL, 0),
-  (49, 0x09, 5 , 1, 'delaytimeafterreducer'          , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.delaytimeafterreducer'          , 0, NULL, 'N0', NULL, 0),
-  (50, 0x09, 6 , 1, 'fueloverlap'                    , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fueloverlap'                    , 0, NULL, 'N0', NULL, 0),
-  (51, 0x09, 7 , 1, 'Switch_Over_Time'               , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.switch_over_time'               , 0, NULL, 'N1', NULL, 0),
-  (52, 0x09, 8 , 1, 'fuelheckbox'                    , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuelheckbox'                    , 0, NULL, 'N0', NULL, 0),
-  (53, 0x09, 9 , 1, 'g2p_vaporizer_temp_under'       , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_vaporizer_temp_under'       , 0, NULL, 'N0', NULL, 0),
-  (54, 0x09, 10, 1, 'g2p_differential_pressure_under', 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_differential_pressure_under', 0, NULL, 'N1', NULL, 0),
-  (55, 0x09, 11, 1, 'Reducer_Wait_Time'              , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_wait_time'              , 0, NULL, 'N1', NULL, 0),
-  (56, 0x09, 12, 1, 'g2p_differential_pressure_over' , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_differential_pressure_over' , 0, NULL, 'N1', NULL, 0),
-  (57, 0x09, 13, 2, 'low_gas_temp'                   , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.low_gas_temp'                   , 0, NULL, 'N0', NULL, 0),
-  (58, 0x09, 15, 1, 'high_load_condition_type'       , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.high_load_condition_type'       , 0, NULL, 'N0', NULL, 0),
-  (59, 0x09, 16, 2, 'g2p2g_rpm_over'                 , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p2g_rpm_over'                 , 0, NULL, 'N0', NULL, 0),
-  (60, 0x09, 18, 2, 'g2p2g_rpm_under'                , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p2g_rpm_under'                , 0, NULL, 'N0', NULL, 0),
-  (61, 0x09, 20, 2, 'fuel_enrich_rpm_over'           , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_rpm_over'           , 0, NULL, 'N0', NULL, 0),
-  (62, 0x09, 22, 2, 'fuel_enrich_rmp_under'          , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_rmp_under'          , 0, NULL, 'N0', NULL, 0),
-  (63, 0x09, 24, 1, 'fuel_enrich_pulse_over_ms'      , 0, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_pulse_over_ms'      , 0, NULL, 'N0', NULL, 0),
-  (64, 0x09, 25, 1, 'fuel_enrich_addition_time_us'   , 0, 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_addition_time_us'   , 0, NULL, 'N1', NULL, 0);
+  (45, 0x09, 0 , 1, 'p2g_vaporizer_temp_over'        , 35  , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_vaporizer_temp_over'        , 0, NULL, 'N0', NULL, 0),
+  (46, 0x09, 1 , 1, 'p2g_differential_pressure_over' , 5   , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_differential_pressure_over' , 0, NULL, 'N1', NULL, 0),
+  (47, 0x09, 2 , 2, 'p2g_rpm_over'                   , 1800, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.p2g_rpm_over'                   , 0, NULL, 'N0', NULL, 0),
+  (48, 0x09, 4 , 1, 'condition_delay_time'           , 0   , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.condition_delay_time'           , 0, NULL, 'N0', NULL, 0),
+  (49, 0x09, 5 , 1, 'delaytimeafterreducer'          , 0   , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.delaytimeafterreducer'          , 0, NULL, 'N0', NULL, 0),
+  (50, 0x09, 6 , 1, 'fueloverlap'                    , 0   , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fueloverlap'                    , 0, NULL, 'N0', NULL, 0),
+  (51, 0x09, 7 , 1, 'Switch_Over_Time'               , 10  , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.switch_over_time'               , 0, NULL, 'N1', NULL, 0),
+  (52, 0x09, 8 , 1, 'fuelheckbox'                    , 0   , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuelheckbox'                    , 0, NULL, 'N0', NULL, 0),
+  (53, 0x09, 9 , 1, 'g2p_vaporizer_temp_under'       , 25  , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_vaporizer_temp_under'       , 0, NULL, 'N0', NULL, 0),
+  (54, 0x09, 10, 1, 'g2p_differential_pressure_under', 4   , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_differential_pressure_under', 0, NULL, 'N1', NULL, 0),
+  (55, 0x09, 11, 1, 'Reducer_Wait_Time'              , 15  , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_wait_time'              , 0, NULL, 'N1', NULL, 0),
+  (56, 0x09, 12, 1, 'g2p_differential_pressure_over' , 30  , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p_differential_pressure_over' , 0, NULL, 'N1', NULL, 0),
+  (57, 0x09, 13, 2, 'low_gas_temp'                   , 118 , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.low_gas_temp'                   , 0, NULL, 'N0', NULL, 0),
+  (58, 0x09, 15, 1, 'high_load_condition_type'       , 0   , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.high_load_condition_type'       , 0, NULL, 'N0', NULL, 0),
+  (59, 0x09, 16, 2, 'g2p2g_rpm_over'                 , 6000, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p2g_rpm_over'                 , 0, NULL, 'N0', NULL, 0),
+  (60, 0x09, 18, 2, 'g2p2g_rpm_under'                , 5500, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.g2p2g_rpm_under'                , 0, NULL, 'N0', NULL, 0),
+  (61, 0x09, 20, 2, 'fuel_enrich_rpm_over'           , 5000, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_rpm_over'           , 0, NULL, 'N0', NULL, 0),
+  (62, 0x09, 22, 2, 'fuel_enrich_rmp_under'          , 4500, 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_rmp_under'          , 0, NULL, 'N0', NULL, 0),
+  (63, 0x09, 24, 1, 'fuel_enrich_pulse_over_ms'      , 10  , 0 , 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_pulse_over_ms'      , 0, NULL, 'N0', NULL, 0),
+  (64, 0x09, 25, 1, 'fuel_enrich_addition_time_us'   , 10  , 10, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.fuel_enrich_addition_time_us'   , 0, NULL, 'N1', NULL, 0);
 
 -- 0x0A UserLevel_1_Parameters / ReadParametersC / EepromSensorsSettings: sensor parameters,
 -- payload 18 bytes. Read/written by 006 SensorsStepViewModel and ConfigurationViewModel (mixed-case
@@ -405,7 +405,7 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
 -- 0x1E EmergencyMode: 006 EcuChangesViewModel keeps only reducer_temperature of command 30
 -- (+128 offset, read unsigned).
 INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, Minimum, Maximum, Warning, IsExpertMode, Parentid, Payload, "Group", Title, Type, Icon, StringFormat, Tooltip, FVersion) VALUES
-  (155, 0x1E, 0, 1, 'reducer_temperature', 0, 0, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_temperature', 0, NULL, 'N0', NULL, 0);
+  (155, 0x1E, 0, 1, 'reducer_temperature', 188, 0, 0, 0, 0, 0, NULL, NULL, 'title.fuelchangestep', 'title.reducer_temperature', 0, NULL, 'N0', NULL, 0);
 
 -- 0x19 ReadMapColumns / ReadMapColumnsDefault / Gasman1Bytes: map column headers map1..map16,
 -- u8 (read unsigned). 006 ConfigurationViewModel; FuelMapColumnHeader shows 600..9000 rpm in steps

@@ -105,8 +105,8 @@ namespace EcuStandIn
             var isGas = IsGasMode(_currentMode);
             var live = _table.Block(0x03);
             var points = _table.Block(isGas ? (byte)0x0E : (byte)0x0D);
-            var press = live?.Find("presscol");
-            if (InLoader || press == null || points == null || press.Maximum <= press.Minimum)
+            var press = live.Find("presscol");
+            if (InLoader)
             {
                 return;
             }
@@ -116,7 +116,7 @@ namespace EcuStandIn
             var pressure = Value(live, "presscol");
             var slots = points.Rows.Count / 2;
             var slot = Math.Max(0, Math.Min(slots - 1, (int)(slots * (pressure - press.Minimum) / (press.Maximum - press.Minimum))));
-            if (Value(live, "rpm") > 0 && time > 0 && slots > 0)
+            if (Value(live, "rpm") > 0 && time > 0)
             {
                 points.Set(points.Rows[2 * slot], Raw(points.Rows[2 * slot], time));
                 points.Set(points.Rows[2 * slot + 1], Raw(points.Rows[2 * slot + 1], pressure));

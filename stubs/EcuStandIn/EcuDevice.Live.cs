@@ -195,13 +195,9 @@ namespace EcuStandIn
         private void SetInjectorAverage(ParameterBlock live, string key, int firstId)
         {
             var result = _table.Block(0xC3);
-            var row = result?.Find(key);
             var injectors = live.Rows.Where(x => x.Id >= firstId && x.Id < firstId + 8).ToList();
-            if (row != null && injectors.Count > 0)
-            {
-                var seconds = (DateTime.Now - _start).TotalSeconds;
-                result.Set(row, (long)injectors.Average(x => InjectorTime(x, Wave(x, seconds))));
-            }
+            var seconds = (DateTime.Now - _start).TotalSeconds;
+            result.Set(result.Find(key), (long)injectors.Average(x => InjectorTime(x, Wave(x, seconds))));
         }
     }
 }

@@ -163,8 +163,8 @@ namespace EcuStandIn
             using (var connection = new SQLiteConnection(databasePath, SQLiteOpenFlags.ReadOnly))
             {
                 rows = connection.Table<ParameterRow>().ToList();
-                CalibrationSteps = ReadOptional(() => connection.Query<CalibrationStepRow>("select id, calibrationmethodid from CalibrationStep order by id"));
-                CalibrationTextIds = ReadOptional(() => connection.QueryScalars<int>("select id from CalibrationTempText"));
+                CalibrationSteps = connection.Query<CalibrationStepRow>("select id, calibrationmethodid from CalibrationStep order by id");
+                CalibrationTextIds = connection.QueryScalars<int>("select id from CalibrationTempText");
             }
 
             var usable = rows.Where(x => x.Command >= 0 && x.Command <= 255 && x.Index >= 0 && x.Size > 0);
@@ -191,13 +191,12 @@ namespace EcuStandIn
         }
 
         /// <summary>
-        /// Rows of table CalibrationStep (empty when the table is missing).
+        /// Rows of table CalibrationStep.
         /// </summary>
         public IList<CalibrationStepRow> CalibrationSteps { get; }
 
         /// <summary>
-        /// Ids of table CalibrationTempText (empty when the table is missing): a step's text has
-        /// the step's id.
+        /// Ids of table CalibrationTempText: a step's text has the step's id.
         /// </summary>
         public IList<int> CalibrationTextIds { get; }
 
@@ -231,18 +230,6 @@ namespace EcuStandIn
             foreach (var block in _blocks.Values.SelectMany(x => x))
             {
                 block.Reset();
-            }
-        }
-
-        private static IList<T> ReadOptional<T>(Func<IList<T>> query)
-        {
-            try
-            {
-                return query();
-            }
-            catch (SQLiteException)
-            {
-                return new List<T>();
             }
         }
     }

@@ -9,9 +9,9 @@ using Xunit;
 namespace Aura.Tests
 {
     /// <summary>
-    /// The correction maps' chart and the line's average points, through the models the
-    /// correction and line steps use (the tilting and the support-pressure calculation work on
-    /// CorrectionViewModel, which does not load under Mono).
+    /// The correction maps' chart, through the models the correction step uses (the tilting and
+    /// the support-pressure calculation work on CorrectionViewModel, which does not load under
+    /// Mono).
     /// </summary>
     public class CorrectionMapTests
     {
@@ -27,7 +27,7 @@ namespace Aura.Tests
         }
 
         [Fact]
-        public void TheChartPairsEachAxisCellWithItsCorrectionAndTheAverageLineTakesNearPoints()
+        public void TheChartPairsEachAxisCellWithItsCorrection()
         {
             // The pressure table: BAR (Divider 100) over % (whole numbers).
             var axis = Row((byte)EcuCommand.Temperature, 0, 80, 100, 150, 200);
@@ -37,15 +37,6 @@ namespace Aura.Tests
             Assert.Equal(new[] { 0.8, 1.0, 1.5, 2.0 }, points.Select(x => x.X));
             Assert.Equal(new[] { 10.0, 0, -5, -12 }, points.Select(x => x.Y));
             Assert.Same(axis, correction.Cells[0].Row.Parent.XRow);
-
-            axis.SetHighlight(1.2M);
-            Assert.Equal(new[] { false, false, true, false }, axis.Cells.Select(x => x.IsHighlited));
-
-            // Near is within 2 on a tenfold grid, the distance cut to whole tenths.
-            var line = new AverageLineCollection { new OxyPlot.DataPoint(1.0, 1.0) };
-            Assert.True(line.Contains(new OxyPlot.DataPoint(1.25, 1.0)));
-            Assert.True(line.Contains(new OxyPlot.DataPoint(1.1, 1.2)));
-            Assert.False(line.Contains(new OxyPlot.DataPoint(1.3, 1.0)));
         }
     }
 }

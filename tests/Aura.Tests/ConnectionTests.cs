@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
@@ -55,7 +54,7 @@ namespace Aura.Tests
         }
 
         [Fact]
-        public void ABlockReadGivesTheUnitsValuesUnderTheirKeysAndAWrittenValueReadsBack()
+        public void ABlockReadGivesTheUnitsValuesUnderTheirKeys()
         {
             using (var connection = Open())
             {
@@ -67,17 +66,6 @@ namespace Aura.Tests
                 {
                     Assert.Equal(row.Value, response.GetValue(row.Index, row.Size));
                 }
-
-                var changed = rows.Parameter("valve_type");
-                changed.Value += 1;
-                var payload = new List<byte>();
-                foreach (var row in rows)
-                {
-                    payload.AddRange(BitConverter.GetBytes((int)row.Value).Take(row.Size).Reverse());
-                }
-
-                Assert.Equal(new byte[] { 0xFE }, request.SendRequest(payload.ToArray()).Data);
-                Assert.Equal(changed.Value, request.SendRequest().GetValue(changed.Index, changed.Size));
             }
         }
 

@@ -591,13 +591,15 @@ namespace AURA.ViewModels
                 _companyphone = CustomSettings.GetValue<string>("companyphone");
                 _companyemail = CustomSettings.GetValue<string>("companyemail");
                 _companylogo = CustomSettings.GetValue<string>("companylogo");
-                _installerfirstname = CustomSettings.GetValue<string>("installerfirstname");
-                _installerlastname = CustomSettings.GetValue<string>("installerlastname");
-                _installerphoto = CustomSettings.GetValue<string>("installerphoto");
                 // The profile list lives in a file under the application directory, apart from
                 // CustomSettings. The deserialized result may be null when the file holds nothing
                 // usable, and the check below handles that.
                 Installers = (ObservableCollection<InstallerProfile>)Serializer.DeserializeObjectFromFile(typeof(ObservableCollection<InstallerProfile>), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Users/UsersInfo"));
+                // Read after the new list is set: the bound installer ComboBox then clears the
+                // selection, and with it these fields.
+                _installerfirstname = CustomSettings.GetValue<string>("installerfirstname");
+                _installerlastname = CustomSettings.GetValue<string>("installerlastname");
+                _installerphoto = CustomSettings.GetValue<string>("installerphoto");
                 if (Installers == null || Installers.Count == 0)
                 {
                     IsEmptyInstallersList = true;

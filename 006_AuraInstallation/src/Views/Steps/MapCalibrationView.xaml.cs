@@ -312,6 +312,14 @@ namespace Aura.Installation.Views.Steps
             MapGrid.ColumnWidth = width;
         }
 
+        // Enter in a cell being edited (its TextBox has the focus) goes on to the grid, which
+        // commits the typed value; on selected cells Enter opens MapCellEditView.
+        private void MapGrid_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (!(e.OriginalSource is TextBox))
+                MapGrid_KeyDown(sender, e);
+        }
+
         private void MapGrid_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
