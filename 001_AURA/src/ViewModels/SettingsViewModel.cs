@@ -1004,7 +1004,7 @@ namespace AURA.ViewModels
             Installers = (ObservableCollection<InstallerProfile>)Serializer.DeserializeObjectFromFile(typeof(ObservableCollection<InstallerProfile>), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Users/UsersInfo"));
             this.SelectedInstaller = Installers?.FirstOrDefault();
             // When the reload yields null, Installers is null at this point.
-            if (Installers.Count == 0)
+            if (Installers == null || Installers.Count == 0)
             {
                 IsEnabled = false;
                 IsEmptyInstallersList = true;
