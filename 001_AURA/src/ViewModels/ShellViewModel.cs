@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using AURA.Services;
@@ -52,10 +53,13 @@ namespace AURA.ViewModels
             try
             {
                 AboutView view = ServiceLocator.Current.GetInstance<AboutView>();
+                IRegion region = _regionManager.Regions[RegionNames.MainRegion];
+                foreach (AboutView old in region.Views.OfType<AboutView>().ToList())
+                    region.Remove(old);
                 // The view is added to the main region before it is activated, because a region
                 // can only activate a view it already holds.
-                _regionManager.Regions[RegionNames.MainRegion].Add(view);
-                _regionManager.Regions[RegionNames.MainRegion].Activate(view);
+                region.Add(view);
+                region.Activate(view);
             }
             catch (Exception exc)
             {
@@ -100,8 +104,11 @@ namespace AURA.ViewModels
             try
             {
                 SettingsView view = ServiceLocator.Current.GetInstance<SettingsView>();
-                _regionManager.Regions[RegionNames.MainRegion].Add(view);
-                _regionManager.Regions[RegionNames.MainRegion].Activate(view);
+                IRegion region = _regionManager.Regions[RegionNames.MainRegion];
+                foreach (SettingsView old in region.Views.OfType<SettingsView>().ToList())
+                    region.Remove(old);
+                region.Add(view);
+                region.Activate(view);
             }
             catch (Exception exc)
             {
