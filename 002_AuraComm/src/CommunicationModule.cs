@@ -452,7 +452,7 @@ namespace Aura.Comm
 						dialog?.SetMessage(Resources.Strings.UnableToRestartDevice);
 					// Holds the error text on screen for 2 s before the finally block closes the
 					// dialog.
-					Thread.Sleep(2000);
+					await Task.Delay(2000);
 				}
 			}
 			catch (Exception ex)
@@ -461,7 +461,7 @@ namespace Aura.Comm
 				if (dialog != null)
 				{
 					dialog?.SetMessage(Resources.Strings.UnableToRestartDevice);
-					Thread.Sleep(2000);
+					await Task.Delay(2000);
 				}
 			}
 			finally
@@ -503,7 +503,7 @@ namespace Aura.Comm
 						dialog?.SetMessage($"{Resources.Strings.UnableToResetDefaults}: {Resources.Strings.GoToPetrolFirst}");
 					else
 						dialog?.SetMessage($"{Resources.Strings.UnableToResetDefaults}: {ex.Error}");
-					Thread.Sleep(2000);
+					await Task.Delay(2000);
 				}
 			}
 			catch (Exception ex)
@@ -512,7 +512,7 @@ namespace Aura.Comm
 				if (dialog != null)
 				{
 					dialog?.SetMessage(Resources.Strings.UnableToResetDefaults);
-					Thread.Sleep(2000);
+					await Task.Delay(2000);
 				}
 			}
 			finally
