@@ -34,8 +34,8 @@ namespace Aura.Core.Common
         }
 
         /// <summary>
-        /// EndInvoke rethrows any OnExecute exception, and then OnFinished is skipped. Everything
-        /// thrown here is swallowed.
+        /// EndInvoke rethrows any OnExecute exception; it is logged and OnFinished still runs.
+        /// Anything thrown by OnFinished is logged and not rethrown.
         /// </summary>
         private void ExecuteFinished(IAsyncResult ar)
         {
@@ -43,11 +43,19 @@ namespace Aura.Core.Common
             {
                 var executedMethod = (Action) ar.AsyncState;
                 executedMethod.EndInvoke(ar);
+            }
+            catch (Exception ex)
+            {
+                LogService.WriteErrorLog(ex);
+            }
+
+            try
+            {
                 OnFinished();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                LogService.WriteErrorLog(ex);
             }
         }
     }
