@@ -207,7 +207,7 @@ namespace Aura.Core.Controls
                         // The last valid Order is count - 1. With 4 sortable items, a widget at
                         // Order 3 stays put.
                         if (itemsCount <= start.Order + 1)
-                            return;
+                            break;
                         start.Order += 1;
                         var swap = items.OfType<ISortable>().FirstOrDefault(x => x.Order == start.Order && !ReferenceEquals(x, start));
                         if (swap != null)
