@@ -61,7 +61,7 @@ namespace Aura.Core.Models
                         var dbSetting = conn.Find<AppSetting>(x => x.Key == key);
                         if (dbSetting != null)
                         {
-                            dbSetting.Value = value?.ToString();
+                            dbSetting.Value = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
                             conn.Update(dbSetting);
                         }
                         else
@@ -69,7 +69,7 @@ namespace Aura.Core.Models
                             dbSetting = new AppSetting
                             {
                                 Key = key,
-                                Value = value?.ToString()
+                                Value = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture)
                             };
                             conn.Insert(dbSetting);
                         }
