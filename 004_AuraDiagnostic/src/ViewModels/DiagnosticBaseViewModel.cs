@@ -1419,8 +1419,8 @@ namespace Aura.Diagnostic.ViewModels
                     // ReSharper disable once LoopCanBeConvertedToQuery
                     WidgetSettings = viewModel?.WidgetSettings;
                     // When the data context carries no settings, WidgetSettings becomes null and
-                    // this loop throws.
-                    foreach (var widgetSettings in WidgetSettings)
+                    // this loop is skipped.
+                    foreach (var widgetSettings in WidgetSettings ?? Enumerable.Empty<WidgetSetting>())
                     {
                         var viewModelParameter =
                             _diagnosticViewModels.FirstOrDefault(x => x.Key == widgetSettings.Key);
