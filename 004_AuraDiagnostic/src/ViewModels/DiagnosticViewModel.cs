@@ -248,9 +248,12 @@ namespace Aura.Diagnostic.ViewModels
 			{
 				if (IsBusy) return;
 				var view = ServiceLocator.Current.GetInstance<OscillographView>();
-				// Unlike ViewGraphCommandExecute, this adds the view without first checking
-				// whether the region already holds it.
-				_regionManager.AddToRegion(RegionNames.MainRegion, view);
+				// Like ViewGraphCommandExecute, this adds the view only when the region does not
+				// already hold it.
+				if (!_regionManager.Regions[RegionNames.MainRegion].Views.Contains(view))
+				{
+					_regionManager.AddToRegion(RegionNames.MainRegion, view);
+				}
 				_regionManager.Regions[RegionNames.MainRegion].Activate(view);
 			}
 			catch (Exception ex)
