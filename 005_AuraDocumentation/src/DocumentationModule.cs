@@ -116,8 +116,10 @@ namespace Aura.Documentation
             try
             {
                 //check if view is added
-                if (_regionManager.Regions[RegionNames.MainRegion].ActiveViews.Any(x => x is DocumentationView))
+                var existing = _regionManager.Regions[RegionNames.MainRegion].Views.FirstOrDefault(x => x is DocumentationView);
+                if (existing != null)
                 {
+                    _regionManager.Regions[RegionNames.MainRegion].Activate(existing);
                     return;
                 }
 
