@@ -55,8 +55,13 @@ namespace Aura.Installation.Models.Correction
             }
 
             // Example: first cell (0, 20) and selected point (10, 0) give a slope of −2. With a
-            // total of 0.5 the slope is −1.5 and b is 15. This divides by zero when the selected X
+            // total of 0.5 the slope is −1.5 and b is 15. Nothing is tilted when the selected X
             // equals the first X.
+            if (this.C7.Value == E4)
+            {
+                return;
+            }
+
             decimal ak = (this.C8.Value - E3) / (this.C7.Value - E4) + this.TiltLeftTotal;
             decimal b = E3 - ak * E4;
 
@@ -89,6 +94,11 @@ namespace Aura.Installation.Models.Correction
             if (this.R8 == null)
             {
                 this.R8 = this.Parent.PressureMap[1].Cells.Last().Value;
+            }
+
+            if (R7.Value == E4)
+            {
+                return;
             }
 
             decimal ak = (R8.Value - E3) / (R7.Value - E4) + this.TiltRightTotal;
