@@ -382,7 +382,7 @@ namespace Aura.Installation.Models
                 // make.
                 if (_databasePath != path && !string.IsNullOrEmpty(DriverProfile.Make))
                 {
-                    string directory = Path.Combine(_basePath, DriverProfile.Make, DriverProfile.VehicleNumber);
+                    string directory = Path.Combine(_basePath, DriverProfile.Make, DriverProfile.VehicleNumber ?? string.Empty);
                     if (!Directory.Exists(directory))
                     {
                         Directory.CreateDirectory(directory);
@@ -1138,10 +1138,13 @@ namespace Aura.Installation.Models
             }
 
             DriverProfile.AuraVersion = SoftwareInfo.GetSoftwareVersion();
-            // These lines dereference Connection without the null check used for productId above.
-            DriverProfile.FirmWareVersion = EcuControlService.Connection.FirmwareVersion.ToVersionString();
-            DriverProfile.BootloaderVersion = EcuControlService.Connection.BootVersion.ToVersionString();
-            DriverProfile.HardWareUID = EcuControlService.Connection.UniqueNumber;
+            // These lines use the same null check on Connection as productId above.
+            if (EcuControlService.Connection != null)
+            {
+                DriverProfile.FirmWareVersion = EcuControlService.Connection.FirmwareVersion.ToVersionString();
+                DriverProfile.BootloaderVersion = EcuControlService.Connection.BootVersion.ToVersionString();
+                DriverProfile.HardWareUID = EcuControlService.Connection.UniqueNumber;
+            }
             DriverProfile.PruductID = productId;
             DriverProfile.FVersion = EcuControlService.GetFunctionVersion();
 
