@@ -100,6 +100,12 @@ namespace Aura.Installation.Models
 
         private void TargetObjectLoaded(object sender, RoutedEventArgs e)
         {
+            var viewModel = _targetObject?.DataContext as StepViewModel;
+            if (viewModel != null)
+            {
+                _parameter = viewModel.GetParameter(Key);
+            }
+
             AddListener();
 
             OnUpdateValue();
