@@ -171,11 +171,11 @@ namespace Aura.Installation.Models
             {
                 var rpmG1 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_over");
 
-                RpmUnder = rpmG1.Value;
+                RpmOver = rpmG1.Value;
 
                 var rmpG2 =  Model.FirstOrDefault(x => x.Key == "g2p2g_rpm_under");
 
-                RpmOver =rmpG2.Value;
+                RpmUnder =rmpG2.Value;
 
             }
             else
@@ -211,7 +211,7 @@ namespace Aura.Installation.Models
 
             // Only level sensor type 5 reports tank times. For that type the 0x12 block is
             // requested with payload byte 1. Other types read the sensor bit flags instead.
-            if (LevelGaugeType.Id == 5)
+            if (LevelGaugeType?.Id == 5)
             {
                 GetParameters(0x12, WorkingTimes, (byte) 1);
 
