@@ -126,9 +126,10 @@ namespace Aura.Installation.Resources
 
             // Deinitialize runs on every unload, so switching tabs tears the step down; Loaded
             // initializes it again.
-            if (ViewModel != null && ViewModel.DeinitializeCommand.CanExecute(null))
+            var viewModel = ViewModel ?? DataContext as StepViewModel;
+            if (viewModel != null && viewModel.DeinitializeCommand.CanExecute(null))
             {
-                ViewModel.DeinitializeCommand.Execute(null);
+                viewModel.DeinitializeCommand.Execute(null);
             }
 
             OnUnloaded();
@@ -140,7 +141,11 @@ namespace Aura.Installation.Resources
 
         public void SaveWidgetsPositions()
         {
-            ViewModel.SaveWidgets();
+            var viewModel = ViewModel ?? DataContext as StepViewModel;
+            if (viewModel != null)
+            {
+                viewModel.SaveWidgets();
+            }
         }
 
         public void FreezeFuelValue()
@@ -186,7 +191,7 @@ namespace Aura.Installation.Resources
             {
                 // A failure while loading the widget layout is swallowed so the step still
                 // initializes with whatever layout it has.
-                ViewModel.LoadWidgets();
+                viewModel.LoadWidgets();
             }
             catch(Exception)
             {
@@ -262,7 +267,7 @@ namespace Aura.Installation.Resources
             // Determine change size of the gauges and fonts
             if (_gaugesExpander != null)
             {
-                if (e != null)
+                if (e != null && ViewModel != null)
                 {
                     // Taller than 750 gives each diagnostic a main widget height of 70; anything
                     // else gives 60. The maximum gauge width is 200 in every branch.
@@ -270,8 +275,7 @@ namespace Aura.Installation.Resources
                     {
                         _gaugesExpander.MaxWidth = 200;
 
-                        // ViewModel is not null-checked here, so a view without a model throws on
-                        // resize when the gauge part exists.
+                        // A view without a model skips this sizing through the check above.
                         ViewModel.DiagnosticViewModels.ForEach(x =>
                         {
                             x.MainWidgetsHeight = 70;
@@ -364,7 +368,7 @@ namespace Aura.Installation.Resources
             // Enter writes the parameters only when there are unsaved changes and the key comes
             // from a NumericUpDown or a RepeatButton. Marking the event handled stops the control
             // from processing Enter itself.
-            if (ViewModel.IsDirty && e.Key == Key.Return)
+            if (ViewModel != null && ViewModel.IsDirty && e.Key == Key.Return)
             {
                 var element = e.Source as NumericUpDown;
                 if (element != null)
