@@ -801,6 +801,7 @@ namespace Aura.Installation.ViewModels
               }
               else if (this.EcuControlService.IsConnectionLost)
               {
+                  progress = await this.NotificationService.ShowProgress(Strings.ParametersNotSet, Strings.ConnectionLost);
                   progress?.SetTitle(Strings.ConnectionLost);
                   progress?.SetMessage(Strings.ParametersNotSet);
                   Thread.Sleep(3000);
