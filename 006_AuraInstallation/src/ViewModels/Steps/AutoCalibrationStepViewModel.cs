@@ -579,9 +579,9 @@ namespace Aura.Installation.ViewModels.Steps
                         catch
                         {
                             MessageBox.Show(Strings.FailedToStopAdaptation, Strings.ErrorTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                            IsBusy = false;
                         }
-                        // A failed adaptation stop leaves IsBusy set, because this path returns
-                        // without clearing it.
+                        // A failed adaptation stop clears IsBusy before this path returns.
                         return;
                     }
                     else
