@@ -63,12 +63,12 @@ namespace Aura.Installation.ViewModels.Steps
             {
                 // In multiplier mode Y is shown as the ratio Y/X rounded to 2 places: X=2, Y=3
                 // gives 1.5. At X=0 the ratio is undefined, so the point borrows the value of
-                // point 1.
+                // point 1, and point 1 itself shows 0.
                 if (Parent.Parent.IsMultiplierMode)
                 {
                     if (ModelX.ValueDivided == 0)
                     {
-                        return Parent[1].Y;
+                        return Parent.IndexOf(this) == 1 ? 0 : Parent[1].Y;
                     }
                     return Math.Round((double)ModelY.ValueDivided / (double)ModelX.ValueDivided, 2);
                 }
