@@ -113,6 +113,7 @@ namespace Aura.Installation.ViewModels.Steps
                           // value so the bound control snaps back to it.
                           if (res)
                           {
+                              SaveParametersImmidiately = false;
                               SupportPress = this["vaporizer_pressure"].ValueDivided;
                               OnPropertyChanged(() => SupportPress);
                           }
@@ -1053,8 +1054,10 @@ namespace Aura.Installation.ViewModels.Steps
                         EcuControlService.SetParameters((byte)EcuCommand.WVaporizer, vaporizerPresseParameter);
                     }
                 }
-                catch
-                { }
+                catch (Exception ex)
+                {
+                    LogService.WriteErrorLog(ex);
+                }
             }
 
             // The flag is cleared on every path, so an immediate write happens at most once per
