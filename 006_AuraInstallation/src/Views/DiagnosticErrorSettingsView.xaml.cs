@@ -30,11 +30,9 @@ namespace Aura.Installation.Views
             WriteParametersButton.Command = WriteParametersCommand;
         }
 
-        /// <summary>
-        /// Base OnRenderSizeChanged is not called here.
-        /// </summary>
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             var width = ErrorGrid.ActualWidth;
             // Widths over 994 pixels use font size 20 in the error grid; 994 or less uses 15.
             Errors.FontSize = ErrorGrid.ActualWidth > 994 ? 20 : 15;
@@ -43,6 +41,11 @@ namespace Aura.Installation.Views
         private bool WriteParametersCommandCanExecute(object obj)
         {
             return true;
+        }
+
+        private void ShowError(Exception ex)
+        {
+            Application.Current.Dispatcher.Invoke(new Action(() => MessageBox.Show(ex.Message)));
         }
 
         private void WriteParametersCommandExecute(object obj)
@@ -54,6 +57,7 @@ namespace Aura.Installation.Views
             }
             catch (Exception ex)
             {
+                ShowError(ex);
             }
         }
 
@@ -97,7 +101,7 @@ namespace Aura.Installation.Views
             }
             catch (Exception ex)
             {
-                
+                ShowError(ex);
             }
         }
 
