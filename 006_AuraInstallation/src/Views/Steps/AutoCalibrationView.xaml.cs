@@ -40,6 +40,7 @@ namespace Aura.Installation.Views.Steps
         /// </summary>
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             if (this.ActualWidth > 994)
             {
                 ProgressCalibration.Height = 45;
