@@ -742,9 +742,9 @@ namespace Aura.Installation.Views.Steps
                 {
                     System.Windows.Shapes.Ellipse ellipse = e.OriginalSource as System.Windows.Shapes.Ellipse;
 
-                    // Blue is the colour given to a marker on selection, further down in this
-                    // handler. Pressing a marker that is already blue does not select it again.
-                    if (ellipse.Fill.ToString() != "#FF0000FF")
+                    // Only a red marker, one of the correction line's, is selected. Blue is the
+                    // colour given to it further down in this handler, where the others turn red.
+                    if (ellipse.Fill.ToString() == "#FFFF0000")
                     {
                         Point p = e.GetPosition(SyncModelChart.Series[1].Area);
                         var localPoint = this.PointFromScreen(p);
@@ -769,6 +769,10 @@ namespace Aura.Installation.Views.Steps
 
                         if (area != null)
                         {
+                            foreach (var adornment in area.Adornments)
+                            {
+                                adornment.Interior = Brushes.Red;
+                            }
                             area.Adornments[Convert.ToInt32(adornementContainer.Tag)].Interior = Brushes.Blue;
                             content.Content = string.Format("x: {0} {1}y: {2}", point.X.ToString("N2"), Environment.NewLine, point.Y.ToString("N2"));
                             content.ContentTemplate = this.Resources["LineDataSourceTooltip"] as DataTemplate;
