@@ -593,10 +593,14 @@ namespace Aura.Comm
 		{
 			try
 			{
-				// Only one firmware view may be active in the main region. A repeated command
-				// returns without adding another.
-				if (_regionManager.Regions[RegionNames.MainRegion].ActiveViews.Any(x => x is FirmwareUpdateView))
+				// Only one firmware view may be in the main region. A repeated command activates it
+				// without adding another.
+				var existing = _regionManager.Regions[RegionNames.MainRegion].Views.FirstOrDefault(x => x is FirmwareUpdateView);
+				if (existing != null)
+				{
+					_regionManager.Regions[RegionNames.MainRegion].Activate(existing);
 					return;
+				}
 				var view = ServiceLocator.Current.GetInstance<FirmwareUpdateView>();
 				_regionManager.AddToRegion(RegionNames.MainRegion, view);
 				_regionManager.Regions[RegionNames.MainRegion].Activate(view);
