@@ -78,7 +78,7 @@ namespace Aura.Core.Models
                         {
                             // A null value is stored as null, and GetValue then treats that row as
                             // absent and returns the caller's default.
-                            dbSetting.Value = value?.ToString();
+                            dbSetting.Value = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
                             conn.Update(dbSetting);
                         }
                         else
@@ -86,7 +86,7 @@ namespace Aura.Core.Models
                             dbSetting = new AppSetting
                             {
                                 Key = key,
-                                Value = value?.ToString()
+                                Value = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture)
                             };
                             conn.Insert(dbSetting);
                         }
