@@ -54,8 +54,13 @@ namespace Aura.Installation.Models.Correction
             }
 
             // Example: first cell (−20, 30) and selected point (20, 10) give a slope of −0.5. With
-            // a total of 0.1 the slope is −0.4 and b is 18. This divides by zero when the selected
-            // X equals the first X.
+            // a total of 0.1 the slope is −0.4 and b is 18. Nothing is tilted when the selected X
+            // equals the first X.
+            if (C7.Value == E4)
+            {
+                return;
+            }
+
             decimal ak = (C8.Value - E3) / (C7.Value - E4) + this.TiltTempLeft;
             decimal b = E3 - ak * E4;
 
@@ -89,6 +94,11 @@ namespace Aura.Installation.Models.Correction
             if (this.R8 == null)
             {
                 this.R8 = this.Parent.TemperatureMap[1].Cells.Last().Value;
+            }
+
+            if (this.R7.Value == E4)
+            {
+                return;
             }
 
             decimal ak = (this.R8.Value - E3) / (this.R7.Value - E4) + this.TiltTempRight;
