@@ -70,6 +70,7 @@ namespace Aura.Installation.Views.Steps
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             // The 105 subtracted below leaves room for the controls around the grid; the grid
             // never shrinks under 340.
             MapGrid.MinHeight = 340;
