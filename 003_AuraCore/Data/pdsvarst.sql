@@ -1447,7 +1447,7 @@ INSERT INTO "EcuParameter" (Id, Command, "Index", Size, "Key", Value, Divider, M
   (1329, 0xF7, 19, 2, 'fuel1'     , 0, 100 , 0, 0, 0, 0, NULL, NULL, 'title.diagnosticerrorstep', 'title.fuel1'   , 0, NULL, 'N2', NULL, 0);
 
 -- ---------------------------------------------------------------------------------------------
--- Calibration half of the installation wizard (issue 8): the line, the collected points, the
+-- Calibration half of the installation wizard: the line, the collected points, the
 -- idle start result, the adaptation headers' defaults and the auto calibration's methods and texts.
 -- ---------------------------------------------------------------------------------------------
 
