@@ -335,7 +335,7 @@ namespace Aura.Installation.Models.Adaptation
                 if (Model.Divider != 0)
                 {
                     // The cast truncates toward zero, so 1.99 with divider 1 gives 1.
-                    Value = (int)((decimal)value * (decimal)Model.Divider);
+                    Value = (int)((decimal)value * Model.Divider);
                 }
                 else
                 {
