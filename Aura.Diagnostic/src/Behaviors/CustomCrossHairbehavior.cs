@@ -38,14 +38,15 @@ namespace Aura.Diagnostic.Behaviors
         /// <param name="e"></param>
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            // Runs the base crosshair first, so its point infos exist before they are read back.
+            // Clears the last move's point infos, then runs the base crosshair, so its point infos
+            // exist before they are read back.
+            PointInfos?.Clear();
             base.OnMouseMove(e);
             try
             {
                 // The summary is made visible before the activation check, so it also shows while
                 // the behavior is inactive.
                 SummaryControl.Visibility = Visibility.Visible;
-                PointInfos?.Clear();
                 if (ChartArea == null || !IsActivated)
                 {
                     return;

@@ -16,6 +16,7 @@ namespace Aura.Diagnostic.ViewModels
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows.Input;
     using System.Xml.Serialization;
     using System.Collections.ObjectModel;
@@ -677,8 +678,9 @@ namespace Aura.Diagnostic.ViewModels
                     progress.SetTitle(Strings.Oscillograph);
                 }
 
-                // dirty code
-                Thread.Sleep(3000);
+                // Holds the error text on screen for 3 s before the finally block closes the
+                // dialog.
+                await Task.Delay(3000);
             }
             finally
             {
@@ -745,8 +747,9 @@ namespace Aura.Diagnostic.ViewModels
                     progress.SetTitle(Strings.Oscillograph);
                 }
 
-                //dirty code
-                Thread.Sleep(3000);
+                // Holds the error text on screen for 3 s before the finally block closes the
+                // dialog.
+                await Task.Delay(3000);
             }
             finally
             {

@@ -114,14 +114,16 @@ namespace Aura.Installation.ViewModels.Steps
 			// instead of the "set" question.
 			int value = (obj as int?) ?? 0;
 
-			if (await NotificationService.ShowAskMessage(value > 0 ? Strings.SetEtalonTimeQuastion : Strings.ResetEtalonTimeQuastion,
-				Strings.EtalonTime) == MessageDialogResult.Negative)
-			{
-				return;
-			}
-
 			try
 			{
+				// A refusal also ends in the read-back below, so a value the user did not
+				// confirm does not stay on screen.
+				if (await NotificationService.ShowAskMessage(value > 0 ? Strings.SetEtalonTimeQuastion : Strings.ResetEtalonTimeQuastion,
+					Strings.EtalonTime) == MessageDialogResult.Negative)
+				{
+					return;
+				}
+
 				IsBusy = true;
 				EcuControlService.ResetEtalonTime(value);
 			}
@@ -1055,7 +1057,8 @@ namespace Aura.Installation.ViewModels.Steps
 			// Injectors are switched off before any sensitivity is written.
 			EcuControlService.SwitchInjectors(false);
 			Thread.Sleep(50);
-			var controller = await NotificationService.ShowProgress(Strings.SensitivityCalculation, Strings.Sensitivity);
+			// The run continues off the UI thread, so its waits leave the dialog and the gauges live.
+			var controller = await NotificationService.ShowProgress(Strings.SensitivityCalculation, Strings.Sensitivity).ConfigureAwait(false);
 			try
 			{
 				IsBusy = true;
@@ -1181,8 +1184,11 @@ namespace Aura.Installation.ViewModels.Steps
 				WriteParameters();
 
 			}
-			catch (Exception)
+			catch (Exception exception)
 			{
+				LogService.WriteErrorLog(exception);
+				sensitivityIsSet = true;
+				StopAutoSensitivityCalc(controller);
 			}
 			finally
 			{
