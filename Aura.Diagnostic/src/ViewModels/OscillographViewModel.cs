@@ -15,7 +15,6 @@ namespace Aura.Diagnostic.ViewModels
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using System.Threading;
     using System.Threading.Tasks;
     using System.Windows.Input;
     using System.Xml.Serialization;
